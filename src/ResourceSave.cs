@@ -11,7 +11,7 @@ public class ResourceSave
 {
 	public static int MINIMUM_FILE_SIZE = 1500;
 
-    public static void FileDownload(string _savePath, string _name, string _form, WWW _www, System.Action<bool> onFinished){
+    public static void FileDownload(string _savePath, string _name, string _form, WWW _www, System.Action<bool> onFinished = null){
         WriteFileFromBytes(_savePath, _name, _form, _www.bytes, onFinished);
     }
 
@@ -22,14 +22,14 @@ public class ResourceSave
     /// <summary>
     /// 파일 다운로드
     /// </summary>
-    public static void FileDownload(string _saveFullPath, UnityWebRequest _www, System.Action<bool> onFinished){
+    public static void FileDownload(string _saveFullPath, UnityWebRequest _www, System.Action<bool> onFinished = null){
         WriteFileFromBytes(_saveFullPath, _www.downloadHandler.data, onFinished);
     }
 
     /// <summary>
     /// 파일 쓰기
     /// </summary>
-    public static void WriteFileFromString(string _savePath, string _name, string _form, string _data, System.Action<bool> onFinished)
+    public static void WriteFileFromString(string _savePath, string _name, string _form, string _data, System.Action<bool> onFinished = null)
     {
         byte[] byteData = Encoding.UTF8.GetBytes(_data);
 

@@ -285,7 +285,7 @@ namespace Phonics
                 App.Inst.dataMgr.crntCtgrNo, App.Inst.dataMgr.crntStepNo, App.Inst.dataMgr.crntStepSubNo);
             
             BookData t_bookData = App.Inst.dataMgr.GetCurrentBook();
-            CtgrInfoData t_ctgrInfo = App.Inst.dataMgr.GetCurrentCategory();
+            Category t_ctgrInfo = App.Inst.dataMgr.GetCurrentCategory();
             cntt = App.Inst.dataMgr.GetCurrentContent();
             cnttVer = t_bookData.cnttVer;
             this.timeRate = t_bookData.timeRate;

@@ -175,7 +175,7 @@ public class CsBlockItm : MonoBehaviour
     public void SetWord( QstnObj s_Qstn, int s_wordTp, bool s_isBlnkDraw = false ){
         SetWord( s_Qstn.sntnc, s_Qstn.blkTp, s_wordTp, s_isBlnkDraw );
     }
-    public void SetWord( string s_word, QSTNBLOCK_TYPE s_blkTp, int s_wordTp, bool s_isBlnkDraw = false )
+    public void SetWord( string s_word, QSTNBLOCK_TYPE s_blkTp, int s_wordTp = 1, bool s_isBlnkDraw = false )
     {
         this.wordType = s_wordTp;
         this.word = s_word;

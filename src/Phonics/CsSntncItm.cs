@@ -4,9 +4,6 @@ using UnityEngine.UI;
 using UnityEngine;
 
 using Phonics;
-using ctxTmplt;
-using naviTmplt;
-using blockTmplt;
 
 namespace Phonics {
     /// <summary>

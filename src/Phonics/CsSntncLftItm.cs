@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
 
-using ctxTmplt;
-using blockTmplt;
 
 namespace Phonics {
     /// <summary>

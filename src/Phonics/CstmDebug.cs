@@ -39,7 +39,7 @@ namespace Phonics
         /// Writes one file per call under the record path, DebugLog/ and a date folder. An unknown
         /// error code leaves t_errText null, which concatenates as empty and gives "code () : msg".
         /// </summary>
-        public static void RegistBugLog(string s_errCode, string s_msg, bool s_isToSerever)
+        public static void RegistBugLog(string s_errCode, string s_msg, bool s_isToSerever = true)
         {
             //저장할 기록의 디렉토리를 만든다.
             string t_dayPath = CmdMngr.instance.GetFileRecordPath() + BugLogPath + DateUtil.GetNowDateYYYYMMDD();

@@ -53,7 +53,7 @@ namespace Phonics
 		}
 
 		//-------------------------------------------------------------------------
-		public void ChangeState<T>( Hashtable param ) where T : FsmStateBase
+		public void ChangeState<T>( Hashtable param = null ) where T : FsmStateBase
 		{
 			this.ChangeState( typeof(T), param );
 		}

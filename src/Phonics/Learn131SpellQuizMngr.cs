@@ -1,4 +1,3 @@
-using DigitalRuby.SoundManagerNamespace;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

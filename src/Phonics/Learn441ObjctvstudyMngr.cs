@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using DigitalRuby.SoundManagerNamespace;
 using Newtonsoft.Json;
 using Vuplex.WebView;
 

@@ -6,9 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Util;
-using Lean.Touch;
 using AI;
-using CallbackDef;
 
 namespace Phonics
 {
@@ -1171,12 +1169,12 @@ namespace Phonics
 				}
 			}
 			Debug.Log("LearnCnvrQuizMngr.CheckSentenceMatch.1  t_blnkSntncLst: " + t_blnkSntncLst + "  s_vcLog.listValueData: " + s_vcLog.listValueData);
+			string[] t_matchIdxLst = new string[0];
 			
 			{
 				// One flag per word position, not per blank, so the array lines up with the bottom
 				// word items passed to SetWordBlankDraw and SetWordColor.
 				bool[] t_blnkCheck = new bool[t_arrCount];
-				string[] t_matchIdxLst = new string[0];
 				string t_matchIdxStr = SpeechRecognitionAnalysis.SentenceMatchAnalysis(t_blnkSntncLst, s_vcLog.listValueData);
 
 				if (t_matchIdxStr.Length > 0)

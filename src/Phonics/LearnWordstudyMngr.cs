@@ -441,7 +441,7 @@ namespace Phonics
 				Debug.LogWarning( "LearnWordstudyMngr.BookSentenceRecord clip is null. check!!" );
 			}
 
-			bool t_SaveComplete = MicRecord.GetComponent<MicRecord>().SaveAudioclip( t_savePath, t_fileName, t_recAudioClip );	// mp3
+			MicRecord.GetComponent<MicRecord>().SaveAudioclip( t_savePath, t_fileName, t_recAudioClip );	// mp3
 			// The mp3 and the wav copy use the same folder and file name.
 			SaveWav.SaveToFile( t_fileName, t_recAudioClip, t_savePath );	// wav
 

@@ -256,7 +256,7 @@ namespace Phonics
                 // The hit is correct only when both the shown text and the mole color match the
                 // question word. colorType is compared against the MoleType enum order.
                 if (string.Equals(_message.text, currentQuestionWord.questionWord) == false ||
-                    currentQuestionWord.colorType != (int)_moleType)
+                    (int)currentQuestionWord.colorType != (int)_moleType)
                 {
                     // FailState runs DirectFail, which gives -5 score and resets the combo, then
                     // hides the mole after 0.5s.

@@ -98,11 +98,11 @@ public class Parse_REGIST_STUDY_LOG
         req.arr_quiz_log = new List<QzLog_t>();
         for( int i = 0; i < s_stdLog.arrQzLog.Count; i ++ )
         {
-            CnttStudyLog.QstnLogData tmpQstnLog = s_stdLog.arrQzLog[i];
+            QzLog tmpQstnLog = s_stdLog.arrQzLog[i];
 
             QzLog_t tmpQzLog = new QzLog_t();
             tmpQzLog.qz_seq = tmpQstnLog.qz_seq;
-            tmpQzLog.qz_admin_lbl = tmpQstnLog.qz_admin_lbl.ReplaceToCode();
+            tmpQzLog.qz_admin_lbl = StringUtil.ReplaceToCode(tmpQstnLog.qz_admin_lbl);
             tmpQzLog.spend_tm = tmpQstnLog.spendTm;
             tmpQzLog.wrong_cnt = tmpQstnLog.wrongCnt;
             tmpQzLog.score = tmpQstnLog.score;
@@ -123,10 +123,10 @@ public class Parse_REGIST_STUDY_LOG
                 sb.Append( tmpQstnLog.arrTryValue[0] );
 
                 // Shorten is given a limit of 100 before the code replacement below.
-                tmpStr = sb.ToString().Shorten( 100 );
+                tmpStr = StringUtil.Shorten(sb.ToString(), 100);
             }
 
-            tmpQzLog.try_value = tmpStr.ReplaceToCode();
+            tmpQzLog.try_value = StringUtil.ReplaceToCode(tmpStr);
 
             // The server receives is_solved as the string "T" or "F", not as a JSON boolean.
             if( tmpQstnLog.isSolved )

@@ -8,10 +8,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
-using SimpleDB;
 using CL.CLIENT;
 using DG.Tweening;
-using TMPro;
 
 using UnityEngine.SceneManagement;
 
@@ -879,7 +877,7 @@ namespace Phonics
 			// outterEvent gets 0 when closing and 1 when the game starts.
 			if (this.outterEvent != null)
 			{
-				this.outterEvent(0);
+				this.outterEvent.Invoke(0);
 			}
 		}
 		
@@ -1277,7 +1275,7 @@ namespace Phonics
 			
 			if (this.outterEvent != null)
 			{
-				this.outterEvent(1);
+				this.outterEvent.Invoke(1);
 			}
 		}
 	}

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using Util;
-using EasyUI.Toast;
 using DG.Tweening;
 
 /// <summary>

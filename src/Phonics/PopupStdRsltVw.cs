@@ -362,7 +362,7 @@ namespace Phonics
 
             Debug.Log("PopupStdRsltVw.OnClickNextButton");
             if (outterEvent != null)
-                outterEvent(PopupStdRsltVw.NEXT_BUTTON);
+                outterEvent.Invoke(PopupStdRsltVw.NEXT_BUTTON);
         }
 
         IEnumerator OnClickRetryButton()
@@ -373,7 +373,7 @@ namespace Phonics
 
             Debug.Log("PopupStdRsltVw.OnClickRetryButton");
             if (outterEvent != null)
-                outterEvent(PopupStdRsltVw.RETRY_BUTTON);
+                outterEvent.Invoke(PopupStdRsltVw.RETRY_BUTTON);
         }
 
         IEnumerator OnClickBackButton()
@@ -384,7 +384,7 @@ namespace Phonics
 
             Debug.Log("PopupStdRsltVw.OnClickBackButton");
             if (outterEvent != null)
-                outterEvent(PopupStdRsltVw.BACK_BUTTON);
+                outterEvent.Invoke(PopupStdRsltVw.BACK_BUTTON);
         }
 
         IEnumerator OnClickCancelButton(GameObject s_gameObj)
@@ -395,7 +395,7 @@ namespace Phonics
 
             Debug.Log("PopupStdRsltVw.OnClickCancelButton");
             if (outterEvent != null)
-                outterEvent(PopupStdRsltVw.CANCEL_BUTTON);
+                outterEvent.Invoke(PopupStdRsltVw.CANCEL_BUTTON);
         }
     }
 }

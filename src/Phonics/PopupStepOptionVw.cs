@@ -7,7 +7,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine.EventSystems;
 using Util;
-using EasyUI.Toast;
 using System;
 
 namespace Phonics

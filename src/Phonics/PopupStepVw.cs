@@ -124,7 +124,7 @@ namespace Phonics
 
 
                         // 학습 내역 탐색.
-                        CnttStcData crntStdCnttData = App.Inst.dataMgr.studyWorkMngr.GetStudyWorkInfo(App.Inst.dataMgr.crntStdWorkTp, App.Inst.dataMgr.crntDueDate, App.Inst.dataMgr.crntBookSeq, s_unitNo, s_lssnNo, s_ctgr.ctgrNo, s_ctgr.arrCntt[i].stepNo, 1);
+                        StudyInfo crntStdCnttData = App.Inst.dataMgr.studyWorkMngr.GetStudyWorkInfo(App.Inst.dataMgr.crntStdWorkTp, App.Inst.dataMgr.crntDueDate, App.Inst.dataMgr.crntBookSeq, s_unitNo, s_lssnNo, s_ctgr.ctgrNo, s_ctgr.arrCntt[i].stepNo, 1);
                         CnttStudyLog crntStdLogData = crntStdCnttData.GetStudyLogOfWorkType(App.Inst.dataMgr.crntStdWorkTp);
                         CtgrStepData t_ctgrStepData = App.Inst.tableMgr.Find<CtgrStepDataTable>().Find(s_ctgr.ctgrNo, s_ctgr.arrCntt[i].stepNo, 1);
 
@@ -291,7 +291,7 @@ namespace Phonics
                 Debug.Log("PopupStepVw.StepPopupBackButton.1");
                 // 0 stands for Back on the same callback that otherwise receives the chosen step
                 // number.
-                outterEvent(0);
+                outterEvent.Invoke(0);
             }
             // Back stays inert after this until CreateStepPopUp adds its listener again; the
             // dim-area listener is not removed.
@@ -332,7 +332,7 @@ namespace Phonics
 
             Debug.Log("PopupStepVw.OnClickStepItem.1   s_stepNo: " + s_stepNo);
             if (outterEvent != null)
-                outterEvent(s_stepNo);
+                outterEvent.Invoke(s_stepNo);
         }
     }
 }

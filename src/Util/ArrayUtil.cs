@@ -61,7 +61,7 @@ namespace Util
         /// "," entries are never picked. s_isChkUpperCase true compares case-sensitively; false
         /// compares lowercased.
         /// </summary>
-        public static List<string> GetExceptWordList(List<string> s_tarLst, List<string> s_allLst, int s_reqCnt, bool s_isChkUpperCase)
+        public static List<string> GetExceptWordList(List<string> s_tarLst, List<string> s_allLst, int s_reqCnt, bool s_isChkUpperCase = true)
         {
             List<string> dummyLst = new List<string>();
             List<string> retDummyLst = new List<string>();
@@ -118,7 +118,7 @@ namespace Util
 
             return retDummyLst;
         }
-        public static void RemoveMatchedAll(string s_str, List<string> s_arrLib, bool s_isChkUpperCase)
+        public static void RemoveMatchedAll(string s_str, List<string> s_arrLib, bool s_isChkUpperCase = true)
         {
             bool isMatch = false;
 

@@ -4,7 +4,6 @@ namespace CL.CLIENT
     using UnityEngine.Events;
     using UnityEngine.UI;
     using UnityEngine.EventSystems;
-    using UnityEngine.UI.Extensions;
 
     /// <summary>
     /// Toggle whose label colour follows its selection state and whose image can be hidden while it

@@ -1,0 +1,10 @@
+namespace Phonics
+{
+    /// <summary>
+    /// A sentence item whose height the sentence list reads to lay out and scroll.
+    /// </summary>
+    public interface ICsSntncItm
+    {
+        float GetItemHeight();
+    }
+}

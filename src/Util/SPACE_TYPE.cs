@@ -1,0 +1,11 @@
+namespace Util
+{
+    /// <summary>
+    /// CameraShaker moves localPosition for LOCAL and position for WORLD.
+    /// </summary>
+    public enum SPACE_TYPE
+    {
+        LOCAL,
+        WORLD
+    }
+}
