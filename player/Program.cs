@@ -2,6 +2,8 @@
 // script each scene holds (there are no scene files), loads the first scene, the one holding App, and
 // hands standard input to the stand-in's command reader.
 using System;
+using UnityEngine;
+using UnityEngine.UI;
 using Phonics;
 using UnityStandIn;
 
@@ -10,9 +12,11 @@ static class Program
     static void Main()
     {
         Engine.RegisterScene("App", typeof(App));
-        Engine.RegisterScene("Login", typeof(LoginManager));
-        Engine.RegisterScene("Lobby", typeof(LobbyManager));
-        Engine.RegisterScene("UnitList", typeof(UnitListManager));
+        // ChangeCanvasOption looks the scene's "Canvas" up by name.
+        Action<GameObject> t_canvas = s_root => new GameObject("Canvas").AddComponent<CanvasScaler>();
+        Engine.RegisterScene("Login", typeof(LoginManager), t_canvas);
+        Engine.RegisterScene("Lobby", typeof(LobbyManager), t_canvas);
+        Engine.RegisterScene("UnitList", typeof(UnitListManager), t_canvas);
 
         Engine.Start("App");
         CommandReader.Run(Console.In, Console.Out);

@@ -71,7 +71,6 @@ namespace Phonics
             {
                 uiDebug.Show();
                 uiDebug.SetDebugGuide("Only local dummy API");
-                uiDebug.SetDebugGuide("");
             }
             else if( isDebug )
             {

@@ -1,0 +1,42 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Phonics.Tests
+{
+    /// <summary>
+    /// Runs the program through its start (player/) with typed commands, as a user would, in a
+    /// data folder of its own; returns what it printed.
+    /// </summary>
+    public static class PlayerRun
+    {
+        public static string NewDataPath()
+        {
+            string t_path = Path.Combine(Path.GetTempPath(), "phonics-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(t_path);
+            return t_path;
+        }
+
+        public static string Run(string s_commands, string s_dataPath = null)
+        {
+            var t_info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = AppContext.BaseDirectory,
+            };
+            t_info.Environment["PHONICS_DATA_PATH"] = s_dataPath ?? NewDataPath();
+            using (var t_proc = Process.Start(t_info))
+            {
+                var t_err = t_proc.StandardError.ReadToEndAsync();
+                t_proc.StandardInput.Write(s_commands.Replace("\r", "") + "\nquit\n");
+                t_proc.StandardInput.Close();
+                string t_out = t_proc.StandardOutput.ReadToEnd();
+                if (!t_proc.WaitForExit(120000))
+                    t_proc.Kill();
+                return t_out + t_err.Result;
+            }
+        }
+    }
+}
