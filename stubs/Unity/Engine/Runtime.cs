@@ -33,11 +33,11 @@ namespace UnityStandIn
 
         public static bool QuitRequested { get; internal set; }
 
-        /// <summary>Adds a root to a scene: a GameObject named after the script, carrying it. May be called several times per scene.</summary>
+        /// <summary>Adds a root to a scene: a GameObject named after the script, carrying it. May be called several times per scene; a null script registers an empty scene.</summary>
         public static void RegisterScene(string sceneName, Type rootScript, Action<GameObject> setup = null)
         {
             if (!s_scenes.TryGetValue(sceneName, out List<SceneRoot> t_roots)) s_scenes[sceneName] = t_roots = new List<SceneRoot>();
-            t_roots.Add(new SceneRoot { script = rootScript, setup = setup });
+            if (rootScript != null) t_roots.Add(new SceneRoot { script = rootScript, setup = setup });
         }
 
         internal static bool HasScene(string sceneName) { return s_scenes.ContainsKey(sceneName); }
