@@ -24,10 +24,40 @@ static class Program
         Engine.RegisterScene("Lobby", typeof(LobbyManager), t_ui);
         Engine.RegisterScene("UnitList", typeof(UnitListManager), t_ui);
         // Lessons: Cntt_<ctgr><step><sub>_<tp_name>, as SceneManagers names them from the bundled data.
-        Engine.RegisterScene("Cntt_111_wordstudy", typeof(LearnWordstudyMngr), t_ui);
+        // The recording scenes' wave lines and their cameras, which SoundData looks up by name.
+        Action t_lines = () =>
+        {
+            new GameObject("LineRendererUser").AddComponent<LineRenderer>();
+            new GameObject("LineRendererNavi").AddComponent<LineRenderer>();
+            new GameObject("LineCameraUser").AddComponent<Camera>();
+            new GameObject("LineCameraNavi").AddComponent<Camera>();
+        };
+        // A word card shows its word in its child "Text" (DrawQuiz, ChangeDescriptionOfQuiz).
+        Engine.RegisterScene("Cntt_111_wordstudy", typeof(LearnWordstudyMngr), s_root =>
+        {
+            t_ui(s_root);
+            t_lines();
+            LearnWordstudyMngr t_mngr = s_root.GetComponent<LearnWordstudyMngr>();
+            t_mngr.squareQzPrefeb.transform.Find("Text").GetComponent<Text>();
+            // The mic toggle starts on and calls MicCheck.ClickBtn; its on and off sprites.
+            MicCheck t_micChk = t_mngr.micBtn.GetComponent<MicCheck>();
+            t_micChk.listMicSprite.Add(Sprite.Create(new Texture2D(1, 1) { name = "mic_on" }, new Rect(0f, 0f, 1f, 1f), Vector2.zero));
+            t_micChk.listMicSprite.Add(Sprite.Create(new Texture2D(1, 1) { name = "mic_off" }, new Rect(0f, 0f, 1f, 1f), Vector2.zero));
+            Toggle t_micTgl = t_mngr.micBtn.GetComponent<Toggle>();
+            t_micTgl.isOn = true;
+            t_micTgl.onValueChanged.AddListener(s_isOn => t_micChk.ClickBtn());
+        });
         Engine.RegisterScene("Cntt_121_objctvquiz", typeof(LearnObjctvQuizMngr), t_ui);
         Engine.RegisterScene("Cntt_141_objctvstudy", typeof(LearnObjctvstudyMngr), t_ui);
-        Engine.RegisterScene("Cntt_211_sntncstudy", typeof(LearnSntncstudyMngr), t_ui);
+        // The sentence study looks up its recorder by name.
+        Engine.RegisterScene("Cntt_211_sntncstudy", typeof(LearnSntncstudyMngr), s_root =>
+        {
+            t_ui(s_root);
+            t_lines();
+            GameObject t_mic = new GameObject("MicRecord");
+            t_mic.AddComponent<MicRecord>();
+            t_mic.AddComponent<SoundData>();
+        });
         Engine.RegisterScene("Cntt_221_blocktouchstudy", typeof(LearnBlocktouchstudyMngr), t_ui);
         Engine.RegisterScene("Cntt_231_spellquiz", typeof(LearnSpellQuizMngr), t_ui);
         Engine.RegisterScene("Cntt_331_cnvrquiz", typeof(LearnCnvrQuizMngr), t_ui);
