@@ -143,7 +143,13 @@ namespace UnityStandIn
                         else output.WriteLine("error: click <dropdown> <index>");
                         return;
                     }
-                    if (c is IPointerClickHandler h) { h.OnPointerClick(new PointerEventData(EventSystem.current)); return; }
+                    if (c is IPointerClickHandler h)
+                    {
+                        // As the event system does, an exception in the handler is logged and the game goes on.
+                        try { h.OnPointerClick(new PointerEventData(EventSystem.current)); }
+                        catch (Exception e) { Debug.LogException(e); }
+                        return;
+                    }
                 }
             }
             output.WriteLine("error: nothing to click at '" + target + "'");
