@@ -49,18 +49,19 @@ static class Program
         });
         Engine.RegisterScene("Cntt_121_objctvquiz", typeof(LearnObjctvQuizMngr), t_ui);
         Engine.RegisterScene("Cntt_141_objctvstudy", typeof(LearnObjctvstudyMngr), t_ui);
-        // The sentence study looks up its recorder by name.
-        Engine.RegisterScene("Cntt_211_sntncstudy", typeof(LearnSntncstudyMngr), s_root =>
+        // The sentence and conversation lessons look up their recorder by name.
+        Action<GameObject> t_recorder = s_root =>
         {
             t_ui(s_root);
             t_lines();
             GameObject t_mic = new GameObject("MicRecord");
             t_mic.AddComponent<MicRecord>();
             t_mic.AddComponent<SoundData>();
-        });
+        };
+        Engine.RegisterScene("Cntt_211_sntncstudy", typeof(LearnSntncstudyMngr), t_recorder);
         Engine.RegisterScene("Cntt_221_blocktouchstudy", typeof(LearnBlocktouchstudyMngr), t_ui);
         Engine.RegisterScene("Cntt_231_spellquiz", typeof(LearnSpellQuizMngr), t_ui);
-        Engine.RegisterScene("Cntt_331_cnvrquiz", typeof(LearnCnvrQuizMngr), t_ui);
+        Engine.RegisterScene("Cntt_331_cnvrquiz", typeof(LearnCnvrQuizMngr), t_recorder);
         Engine.RegisterScene("Cntt_351_blockdragstudy", typeof(LearnBlockdragstudyMngr), t_ui);
         Engine.RegisterScene("Cntt_431_stepstudy", typeof(LearnStepstudyMngr), t_ui);
         // The video player is not part of the game's scripts: an empty scene.
