@@ -173,16 +173,18 @@ namespace Phonics.Tests
             Assert.DoesNotContain("Exception", UpToResult(t_out));
             Assert.Contains("TextTitle \"More Practice\"", t_out);
             Assert.Contains("TextTitle \"캐릭터 선택\"", t_out);
-            Assert.Contains("TextAccuracy \"정확도  87.5%\"", t_out);
+            Assert.Contains("TextAccuracy \"정확도  83.5%\"", t_out);
             Assert.True(HasVoice(Path.Combine(RecordDir(t_data), "rec_10001_1_1_3_3_1_1_0.wav")));
             Assert.True(HasVoice(Path.Combine(RecordDir(t_data), "rec_10001_1_1_3_3_1_3_0.wav")));
             // Amy's line is spoken by the book, not recorded.
             Assert.False(File.Exists(Path.Combine(RecordDir(t_data), "rec_10001_1_1_3_3_1_2_0.wav")));
-            Assert.Contains("\"vc_accuracy\":75.0", StudyLog(t_data, "3_3_1"));
+            Assert.Contains("\"vc_accuracy\":67.0", StudyLog(t_data, "3_3_1"));
 
             string t_log = GameLog(t_data);
             Assert.Contains("CsSntncLftItm.SetGrade.1  s_score: 100  t_gradeIdx: 0", t_log);
-            Assert.Contains("CsSntncLftItm.SetGrade.1  s_score: 75  t_gradeIdx: 3", t_log);
+            // "he is so big" matches three words of four (75) and misses the blank "cute" (-8).
+            Assert.Contains("OnRecordingDone.1   t_missCnt: 1  t_resVLog.accuracy: 67", t_log);
+            Assert.Contains("CsSntncLftItm.SetGrade.1  s_score: 67  t_gradeIdx: 3", t_log);
             Assert.Equal(2, t_log.Split("textPopup.text: Rewind").Length - 1);
         }
 
@@ -206,6 +208,8 @@ namespace Phonics.Tests
             Assert.Contains("OnPlayMainSentenceRewindAllListener", t_log);
             Assert.Contains("ChangeCharacterViewMode.4  is3DView: False", t_log);
             Assert.Contains("CallbackSelTalkerPopupDone.0  crntSelTalkerIdx: 0  nextSelTalkerIdx: 1", t_log);
+            // "he is so cute" says the blank.
+            Assert.Contains("SentenceMatchAnalysis.1  blanks: cute  matched: 0", t_log);
         }
     }
 }
