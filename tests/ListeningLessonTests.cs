@@ -92,14 +92,10 @@ namespace Phonics.Tests
                 + "click TrashIcon[1]\nclick TrashIcon[2]\nclick TrashCan\nwait 4\ntree\nclick NextBtn\nwait 3", t_data);
 
             Assert.DoesNotContain("Exception", UpToResult(t_out));
-            int t_wrong = t_out.IndexOf("eval_3 \"--\"");
-            int t_right = t_out.IndexOf("eval_3 \"100%\"");
+            // Nothing right: no percent and no grade, but TryAgain; then the grade.
+            int t_wrong = t_out.IndexOf("eval_3 \"--\"\n      Grade\n        TryAgain\n");
+            int t_right = t_out.IndexOf("eval_3 \"100%\"\n      Grade\n        StarBG\n");
             Assert.True(t_wrong >= 0 && t_right > t_wrong);
-            string t_wrongVw = t_out.Substring(t_wrong, t_right - t_wrong);
-            Assert.Contains("TryAgain", t_wrongVw);
-            Assert.DoesNotContain("StarBG", t_wrongVw);
-            string t_rightVw = t_out.Substring(t_right);
-            Assert.Contains("StarBG", t_rightVw.Substring(0, t_rightVw.IndexOf("LoadingImage")));
             // The model and recorded waves are drawn.
             Assert.Contains("playSoundGraph\n          graphChart\n", t_out);
             Assert.Contains("recordSoundGraph\n          graphChart\n", t_out);
