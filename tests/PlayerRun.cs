@@ -17,14 +17,28 @@ namespace Phonics.Tests
             return t_path;
         }
 
-        public static string Run(string s_commands, string s_dataPath = null)
+        /// <summary>A copy of the program's folder whose bundled files a test may change.</summary>
+        public static string CopyOfProgram()
         {
-            var t_info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
+            string t_dir = NewDataPath();
+            foreach (string t_file in Directory.GetFiles(AppContext.BaseDirectory, "*", SearchOption.AllDirectories))
+            {
+                string t_to = Path.Combine(t_dir, Path.GetRelativePath(AppContext.BaseDirectory, t_file));
+                Directory.CreateDirectory(Path.GetDirectoryName(t_to));
+                File.Copy(t_file, t_to);
+            }
+            return t_dir;
+        }
+
+        public static string Run(string s_commands, string s_dataPath = null, string s_programDir = null)
+        {
+            string t_dir = s_programDir ?? AppContext.BaseDirectory;
+            var t_info = new ProcessStartInfo("dotnet", Path.Combine(t_dir, "Player.dll"))
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
-                WorkingDirectory = AppContext.BaseDirectory,
+                WorkingDirectory = t_dir,
             };
             t_info.Environment["PHONICS_DATA_PATH"] = s_dataPath ?? NewDataPath();
             using (var t_proc = Process.Start(t_info))

@@ -56,6 +56,7 @@ namespace UnityStandIn
         public static void RunFrame()
         {
             float t_step = FrameStep();
+            WebFetch.WaitInFlight((int)(t_step * 1000));
             Time.frameCount++;
             Time.unscaledDeltaTime = t_step;
             Time.deltaTime = t_step * Time.timeScale;

@@ -28,11 +28,30 @@ namespace UnityStandIn
     internal static class WebFetch
     {
         static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+        static readonly List<Task> s_inFlight = new List<Task>();
 
         public static Task<WebReply> Start(string s_method, string s_url, byte[] s_body, string s_contentType, int s_timeoutSec, CancellationToken s_cancel)
         {
             if (s_url != null && s_url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) return Task.FromResult(ReadFile(s_method, s_url));
-            return Task.Run(() => Fetch(s_method, s_url, s_body, s_contentType, s_timeoutSec, s_cancel));
+            return Track(Task.Run(() => Fetch(s_method, s_url, s_body, s_contentType, s_timeoutSec, s_cancel)));
+        }
+
+        internal static T Track<T>(T s_task) where T : Task
+        {
+            lock (s_inFlight) s_inFlight.Add(s_task);
+            return s_task;
+        }
+
+        /// <summary>While requests are in flight a frame takes its real length, as the player's frames do, so replies come in game time.</summary>
+        public static void WaitInFlight(int s_ms)
+        {
+            Task[] t_tasks;
+            lock (s_inFlight)
+            {
+                s_inFlight.RemoveAll(t => t.IsCompleted);
+                t_tasks = s_inFlight.ToArray();
+            }
+            if (t_tasks.Length > 0) Task.WaitAll(t_tasks, s_ms);
         }
 
         /// <summary>
@@ -214,7 +233,7 @@ namespace UnityEngine.Networking
             string t_type = uploadHandler != null ? uploadHandler.contentType : null;
             Task<UnityStandIn.WebReply> t_fetch = UnityStandIn.WebFetch.Start(method, url, t_body, t_type, timeout, cancel.Token);
             if (t_fetch.IsCompleted) Finish(t_fetch.Result);
-            else t_fetch.ContinueWith(t => Finish(t.Result));
+            else UnityStandIn.WebFetch.Track(t_fetch.ContinueWith(t => Finish(t.Result)));
             return operation;
         }
 
