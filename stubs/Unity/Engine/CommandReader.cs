@@ -156,7 +156,8 @@ namespace UnityStandIn
             return go;
         }
 
-        /// <summary>The first active object of that name in tree order, or a path a/b/c of active direct children.</summary>
+        /// <summary>The first active object of that name in tree order (else the first whose Text shows that text, as a
+        /// user picks one of several like-named buttons by its label), or a path a/b/c of active direct children.</summary>
         static GameObject Resolve(string target)
         {
             if (string.IsNullOrEmpty(target)) return null;
@@ -164,6 +165,9 @@ namespace UnityStandIn
             GameObject go = null;
             foreach (GameObject t_root in Roots())
                 if ((go = FindActive(t_root, t_parts[0])) != null) break;
+            if (go == null)
+                foreach (GameObject t_root in Roots())
+                    if ((go = FindActive(t_root, t_parts[0], true)) != null) break;
             for (int i = 1; i < t_parts.Length && go != null; i++)
             {
                 GameObject t_next = null;
@@ -174,13 +178,13 @@ namespace UnityStandIn
             return go;
         }
 
-        static GameObject FindActive(GameObject go, string name)
+        static GameObject FindActive(GameObject go, string name, bool byText = false)
         {
             if (!go.activeInHierarchy) return null;
-            if (go.name == name) return go;
+            if (byText ? go.FindComponent(typeof(Text)) is Text t && t.text == name : go.name == name) return go;
             foreach (Transform c in go.transform.m_children.ToArray())
             {
-                GameObject t_found = FindActive(c.gameObject, name);
+                GameObject t_found = FindActive(c.gameObject, name, byText);
                 if (t_found != null) return t_found;
             }
             return null;
