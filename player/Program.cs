@@ -19,7 +19,14 @@ static class Program
             new GameObject("Canvas").AddComponent<CanvasScaler>();
             new GameObject("EventSystem").AddComponent<EventSystem>();
         };
-        Engine.RegisterScene("App", typeof(App));
+        // The debug banner's test group holds the sample-lesson button (no code calls its handler).
+        Engine.RegisterScene("App", typeof(App), s_root =>
+        {
+            App t_app = s_root.GetComponent<App>();
+            GameObject t_btn = new GameObject("LearnWordTestBtn");
+            t_btn.transform.SetParent(t_app.uiDebug.testBtnGrp.transform);
+            t_btn.AddComponent<Button>().onClick.AddListener(t_app.OnClickLearnWordTestBtn);
+        });
         Engine.RegisterScene("Login", typeof(LoginManager), t_ui);
         Engine.RegisterScene("Lobby", typeof(LobbyManager), t_ui);
         Engine.RegisterScene("UnitList", typeof(UnitListManager), t_ui);
