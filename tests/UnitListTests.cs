@@ -1,0 +1,166 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Phonics.Tests
+{
+    /// <summary>
+    /// The unit list, the step choice and the lesson flow every content type shares (ready popup,
+    /// header, result popup, study-log upload, next step), through the program's start on the
+    /// bundled data.
+    /// </summary>
+    public class UnitListTests
+    {
+        const string c_openBook = "wait 3\ntype Id student01\ntype Pwd 1234\nclick loginBtn\nwait 5\nclick 10001\nwait 5\n";
+        /// <summary>From the unit list into the objective quiz (Vocabulary, step 2) and past its ready popup.</summary>
+        const string c_enterQuiz = "click wPrf(Clone)\nwait 2\nclick \"Step 2\"\nwait 6\n";
+        /// <summary>The quiz's three right answers, up to its result popup.</summary>
+        const string c_finishQuiz = "click dog\nwait 4\nclick bird\nwait 4\nclick small\nwait 5\n";
+
+        static string Log(string s_data)
+        {
+            return File.ReadAllText(Path.Combine(s_data, "log", "log.txt"));
+        }
+
+        /// <summary>The lines the scene command printed, in order.</summary>
+        static string Scenes(string s_out)
+        {
+            return string.Join(",", Array.FindAll(s_out.Split('\n'), l => l == "Login" || l == "Lobby" || l == "UnitList" || l.StartsWith("Cntt_")));
+        }
+
+        static int Count(string s_text, string s_part)
+        {
+            return Regex.Matches(s_text, Regex.Escape(s_part)).Count;
+        }
+
+        [Fact]
+        public void OpeningBookDrawsUnitLessonCategoriesGradesMedalAndMenuReturnsToLobby()
+        {
+            string t_data = PlayerRun.NewDataPath();
+            string t_out = PlayerRun.Run(c_openBook + "scene\ntree\nclick DownBtn\nwait 1\nclick UpBtn\nwait 1\nclick MenuBtn\nwait 5\nscene", t_data);
+            string t_log = Log(t_data);
+
+            Assert.Equal("UnitList,Lobby", Scenes(t_out));
+            Assert.True(t_log.IndexOf("s_cmdNm: 020204") < t_log.IndexOf("s_cmdNm: 020303"));
+            Assert.Contains("Book_Name \"Phonics Starter 1\"", t_out);
+            Assert.Contains("UnitText \"Unit 1\"", t_out);
+            Assert.Contains("Title \"My Pets\"", t_out);
+            Assert.Contains("LessonText \"Lesson 1\"", t_out);
+            Assert.Contains("Title \"Cats and Dogs\"", t_out);
+            foreach (string t_btn in new[] { "wPrf", "pPrf", "cPrf", "rPrf", "vodPrf", "molePrf" })
+                Assert.Contains(t_btn + "(Clone) [button]", t_out);
+            // Grades and times from the study logs, one medal from the completed-book list.
+            Assert.Contains("Text \"03.01 10:05\"", t_out);
+            Assert.Contains("Text \"03.01 10:15\"", t_out);
+            Assert.Equal(1, Count(t_out, "bookMedalPrf(Clone)"));
+            Assert.Contains("UnitListManager.MainBoardScrollDown.0", t_log);
+            Assert.Contains("UnitListManager.MainBoardScrollUp.0", t_log);
+        }
+
+        [Fact]
+        public void CategoryOpensStepPopupWithMarksAndChosenStepLoadsBookAndOpensLesson()
+        {
+            string t_data = PlayerRun.NewDataPath();
+            string t_out = PlayerRun.Run(c_openBook + "click wPrf(Clone)\nwait 2\ntree\nclick \"Step 2\"\nwait 3\nscene", t_data);
+            string t_popup = t_out.Substring(t_out.IndexOf("PopupStepVw(Clone)"));
+
+            Assert.Contains("Text \"U1 - L1.  Vocabulary\"", t_popup);
+            Assert.True(t_popup.IndexOf("label \"Step 1\"") < t_popup.IndexOf("label \"Step 2\""));
+            Assert.True(t_popup.IndexOf("label \"Step 2\"") < t_popup.IndexOf("label \"Step 4\""));
+            // Steps 1 and 2 have logs (time and stars), step 4 none.
+            Assert.Contains("Text \"02.28 16:10\"", t_popup);
+            Assert.Contains("Star3", t_popup);
+            Assert.Equal(1, Count(Log(t_data), "CmdMngr.SendCommand.0  s_cmdNm: 020203"));
+            Assert.Equal("Cntt_121_objctvquiz", Scenes(t_out));
+
+            // A category with one content goes straight to its step.
+            t_out = PlayerRun.Run(c_openBook + "click rPrf(Clone)\nwait 3\nscene");
+            Assert.DoesNotContain("PopupStepVw", t_out);
+            Assert.Equal("Cntt_431_stepstudy", Scenes(t_out));
+        }
+
+        [Fact]
+        public void LessonShowsReadyPopupAndHeaderJumpsToAnotherStepAndBackToUnitList()
+        {
+            string t_data = PlayerRun.NewDataPath();
+            string t_out = PlayerRun.Run(c_openBook + "click wPrf(Clone)\nwait 2\nclick \"Step 2\"\nwait 2\ntree\nwait 4\ntree\n" +
+                "click Speaker\nwait 1\nclick StageBtn\nwait 2\nclick \"Step 4\"\nwait 4\nscene\nclick Menu\nwait 5\nscene", t_data);
+
+            Assert.Contains("TextPopup \"Ready...\"", t_out);
+            Assert.Contains("Label \"V - 2\"", t_out);
+            Assert.Contains("ttlTxt \"3\"", t_out);
+            Assert.Contains("BaseCnttMngr.BookSoundPlay.0", Log(t_data));
+            Assert.Equal("Cntt_141_objctvstudy,UnitList", Scenes(t_out));
+        }
+
+        [Fact]
+        public void FinishedLessonShowsResultAndNextSendsStudyLogThenGoesToNextStepOrUnitList()
+        {
+            string t_data = PlayerRun.NewDataPath();
+            string t_out = PlayerRun.Run(c_openBook + c_enterQuiz + c_finishQuiz + "tree\nclick NextBtn\nwait 6\nscene\n" +
+                "click cat\nwait 5\nclick dog\nwait 5\nclick NextBtn\nwait 6\nscene\nclick MenuBtn\nwait 5\nscene", t_data);
+            string t_log = Log(t_data);
+            string t_result = t_out.Substring(t_out.IndexOf("PopupStdRsltVw(Clone)"));
+
+            Assert.Contains("ttlQzCntTxt \"3\"", t_result);
+            Assert.Contains("trialCntTxt \"0\"", t_result);
+            Assert.Contains("accuracyTxt \"100\"", t_result);
+            Assert.Matches("useTimeTxt \"[0-9.]+Sec\"", t_result);
+            Assert.Contains("\"apicode\":\"030101\"", t_log);
+            Assert.Contains("\"step_no\":2,\"stepsub_no\":1", t_log);
+            Assert.Contains("\"step_no\":4,\"stepsub_no\":1", t_log);
+            string[] t_files = Directory.GetFiles(Path.Combine(t_data, "StudyLog"), "studylog_*.txt", SearchOption.AllDirectories);
+            Assert.Contains(t_files, f => Path.GetFileName(f).StartsWith("studylog_student01_10001_1_1_1_2_1_wt3_"));
+            Assert.Contains("\"book_seq\":10001", File.ReadAllText(t_files[0]));
+            // Step 2 goes on to step 4; step 4 is the category's last, so Next goes to the unit list.
+            Assert.Equal("Cntt_141_objctvstudy,UnitList,Lobby", Scenes(t_out));
+        }
+
+        [Fact]
+        public void RetryReopensSameStepAndBackGoesToUnitListBothAfterTheStudyLog()
+        {
+            string t_data = PlayerRun.NewDataPath();
+            string t_out = PlayerRun.Run(c_openBook + c_enterQuiz + c_finishQuiz + "click RetryBtn\nwait 6\nscene", t_data);
+            Assert.Contains("\"apicode\":\"030101\"", Log(t_data));
+            Assert.Equal("Cntt_121_objctvquiz", Scenes(t_out));
+
+            t_data = PlayerRun.NewDataPath();
+            t_out = PlayerRun.Run(c_openBook + c_enterQuiz + c_finishQuiz + "click BackBtn\nwait 6\nscene", t_data);
+            Assert.Contains("\"apicode\":\"030101\"", Log(t_data));
+            Assert.Equal("UnitList", Scenes(t_out));
+        }
+
+        [Fact]
+        public void BookCompleteButtonRegistersTheBookAndAddsAMedal()
+        {
+            string t_data = PlayerRun.NewDataPath();
+            string t_out = PlayerRun.Run(c_openBook + "click TestButton\nwait 3\ntree", t_data);
+
+            Assert.Contains("CmdMngr.SendCommand.0  s_cmdNm: 030102", Log(t_data));
+            Assert.Equal(2, Count(t_out, "bookMedalPrf(Clone)"));
+        }
+
+        [Fact]
+        public void VideoCategoryOpensTheVideoScene()
+        {
+            string t_out = PlayerRun.Run(c_openBook + "click vodPrf(Clone)\nwait 3\nscene");
+
+            Assert.Equal("Cntt_511_vod", Scenes(t_out));
+        }
+
+        [Fact]
+        public void SampleLessonButtonLoadsBook10001AndOpensItsFirstStep()
+        {
+            string t_data = PlayerRun.NewDataPath();
+            string t_out = PlayerRun.Run("wait 3\ntype Id student01\ntype Pwd 1234\nclick loginBtn\nwait 5\nclick LearnWordTestBtn\nwait 5\nscene", t_data);
+            string t_log = Log(t_data);
+
+            int t_dummy = t_log.LastIndexOf("s_cmdNm: 020202_dummy");
+            Assert.True(t_dummy > t_log.IndexOf("App.OnClickLearnWordTestBtn.0"));
+            Assert.True(t_log.IndexOf("s_cmdNm: 020203", t_dummy) > t_dummy);
+            Assert.Contains("\"book_seq\":10001", t_log.Substring(t_dummy));
+            Assert.Equal("Cntt_111_wordstudy", Scenes(t_out));
+        }
+    }
+}
