@@ -85,12 +85,14 @@ namespace Phonics.Tests
         {
             string t_data = PlayerRun.NewDataPath();
             string t_out = PlayerRun.Run(c_openBook + "click wPrf(Clone)\nwait 2\nclick \"Step 2\"\nwait 2\ntree\nwait 4\ntree\n" +
-                "click Speaker\nwait 1\nclick StageBtn\nwait 2\nclick \"Step 4\"\nwait 4\nscene\nclick Menu\nwait 5\nscene", t_data);
+                "click Speaker\nwait 1\nclick StageBtn\nwait 2\nclick \"Step 4\"\nwait 6\nscene\ntree\nclick Menu\nwait 5\nscene", t_data);
 
             Assert.Contains("TextPopup \"Ready...\"", t_out);
             Assert.Contains("Label \"V - 2\"", t_out);
             Assert.Contains("ttlTxt \"3\"", t_out);
             Assert.Contains("BaseCnttMngr.BookSoundPlay.0", Log(t_data));
+            // The jumped-to step's time limit (30 s) comes from its step row.
+            Assert.Matches("secTxt \"(2[0-9]|30)\"", t_out);
             Assert.Equal("Cntt_141_objctvstudy,UnitList", Scenes(t_out));
         }
 
