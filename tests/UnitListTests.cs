@@ -134,6 +134,22 @@ namespace Phonics.Tests
         }
 
         [Fact]
+        public void StudyLogErrorIsRetriedThenAsksAndNoGoesOn()
+        {
+            string t_program = PlayerRun.CopyOfProgram();
+            string t_reply = Path.Combine(t_program, "StreamingAssets", "dummy_api", "regist_study_log.txt");
+            File.WriteAllText(t_reply, File.ReadAllText(t_reply).Replace("\"E000\"", "\"E301\""));
+            string t_data = PlayerRun.NewDataPath();
+
+            string t_out = PlayerRun.Run(c_openBook + c_enterQuiz + c_finishQuiz + "click NextBtn\nwait 15\ntree\nclick BtnNo\nwait 6\nscene", t_data, t_program);
+
+            // The first send and three automatic retries, then the notice.
+            Assert.Equal(4, Count(Log(t_data), "CmdMngr.SendCommand.0  s_cmdNm: 030101"));
+            Assert.Contains("TextTitle \"Error\"", t_out);
+            Assert.Equal("Cntt_141_objctvstudy", Scenes(t_out));
+        }
+
+        [Fact]
         public void BookCompleteButtonRegistersTheBookAndAddsAMedal()
         {
             string t_data = PlayerRun.NewDataPath();
