@@ -25,7 +25,24 @@ static class Program
         Engine.RegisterScene("UnitList", typeof(UnitListManager), t_ui);
         // Lessons: Cntt_<ctgr><step><sub>_<tp_name>, as SceneManagers names them from the bundled data.
         Engine.RegisterScene("Cntt_111_wordstudy", typeof(LearnWordstudyMngr), t_ui);
-        Engine.RegisterScene("Cntt_121_objctvquiz", typeof(LearnObjctvQuizMngr), t_ui);
+        Engine.RegisterScene("Cntt_121_objctvquiz", typeof(LearnObjctvQuizMngr), s_root =>
+        {
+            t_ui(s_root);
+            // The quiz scene's camera shakes itself on a wrong answer; the timer rope has five segments.
+            GameObject t_cam = new GameObject("Main Camera");
+            t_cam.SetActive(false);
+            t_cam.transform.position = new Vector3(0f, 0f, -10f);
+            t_cam.AddComponent<Camera>();
+            t_cam.AddComponent<Util.CameraShaker>().targets = new[] { t_cam.transform };
+            t_cam.SetActive(true);
+            CsRope t_rope = s_root.GetComponent<LearnObjctvQuizMngr>().content.transform.Find("TimerUI").GetComponent<CsRope>();
+            t_rope.m_aimgRope = new Image[5];
+            for (int i = 0; i < t_rope.m_aimgRope.Length; i++)
+            {
+                t_rope.m_aimgRope[i] = new GameObject("Rope_" + i).AddComponent<Image>();
+                t_rope.m_aimgRope[i].transform.SetParent(t_rope.transform, false);
+            }
+        });
         Engine.RegisterScene("Cntt_141_objctvstudy", typeof(LearnObjctvstudyMngr), t_ui);
         Engine.RegisterScene("Cntt_211_sntncstudy", typeof(LearnSntncstudyMngr), t_ui);
         Engine.RegisterScene("Cntt_221_blocktouchstudy", typeof(LearnBlocktouchstudyMngr), t_ui);

@@ -156,31 +156,45 @@ namespace UnityStandIn
             return go;
         }
 
-        /// <summary>The first active object of that name in tree order, or a path a/b/c of active direct children.</summary>
+        /// <summary>
+        /// The first active object of that name in tree order, or a path a/b/c of active direct children;
+        /// a part name[n] takes the n-th (from 0) such object instead of the first.
+        /// </summary>
         static GameObject Resolve(string target)
         {
             if (string.IsNullOrEmpty(target)) return null;
             string[] t_parts = target.Split('/');
+            int t_skip = Nth(ref t_parts[0]);
             GameObject go = null;
             foreach (GameObject t_root in Roots())
-                if ((go = FindActive(t_root, t_parts[0])) != null) break;
+                if ((go = FindActive(t_root, t_parts[0], ref t_skip)) != null) break;
             for (int i = 1; i < t_parts.Length && go != null; i++)
             {
                 GameObject t_next = null;
+                int t_nth = Nth(ref t_parts[i]);
                 foreach (Transform c in go.transform.m_children)
-                    if (c.gameObject.name == t_parts[i] && c.gameObject.activeInHierarchy) { t_next = c.gameObject; break; }
+                    if (c.gameObject.name == t_parts[i] && c.gameObject.activeInHierarchy && t_nth-- == 0) { t_next = c.gameObject; break; }
                 go = t_next;
             }
             return go;
         }
 
-        static GameObject FindActive(GameObject go, string name)
+        /// <summary>Takes a trailing [n] off the name; 0 without one.</summary>
+        static int Nth(ref string name)
+        {
+            int t_open = name.LastIndexOf('[');
+            if (t_open < 0 || !name.EndsWith("]") || !int.TryParse(name.Substring(t_open + 1, name.Length - t_open - 2), out int t_n)) return 0;
+            name = name.Substring(0, t_open);
+            return t_n;
+        }
+
+        static GameObject FindActive(GameObject go, string name, ref int skip)
         {
             if (!go.activeInHierarchy) return null;
-            if (go.name == name) return go;
+            if (go.name == name && skip-- == 0) return go;
             foreach (Transform c in go.transform.m_children.ToArray())
             {
-                GameObject t_found = FindActive(c.gameObject, name);
+                GameObject t_found = FindActive(c.gameObject, name, ref skip);
                 if (t_found != null) return t_found;
             }
             return null;
