@@ -43,7 +43,8 @@ static class Program
                 t_rope.m_aimgRope[i].transform.SetParent(t_rope.transform, false);
             }
         });
-        Engine.RegisterScene("Cntt_141_objctvstudy", typeof(LearnObjctvstudyMngr), t_ui);
+        // The objective study's header shows the description toggle.
+        Engine.RegisterScene("Cntt_141_objctvstudy", typeof(LearnObjctvstudyMngr), s_root => { t_ui(s_root); s_root.GetComponent<LearnObjctvstudyMngr>().isDefVwDscrptn = true; });
         Engine.RegisterScene("Cntt_211_sntncstudy", typeof(LearnSntncstudyMngr), t_ui);
         Engine.RegisterScene("Cntt_221_blocktouchstudy", typeof(LearnBlocktouchstudyMngr), t_ui);
         Engine.RegisterScene("Cntt_231_spellquiz", typeof(LearnSpellQuizMngr), t_ui);
