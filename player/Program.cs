@@ -25,16 +25,26 @@ static class Program
         Engine.RegisterScene("UnitList", typeof(UnitListManager), t_ui);
         // Lessons: Cntt_<ctgr><step><sub>_<tp_name>, as SceneManagers names them from the bundled data.
         Engine.RegisterScene("Cntt_111_wordstudy", typeof(LearnWordstudyMngr), t_ui);
-        Engine.RegisterScene("Cntt_121_objctvquiz", typeof(LearnObjctvQuizMngr), s_root =>
+        // The quiz scenes' camera, which shakes itself on a wrong answer.
+        Action t_shakenCam = () =>
         {
-            t_ui(s_root);
-            // The quiz scene's camera shakes itself on a wrong answer; the timer rope has five segments.
             GameObject t_cam = new GameObject("Main Camera");
             t_cam.SetActive(false);
             t_cam.transform.position = new Vector3(0f, 0f, -10f);
             t_cam.AddComponent<Camera>();
             t_cam.AddComponent<Util.CameraShaker>().targets = new[] { t_cam.transform };
             t_cam.SetActive(true);
+        };
+        // Answer blocks <name>0..n-1 side by side in a row, 300 apart, as the scenes place them.
+        Action<Transform, string, int> t_row = (s_parent, s_name, s_cnt) =>
+        {
+            for (int i = 0; i < s_cnt; i++) s_parent.Find(s_name + i).localPosition = new Vector3((i - (s_cnt - 1) / 2f) * 300f, 0f, 0f);
+        };
+        Engine.RegisterScene("Cntt_121_objctvquiz", typeof(LearnObjctvQuizMngr), s_root =>
+        {
+            t_ui(s_root);
+            t_shakenCam();
+            // The timer rope has five segments.
             CsRope t_rope = s_root.GetComponent<LearnObjctvQuizMngr>().content.transform.Find("TimerUI").GetComponent<CsRope>();
             t_rope.m_aimgRope = new Image[5];
             for (int i = 0; i < t_rope.m_aimgRope.Length; i++)
@@ -47,7 +57,12 @@ static class Program
         Engine.RegisterScene("Cntt_141_objctvstudy", typeof(LearnObjctvstudyMngr), s_root => { t_ui(s_root); s_root.GetComponent<LearnObjctvstudyMngr>().isDefVwDscrptn = true; });
         Engine.RegisterScene("Cntt_211_sntncstudy", typeof(LearnSntncstudyMngr), t_ui);
         Engine.RegisterScene("Cntt_221_blocktouchstudy", typeof(LearnBlocktouchstudyMngr), t_ui);
-        Engine.RegisterScene("Cntt_231_spellquiz", typeof(LearnSpellQuizMngr), t_ui);
+        Engine.RegisterScene("Cntt_231_spellquiz", typeof(LearnSpellQuizMngr), s_root =>
+        {
+            t_ui(s_root);
+            t_shakenCam();
+            t_row(s_root.GetComponent<LearnSpellQuizMngr>().mainCanvas.transform.Find("Body").Find("AnswrBtn"), "spellAnswr_", 5);
+        });
         Engine.RegisterScene("Cntt_331_cnvrquiz", typeof(LearnCnvrQuizMngr), t_ui);
         Engine.RegisterScene("Cntt_351_blockdragstudy", typeof(LearnBlockdragstudyMngr), t_ui);
         Engine.RegisterScene("Cntt_431_stepstudy", typeof(LearnStepstudyMngr), t_ui);
