@@ -65,7 +65,11 @@ static class Program
         });
         Engine.RegisterScene("Cntt_331_cnvrquiz", typeof(LearnCnvrQuizMngr), t_ui);
         Engine.RegisterScene("Cntt_351_blockdragstudy", typeof(LearnBlockdragstudyMngr), t_ui);
-        Engine.RegisterScene("Cntt_431_stepstudy", typeof(LearnStepstudyMngr), t_ui);
+        Engine.RegisterScene("Cntt_431_stepstudy", typeof(LearnStepstudyMngr), s_root =>
+        {
+            t_ui(s_root);
+            t_row(s_root.GetComponent<LearnStepstudyMngr>().mainCanvas.transform.Find("Body").Find("AnswrBtn"), "BlockItm_", 3);
+        });
         // The video player is not part of the game's scripts: an empty scene.
         Engine.RegisterScene("Cntt_511_vod", null);
         Engine.RegisterScene("Cntt_811_replaygame", typeof(MoleManager), t_ui);
