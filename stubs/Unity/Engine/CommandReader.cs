@@ -13,8 +13,9 @@ namespace UnityStandIn
     /// <summary>
     /// Commands: tree | click &lt;target&gt; [index] | type &lt;target&gt; &lt;text&gt; | key &lt;key&gt; |
     /// tap &lt;target&gt; | drag &lt;from&gt; &lt;to&gt; | say &lt;text&gt; | wait &lt;seconds&gt; | scene | quit.
-    /// A target is the name of an active object (the first in tree order) or a path a/b/c; a name
-    /// with spaces is written in double quotes. Empty lines and lines starting with # are skipped.
+    /// A target is the name of an active object (the first in tree order; name[n] the n-th, from 0)
+    /// or a path a/b/c; a name with spaces is written in double quotes. Empty lines and lines
+    /// starting with # are skipped.
     /// </summary>
     public static class CommandReader
     {
