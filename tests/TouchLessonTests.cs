@@ -1,0 +1,147 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Phonics.Tests
+{
+    /// <summary>
+    /// The lessons answered by touch and keys, entered from the unit list of the bundled book as a
+    /// user would: some items right, some wrong, to the study result and its study log. The word
+    /// order on buttons and blocks is the same every run (the stand-in's random numbers have a fixed seed).
+    /// </summary>
+    public class TouchLessonTests
+    {
+        const string c_unitList = "wait 3\ntype Id student01\ntype Pwd 1234\nclick loginBtn\nwait 5\nclick 10001\nwait 5\n";
+
+        /// <summary>Runs the commands from the unit list; returns the output and the study log of that step (null if none).</summary>
+        static string Play(string s_commands, string s_step, out string s_studyLog)
+        {
+            string t_data = PlayerRun.NewDataPath();
+            string t_out = PlayerRun.Run(c_unitList + s_commands, t_data);
+            string t_dir = Path.Combine(t_data, "StudyLog");
+            string t_file = Directory.Exists(t_dir)
+                ? Directory.GetFiles(t_dir, "studylog_student01_10001_1_1_" + s_step + "_1_*.txt", SearchOption.AllDirectories).FirstOrDefault()
+                : null;
+            s_studyLog = t_file == null ? null : File.ReadAllText(t_file);
+            return t_out;
+        }
+
+        [Fact]
+        public void ObjectiveQuizCountsWrongButtonsAndEndsInStudyResult()
+        {
+            // Step 1.2: 4 answers, 4 answers, then O/X. A wrong button shakes the camera and sends the item to the back.
+            string t_out = Play("click wPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[1]\nwait 5\nscene\ntree\n" +
+                "click objAnswr_1\nwait 4\nclick objAnswr_3\nwait 3\n" +
+                "click objAnswr_0\nwait 3\nclick objAnswr_0\nwait 3\nclick objAnswr_1\nwait 4\ntree\nclick NextBtn\nwait 5",
+                "1_2", out string t_log);
+
+            Assert.Contains("Cntt_121_objctvquiz", t_out);
+            Assert.Contains("Text \"What is this?\"", t_out);
+            Assert.Contains("objAnswr_1 [button]\n      bg\n      Text \"cat\"", t_out);
+            Assert.Contains("trialCntTxt \"2\"", t_out);
+            Assert.Contains("scoreTxt \"90\"", t_out);
+            Assert.Contains("PassImg", t_out);
+            Assert.Contains("\"ttl_wrong_cnt\":2,\"score\":90.0", t_log);
+            Assert.DoesNotContain("Exception", t_out);
+        }
+
+        [Fact]
+        public void ObjectiveQuizTimeOverCountsAsWrongAndMovesOn()
+        {
+            // The rope burns down in 20 s; then the item counts as tried and wrong, and the next one comes.
+            string t_out = Play("click wPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[1]\nwait 5\nwait 25\ntree", "1_2", out string t_log);
+
+            Assert.Contains("Text \"What do I see?\"", t_out);
+            Assert.Contains("Tried\n        Label \"1\"", t_out);
+            Assert.Contains("Correct\n        Label \"0\"", t_out);
+            Assert.DoesNotContain("Exception", t_out);
+        }
+
+        [Fact]
+        public void ObjectiveStudyFillsTheBlankByButtonAndTogglesTheDescription()
+        {
+            // Step 1.4: "I have a ( )." with its Korean description, which the header's toggle hides.
+            string t_out = Play("click wPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[2]\nwait 5\ntree\nscene\n" +
+                "click VwDscrptn\nwait 1\ntree\nscene\n" +
+                "click objAnswr_1\nwait 3\nclick objAnswr_0\nwait 3\nclick objAnswr_0\nwait 3\nclick objAnswr_1\nwait 4\ntree\nclick NextBtn\nwait 5",
+                "1_4", out string t_log);
+            string[] t_parts = t_out.Split("Cntt_141_objctvstudy\n");
+
+            Assert.Contains("Word \"고양이가\"", t_parts[0]);
+            Assert.Contains("Text \"cap\"", t_parts[0]);
+            Assert.DoesNotContain("Word \"고양이가\"", t_parts[1]);
+            Assert.Contains("trialCntTxt \"2\"", t_parts[2]);
+            Assert.Contains("scoreTxt \"85\"", t_parts[2]);
+            Assert.Contains("\"ttl_wrong_cnt\":2,\"score\":85.0", t_log);
+            Assert.DoesNotContain("Exception", t_out);
+        }
+
+        [Fact]
+        public void SpellQuizTakesKeysTilesAndTimeHints()
+        {
+            // Step 2.3: "a (cat)", "a (dog)", letter by letter. x is wrong, c typed, a tapped, t given by the
+            // hint after 10 s; on "dog" two wrong keys use up the tries, and the word comes again.
+            string t_out = Play("click pPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[2]\nwait 5\n" +
+                "key x\nkey c\ntap spellAnswr_2\ntree\nwait 12\nkey x\nkey z\nwait 4\nkey d\nkey o\nkey g\nwait 4\ntree\nclick NextBtn\nwait 5",
+                "2_3", out string t_log);
+
+            Assert.Contains("Spell \"c\"\n      brdAnswrItm(Clone)\n        Spell \"a\"\n      brdAnswrItm(Clone)\n        Blank", t_out);
+            Assert.Contains("trialCntTxt \"3\"", t_out);
+            Assert.Contains("scoreTxt \"62.5\"", t_out);
+            Assert.Contains("\"ttl_wrong_cnt\":3,\"score\":62.5", t_log);
+            Assert.Contains("\"qz_admin_lbl\":\"a cat\",\"is_solved\":\"T\",\"spend_tm\"", t_log);
+            Assert.DoesNotContain("Exception", t_out);
+        }
+
+        [Fact]
+        public void BlockTouchStudyKeepsRightBlocksAndCountsWrongOnes()
+        {
+            // Step 2.2: "The (cat) is on the (mat)." then "The (dog) can (run)."; hat and fog are wrong.
+            string t_out = Play("click pPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[1]\nwait 5\n" +
+                "tap BlockItm_1\ntap BlockItm_2\ntap BlockItm_0\nwait 4\ntap BlockItm_0\ntap BlockItm_3\nwait 1\ntree\ntap BlockItm_2\nwait 4\ntree\nclick NextBtn\nwait 5",
+                "2_2", out string t_log);
+
+            Assert.Contains("Word \"dog\"\n      brdAnswrItm(Clone)\n        Word \" \"\n      brdAnswrItm(Clone)\n        Word \"can\"", t_out);
+            Assert.Contains("Wrong\n        Label \"0\"\n      Tried\n        Label \"2\"", t_out);
+            Assert.Contains("trialCntTxt \"2\"", t_out);
+            Assert.Contains("scoreTxt \"85\"", t_out);
+            Assert.Contains("\"ttl_wrong_cnt\":2,\"score\":85.0", t_log);
+            Assert.DoesNotContain("Exception", t_out);
+        }
+
+        [Fact]
+        public void BlockDragStudyJudgesTheBlankABlockIsDroppedOn()
+        {
+            // Step 3.5: "(This) (is) (my) (dog)." with fillers cat and are. cat on a blank costs a try, a
+            // block dropped back among the blocks costs nothing; then "(Do) (you) (have) (a) (cat)?".
+            string t_out = Play("click cPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[1]\nwait 5\n" +
+                "drag BlockItm_1 Blank[0]\nwait 2\ndrag BlockItm_0 BlockItm_5\ntree\n" +
+                "drag BlockItm_0 Blank[0]\ndrag BlockItm_2 Blank[0]\ndrag BlockItm_4 Blank[0]\ndrag BlockItm_3 Blank[0]\nwait 4\n" +
+                "drag BlockItm_5 Blank[0]\ndrag BlockItm_1 Blank[0]\ndrag BlockItm_3 Blank[0]\ndrag BlockItm_4 Blank[0]\ndrag BlockItm_6 Blank[0]\nwait 4\n" +
+                "tree\nclick NextBtn\nwait 5",
+                "3_5", out string t_log);
+
+            Assert.Contains("BlockItm_0\n          Word \"This\"", t_out);
+            Assert.Contains("Tried\n        Label \"1\"", t_out);
+            Assert.Contains("trialCntTxt \"1\"", t_out);
+            Assert.Contains("scoreTxt \"92.5\"", t_out);
+            Assert.Contains("\"ttl_wrong_cnt\":1,\"score\":92.5", t_log);
+            Assert.DoesNotContain("Exception", t_out);
+        }
+
+        [Fact]
+        public void StepStudyTakesBlocksAndAnswerButtons()
+        {
+            // Step 4.3: "My (dog) is (big)." one blank a turn among three blocks; hot is wrong, and so is the button.
+            string t_out = Play("click rPrf(Clone)\nwait 5\nscene\n" +
+                "tap BlockItm_0\ntap BlockItm_2\ntap BlockItm_1\nwait 4\nclick objAnswr_0\nwait 3\ntap BlockItm_1\ntap BlockItm_2\nwait 4\ntree\nclick NextBtn\nwait 5",
+                "4_3", out string t_log);
+
+            Assert.Contains("Cntt_431_stepstudy", t_out);
+            Assert.Contains("trialCntTxt \"2\"", t_out);
+            Assert.Contains("scoreTxt \"85\"", t_out);
+            Assert.Contains("\"ttl_wrong_cnt\":2,\"score\":85.0", t_log);
+            Assert.DoesNotContain("Exception", t_out);
+        }
+    }
+}
