@@ -31,13 +31,15 @@ namespace Phonics.Tests
         {
             // Step 1.2: 4 answers, 4 answers, then O/X. A wrong button shakes the camera and sends the item to the back.
             string t_out = Play("click wPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[1]\nwait 5\nscene\ntree\n" +
-                "click objAnswr_1\nwait 4\nclick objAnswr_3\nwait 3\n" +
+                "click objAnswr_1\nwait 4\nclick objAnswr_3\nwait 3\ntree\n" +
                 "click objAnswr_0\nwait 3\nclick objAnswr_0\nwait 3\nclick objAnswr_1\nwait 4\ntree\nclick NextBtn\nwait 5",
                 "1_2", out string t_log);
 
             Assert.Contains("Cntt_121_objctvquiz", t_out);
             Assert.Contains("Text \"What is this?\"", t_out);
             Assert.Contains("objAnswr_1 [button]\n      bg\n      Text \"cat\"", t_out);
+            Assert.Contains("answrBtnOXGrp\n    objAnswr_0 [button]\n      bg\n      Text \"small\"", t_out);
+            Assert.Contains("OXAnswrTxt \"small\"", t_out);
             Assert.Contains("trialCntTxt \"2\"", t_out);
             Assert.Contains("scoreTxt \"90\"", t_out);
             Assert.Contains("PassImg", t_out);
