@@ -13,8 +13,9 @@ namespace UnityStandIn
     /// <summary>
     /// Commands: tree | click &lt;target&gt; [index] | type &lt;target&gt; &lt;text&gt; | key &lt;key&gt; |
     /// tap &lt;target&gt; | drag &lt;from&gt; &lt;to&gt; | say &lt;text&gt; | wait &lt;seconds&gt; | scene | quit.
-    /// A target is the name of an active object (the first in tree order) or a path a/b/c; a name
-    /// with spaces is written in double quotes. Empty lines and lines starting with # are skipped.
+    /// A target is the name of an active object (the first in tree order; name[n] the n-th, from 0)
+    /// or a path a/b/c; a name with spaces is written in double quotes. Empty lines and lines
+    /// starting with # are skipped.
     /// </summary>
     public static class CommandReader
     {
@@ -156,35 +157,49 @@ namespace UnityStandIn
             return go;
         }
 
-        /// <summary>The first active object of that name in tree order (else the first whose Text shows that text, as a
-        /// user picks one of several like-named buttons by its label), or a path a/b/c of active direct children.</summary>
+        /// <summary>
+        /// The first active object of that name in tree order (else the first whose Text shows that text, as a
+        /// user picks one of several like-named buttons by its label), or a path a/b/c of active direct children;
+        /// a part name[n] takes the n-th (from 0) such object instead of the first.
+        /// </summary>
         static GameObject Resolve(string target)
         {
             if (string.IsNullOrEmpty(target)) return null;
             string[] t_parts = target.Split('/');
+            int t_skip = Nth(ref t_parts[0]);
             GameObject go = null;
             foreach (GameObject t_root in Roots())
-                if ((go = FindActive(t_root, t_parts[0])) != null) break;
+                if ((go = FindActive(t_root, t_parts[0], ref t_skip)) != null) break;
             if (go == null)
                 foreach (GameObject t_root in Roots())
-                    if ((go = FindActive(t_root, t_parts[0], true)) != null) break;
+                    if ((go = FindActive(t_root, t_parts[0], ref t_skip, true)) != null) break;
             for (int i = 1; i < t_parts.Length && go != null; i++)
             {
                 GameObject t_next = null;
+                int t_nth = Nth(ref t_parts[i]);
                 foreach (Transform c in go.transform.m_children)
-                    if (c.gameObject.name == t_parts[i] && c.gameObject.activeInHierarchy) { t_next = c.gameObject; break; }
+                    if (c.gameObject.name == t_parts[i] && c.gameObject.activeInHierarchy && t_nth-- == 0) { t_next = c.gameObject; break; }
                 go = t_next;
             }
             return go;
         }
 
-        static GameObject FindActive(GameObject go, string name, bool byText = false)
+        /// <summary>Takes a trailing [n] off the name; 0 without one.</summary>
+        static int Nth(ref string name)
+        {
+            int t_open = name.LastIndexOf('[');
+            if (t_open < 0 || !name.EndsWith("]") || !int.TryParse(name.Substring(t_open + 1, name.Length - t_open - 2), out int t_n)) return 0;
+            name = name.Substring(0, t_open);
+            return t_n;
+        }
+
+        static GameObject FindActive(GameObject go, string name, ref int skip, bool byText = false)
         {
             if (!go.activeInHierarchy) return null;
-            if (byText ? go.FindComponent(typeof(Text)) is Text t && t.text == name : go.name == name) return go;
+            if ((byText ? go.FindComponent(typeof(Text)) is Text t && t.text == name : go.name == name) && skip-- == 0) return go;
             foreach (Transform c in go.transform.m_children.ToArray())
             {
-                GameObject t_found = FindActive(c.gameObject, name, byText);
+                GameObject t_found = FindActive(c.gameObject, name, ref skip, byText);
                 if (t_found != null) return t_found;
             }
             return null;
