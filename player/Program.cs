@@ -2,6 +2,7 @@
 // script each scene holds (there are no scene files), loads the first scene, the one holding App, and
 // hands standard input to the stand-in's command reader.
 using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -35,10 +36,67 @@ static class Program
         Engine.RegisterScene("Cntt_431_stepstudy", typeof(LearnStepstudyMngr), t_ui);
         // The video player is not part of the game's scripts: an empty scene.
         Engine.RegisterScene("Cntt_511_vod", null);
-        Engine.RegisterScene("Cntt_811_replaygame", typeof(MoleManager), t_ui);
+        // The mole game. Its UI wakes before MoleManager, whose Awake enters the first state and tells
+        // them so; the hammer wakes after it, as its Awake reads MoleManager.Instance.
         Engine.RegisterScene("Cntt_811_replaygame", typeof(UtilLogics));
+        Engine.RegisterScene("Cntt_811_replaygame", typeof(MoleNotifyUI));
+        Engine.RegisterScene("Cntt_811_replaygame", typeof(MoleQuestionBoardUI));
+        // The time bar's four sprites (one per quarter of the time).
+        Engine.RegisterScene("Cntt_811_replaygame", typeof(MoleTopStatusUI), s_root =>
+            SetField(s_root.GetComponent<MoleTopStatusUI>(), "_timeSliderSprite", new Sprite[4]));
+        // The pause and result panels start hidden and hold their buttons and numbers.
+        Engine.RegisterScene("Cntt_811_replaygame", typeof(MolePauseUI), s_root => InPanel(s_root, "_noButton", "_yesButton"));
+        Engine.RegisterScene("Cntt_811_replaygame", typeof(MoleResultUI), s_root => InPanel(s_root, "_oldTopScoreNumber",
+            "_newTopScoreNumber", "_playScoreNumber", "_coinNumber", "_totalCoinNumber", "_retryButton", "_closeButton"));
+        Engine.RegisterScene("Cntt_811_replaygame", typeof(MoleManager), s_root =>
+        {
+            t_ui(s_root);
+            MoleManager t_mngr = s_root.GetComponent<MoleManager>();
+            // The game's canvas renders through the main camera; the hammer maps the pointer through it.
+            t_mngr.Canvas.worldCamera = Camera.main;
+            // Four holes in a row (levels 4 to 6 keep 3 to 4 moles out at once), 300 apart.
+            Transform[] t_holes = new Transform[4];
+            for (int i = 0; i < t_holes.Length; i++)
+            {
+                t_holes[i] = t_mngr.MoleStage.transform.Find("Hole" + (i + 1));
+                t_holes[i].localPosition = new Vector3(-450f + 300f * i, -200f, 0f);
+            }
+            SetField(t_mngr.MoleStage, "_molePositionList", t_holes);
+            // The mole prefab: a sprite a colour (Blue, Red, Yellow, Purple) for body, hand and hole
+            // stand, the stand and its front card, and the word inside the box that shows it.
+            GameObject t_prefab = (GameObject)Resources.Load(MoleStage.MOLE_CHARACTER_PREFAB);
+            MoleCharacter t_mole = t_prefab.GetComponent<MoleCharacter>();
+            foreach (string t_sprites in new[] { "_moleBodySprite", "_moleHandSprite", "_holeStandSprite", "_holeStandFrontSprite" })
+                SetField(t_mole, t_sprites, new Sprite[4]);
+            SetField(t_mole, "_holeStand", new[] { t_prefab.transform.Find("HoleStand").gameObject, t_prefab.transform.Find("HoleStandFront").gameObject });
+            t_mole.Message.transform.SetParent(t_prefab.transform.Find("_messageParent"), false);
+        });
+        // Each hammer's head is part of it; only the hammer in hand shows.
+        Engine.RegisterScene("Cntt_811_replaygame", typeof(MoleHammer), s_root =>
+        {
+            for (int i = 1; i <= 3; i++)
+            {
+                Transform t_hammer = s_root.transform.Find("_hammer" + i);
+                s_root.transform.Find("_hammerHead" + i).SetParent(t_hammer, false);
+                t_hammer.gameObject.SetActive(i == 1);
+            }
+        });
 
         Engine.Start("App");
         CommandReader.Run(Console.In, Console.Out);
+    }
+
+    /// <summary>A serialized field's value as the scene's editor would have set it.</summary>
+    static void SetField(object s_owner, string s_name, object s_value)
+    {
+        s_owner.GetType().GetField(s_name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(s_owner, s_value);
+    }
+
+    /// <summary>Puts the named children of a root inside its "_panel", which starts hidden.</summary>
+    static void InPanel(GameObject s_root, params string[] s_children)
+    {
+        Transform t_panel = s_root.transform.Find("_panel");
+        foreach (string t_name in s_children) s_root.transform.Find(t_name).SetParent(t_panel, false);
+        t_panel.gameObject.SetActive(false);
     }
 }
