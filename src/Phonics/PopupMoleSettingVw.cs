@@ -487,9 +487,8 @@ namespace Phonics
 				_timeDropdown.value = dataSetting.SelectedPlayTimeIndex;
 				_speedDropdown.value = dataSetting.SelectedPlaySpeedIndex;
 				
-				// The order toggle is set from GameOrderRandom as it stands, and the random toggle
-				// is left untouched.
-				_gameOrderOrderToggle.SetIsOnWithoutNotify(dataSetting.GameOrderRandom);
+				_gameOrderOrderToggle.SetIsOnWithoutNotify(!dataSetting.GameOrderRandom);
+				_gameOrderRandomToggle.SetIsOnWithoutNotify(dataSetting.GameOrderRandom);
 				
 				_gameSelectVToggle.SetIsOnWithoutNotify(dataSetting.IsPlayCategoriesV);
 				_gameSelectPToggle.SetIsOnWithoutNotify(dataSetting.IsPlayCategoriesP);
