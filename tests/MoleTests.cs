@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -41,13 +42,15 @@ namespace Phonics.Tests
         [Fact]
         public void SettingsWithNoCategoryShowTheNoticeAndStay()
         {
+            string t_data = PlayerRun.NewDataPath();
             string t_out = PlayerRun.Run(c_settings + "click VToggle\nclick PToggle\nclick CToggle\nclick RToggle\n"
-                + "click StartButton\nwait 2\nscene\ntree");
+                + "click StartButton\nwait 2\nscene\ntree", t_data);
 
             Assert.Contains("TextMsg [input \"게임학습 에 해당하는 문제가 없습니다\"]", t_out);
             Assert.Contains("\nUnitList\n", "\n" + t_out);
             Assert.Contains("PopupMoleSettingVw(Clone)", t_out);
-            Assert.DoesNotContain("020501", t_out);
+            // 020501 was not sent (its reply would be kept under dummy_api/).
+            Assert.False(File.Exists(Path.Combine(t_data, "dummy_api", "init_game_mole_start.txt")));
         }
 
         [Fact]
