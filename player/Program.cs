@@ -20,6 +20,8 @@ static class Program
             new GameObject("EventSystem").AddComponent<EventSystem>();
         };
         Engine.RegisterScene("App", typeof(App));
+        // The hidden debug panel: nothing creates it while debug mode is off, so the first scene holds it.
+        Engine.RegisterScene("App", typeof(DebugUIMngr));
         Engine.RegisterScene("Login", typeof(LoginManager), t_ui);
         Engine.RegisterScene("Lobby", typeof(LobbyManager), t_ui);
         Engine.RegisterScene("UnitList", typeof(UnitListManager), t_ui);
