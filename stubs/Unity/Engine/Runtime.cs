@@ -56,6 +56,9 @@ namespace UnityStandIn
         public static void RunFrame()
         {
             float t_step = FrameStep();
+            // Game time runs ahead of real time, except while a network fetch is out: then a frame
+            // lasts its real step, as in Unity, so a wait gives a server the time it names.
+            if (WebFetch.Pending > 0) System.Threading.Thread.Sleep((int)(t_step * 1000));
             Time.frameCount++;
             Time.unscaledDeltaTime = t_step;
             Time.deltaTime = t_step * Time.timeScale;

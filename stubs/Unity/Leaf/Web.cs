@@ -28,11 +28,18 @@ namespace UnityStandIn
     internal static class WebFetch
     {
         static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+        static int s_pending;
 
-        public static Task<WebReply> Start(string s_method, string s_url, byte[] s_body, string s_contentType, int s_timeoutSec, CancellationToken s_cancel)
+        /// <summary>Network fetches still running; while there are any, frames keep pace with real time (Engine.RunFrame).</summary>
+        internal static int Pending { get { return Volatile.Read(ref s_pending); } }
+
+        /// <summary>s_receiving, when given, gets the body as it arrives (written under its lock).</summary>
+        public static Task<WebReply> Start(string s_method, string s_url, byte[] s_body, string s_contentType, int s_timeoutSec, CancellationToken s_cancel, MemoryStream s_receiving = null)
         {
             if (s_url != null && s_url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) return Task.FromResult(ReadFile(s_method, s_url));
-            return Task.Run(() => Fetch(s_method, s_url, s_body, s_contentType, s_timeoutSec, s_cancel));
+            Interlocked.Increment(ref s_pending);
+            return Task.Run(() => Fetch(s_method, s_url, s_body, s_contentType, s_timeoutSec, s_cancel, s_receiving ?? new MemoryStream()))
+                .ContinueWith(t => { Interlocked.Decrement(ref s_pending); return t.Result; });
         }
 
         /// <summary>
@@ -66,7 +73,7 @@ namespace UnityStandIn
             return t_reply;
         }
 
-        static async Task<WebReply> Fetch(string s_method, string s_url, byte[] s_body, string s_contentType, int s_timeoutSec, CancellationToken s_cancel)
+        static async Task<WebReply> Fetch(string s_method, string s_url, byte[] s_body, string s_contentType, int s_timeoutSec, CancellationToken s_cancel, MemoryStream s_receiving)
         {
             WebReply t_reply = new WebReply();
             using (CancellationTokenSource t_cts = CancellationTokenSource.CreateLinkedTokenSource(s_cancel))
@@ -80,12 +87,19 @@ namespace UnityStandIn
                         t_req.Content = new ByteArrayContent(s_body);
                         if (!string.IsNullOrEmpty(s_contentType)) t_req.Content.Headers.TryAddWithoutValidation("Content-Type", s_contentType);
                     }
-                    using (HttpResponseMessage t_res = await client.SendAsync(t_req, t_cts.Token))
+                    using (HttpResponseMessage t_res = await client.SendAsync(t_req, HttpCompletionOption.ResponseHeadersRead, t_cts.Token))
                     {
                         t_reply.code = (long)t_res.StatusCode;
                         foreach (var h in t_res.Headers) t_reply.headers[h.Key] = string.Join(", ", h.Value);
                         foreach (var h in t_res.Content.Headers) t_reply.headers[h.Key] = string.Join(", ", h.Value);
-                        t_reply.body = await t_res.Content.ReadAsByteArrayAsync(t_cts.Token);
+                        using (Stream t_in = await t_res.Content.ReadAsStreamAsync(t_cts.Token))
+                        {
+                            byte[] t_chunk = new byte[16384];
+                            int t_len;
+                            while ((t_len = await t_in.ReadAsync(t_chunk, 0, t_chunk.Length, t_cts.Token)) > 0)
+                                lock (s_receiving) s_receiving.Write(t_chunk, 0, t_len);
+                            lock (s_receiving) t_reply.body = s_receiving.ToArray();
+                        }
                         if (t_reply.code >= 400)
                         {
                             t_reply.result = UnityWebRequest.Result.ProtocolError;
@@ -212,7 +226,8 @@ namespace UnityEngine.Networking
             operation = new UnityWebRequestAsyncOperation { webRequest = this };
             byte[] t_body = uploadHandler != null ? uploadHandler.data : null;
             string t_type = uploadHandler != null ? uploadHandler.contentType : null;
-            Task<UnityStandIn.WebReply> t_fetch = UnityStandIn.WebFetch.Start(method, url, t_body, t_type, timeout, cancel.Token);
+            if (downloadHandler != null) downloadHandler.m_receiving = new MemoryStream();
+            Task<UnityStandIn.WebReply> t_fetch = UnityStandIn.WebFetch.Start(method, url, t_body, t_type, timeout, cancel.Token, downloadHandler?.m_receiving);
             if (t_fetch.IsCompleted) Finish(t_fetch.Result);
             else t_fetch.ContinueWith(t => Finish(t.Result));
             return operation;
@@ -241,8 +256,19 @@ namespace UnityEngine.Networking
 
     public class DownloadHandler
     {
-        /// <summary>The body received, once the request is done.</summary>
-        public byte[] data { get; internal set; }
+        byte[] m_data;
+        internal MemoryStream m_receiving;
+
+        /// <summary>The body received: while the request runs, a copy of what has arrived so far (so callers can show progress).</summary>
+        public byte[] data
+        {
+            get
+            {
+                if (m_data != null || m_receiving == null) return m_data;
+                lock (m_receiving) return m_receiving.ToArray();
+            }
+            internal set { m_data = value; }
+        }
     }
 
     public class DownloadHandlerBuffer : DownloadHandler
