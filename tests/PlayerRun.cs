@@ -17,14 +17,16 @@ namespace Phonics.Tests
             return t_path;
         }
 
-        public static string Run(string s_commands, string s_dataPath = null)
+        /// <summary>s_playerDir: a copy of the player's folder to run instead (e.g. with its own StreamingAssets).</summary>
+        public static string Run(string s_commands, string s_dataPath = null, string s_playerDir = null)
         {
-            var t_info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
+            string t_dir = s_playerDir ?? AppContext.BaseDirectory;
+            var t_info = new ProcessStartInfo("dotnet", Path.Combine(t_dir, "Player.dll"))
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
-                WorkingDirectory = AppContext.BaseDirectory,
+                WorkingDirectory = t_dir,
             };
             t_info.Environment["PHONICS_DATA_PATH"] = s_dataPath ?? NewDataPath();
             using (var t_proc = Process.Start(t_info))
