@@ -139,5 +139,79 @@ namespace Phonics.Tests
             Assert.Contains("voice/s_my_dog_is_big.mp3  t_found: True", t_log);
             Assert.Matches("(^|\n)Cntt_431_stepstudy\n", t_out);
         }
+        [Fact]
+        public void LobbyFetchesAMissingCoverAndShowsIt()
+        {
+            int t_port = FreePort();
+            string t_player = CopyPlayer(t_port);
+            string t_data = PlayerRun.NewDataPath();
+            StringWriter t_served = new StringWriter();
+            using (new DummyServer.FileServer(MakeServedFolder(), t_port, t_served))
+            {
+                PlayerRun.Run("wait 3\n" + c_login + "scene", t_data, t_player);
+            }
+            string t_log = File.ReadAllText(Path.Combine(t_data, "log", "log.txt"));
+
+            Assert.Contains("GET /books/title/bk_10001.jpg 200", t_served.ToString());
+            Assert.Equal(2048, new FileInfo(Path.Combine(t_player, "StreamingAssets", "books", "title", "bk_10001.jpg")).Length);
+            Assert.Contains("LobbyManager.DownloadFile.3   m:0  t_fullPathName: books/title/bk_10001.jpg", t_log);
+            Assert.DoesNotContain("icon_logo loading.   t_imgName: bk_10001", t_log);
+        }
+
+        /// <summary>The shipped config with the app's newer version s_version and a download address.</summary>
+        static string CopyPlayerWithVersion(string s_version)
+        {
+            return CopyPlayer(FreePort(), t => t.Replace("\"last_version_pc\":\"1.0.0\"", "\"last_version_pc\":\"" + s_version + "\"")
+                .Replace("\"last_version_pc_dsc\":\"\"", "\"last_version_pc_dsc\":\"Phonics " + s_version + "\"")
+                .Replace("\"fetch_pc_test\":\"\"", "\"fetch_pc_test\":\"http://127.0.0.1/setup/phonics_setup.exe\""));
+        }
+
+        // The master config is read in the first frames, while the first scene still shows: the
+        // notice is drawn then, and the change to Login closes every popup.
+        [Fact]
+        public void NewerVersionInTheConfigShowsTheUpdateNoticeAndOkOpensTheDownloadAndQuits()
+        {
+            string t_out = PlayerRun.Run("wait 0.2\ntree\nclick BtnOk\nwait 1\nscene", null, CopyPlayerWithVersion("2.0.0"));
+
+            Assert.Contains("TextTitle \"새 버전 알림\"", t_out);
+            Assert.Contains("Phonics 2.0.0", t_out);
+            Assert.DoesNotContain("BtnNo", t_out);
+            Assert.Contains("OpenURL http://127.0.0.1/setup/phonics_setup.exe", t_out);
+            // It quit: the scene command after it never ran.
+            Assert.DoesNotMatch("\n(App|Login)\n", t_out.Substring(t_out.IndexOf("OpenURL")));
+        }
+
+        [Fact]
+        public void PatchLevelUpdateAsksAndNoKeepsTheApp()
+        {
+            string t_out = PlayerRun.Run("wait 0.2\ntree\nclick BtnNo\nwait 3\nscene\ntree", null, CopyPlayerWithVersion("1.0.1"));
+
+            Assert.Contains("TextTitle \"새 버전 알림\"", t_out);
+            Assert.Contains("BtnNo [button]", t_out);
+            Assert.DoesNotContain("OpenURL", t_out);
+            Assert.Matches("(^|\n)Login\n", t_out);
+            Assert.Contains("loginBox", t_out);
+        }
+
+        [Fact]
+        public void ErrorReportIsKeptLocallyAndSentToTheLogPathOnTheRealService()
+        {
+            int t_port = FreePort();
+            string t_player = CopyPlayer(t_port, t => t
+                .Replace("\"reallog_path\":\"\"", "\"reallog_path\":\"http://127.0.0.1:" + t_port + "/dummy_api/regist_errorreport.txt\"")
+                .Replace("\"is_registerrlog\":\"false\"", "\"is_registerrlog\":\"true\""));
+            string t_data = PlayerRun.NewDataPath();
+            StringWriter t_served = new StringWriter();
+            using (new DummyServer.FileServer(MakeServedFolder(), t_port, t_served))
+            {
+                PlayerRun.Run("wait 3\n" + c_openPanel + "click RealServiceBtn\nclick BtnOk\nclick VisibleBtn_1\n" + c_login, t_data, t_player);
+            }
+            string[] t_local = Directory.GetFiles(Path.Combine(t_data, "DebugLog"), "log_E000_student01_*.txt", SearchOption.AllDirectories);
+
+            Assert.Single(t_local);
+            Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), Path.GetFileName(Path.GetDirectoryName(t_local[0])));
+            Assert.Contains("Login is done.  userId: student01", File.ReadAllText(t_local[0]));
+            Assert.Matches("POST /dummy_api/regist_errorreport.txt 200 .*\"apicode\":\"120101\".*\"err_report\":\"Login is done.  userId: student01\"", t_served.ToString());
+        }
     }
 }
