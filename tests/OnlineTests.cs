@@ -14,11 +14,19 @@ namespace Phonics.Tests
     /// free port. Each run uses a fresh copy of the player whose shipped master config names that
     /// port, since downloads land in the copy's StreamingAssets (IsOnlyLocalDummy).
     /// </summary>
-    public class OnlineTests
+    public class OnlineTests : IDisposable
     {
         const string c_config = "StreamingAssets/dummy_api/cfg_2022_gmate_hb_20230822.txt";
         const string c_openPanel = "click VisibleBtn_1\nclick VisibleBtn_1\nclick VisibleBtn_2\nclick VisibleBtn_1\n";
         const string c_login = "type Id student01\ntype Pwd 1234\nclick loginBtn\nwait 5\n";
+
+        /// <summary>Player copies and served folders of this test, deleted after it.</summary>
+        readonly List<string> arrTmpDir = new List<string>();
+
+        public void Dispose()
+        {
+            foreach (string t_dir in arrTmpDir) Directory.Delete(t_dir, true);
+        }
 
         static int FreePort()
         {
@@ -30,9 +38,10 @@ namespace Phonics.Tests
         }
 
         /// <summary>A copy of the player with no downloaded books, its master config on s_port and changed by s_edit.</summary>
-        static string CopyPlayer(int s_port, Func<string, string> s_edit = null)
+        string CopyPlayer(int s_port, Func<string, string> s_edit = null)
         {
             string t_dir = PlayerRun.NewDataPath();
+            arrTmpDir.Add(t_dir);
             foreach (string t_file in Directory.GetFiles(AppContext.BaseDirectory, "*", SearchOption.AllDirectories))
             {
                 string t_rel = Path.GetRelativePath(AppContext.BaseDirectory, t_file);
@@ -65,9 +74,10 @@ namespace Phonics.Tests
         /// What the server serves, as the README builds it: the dummy_api replies, book 10001's zip
         /// (its voices, named from the book's p2 fields), its pictures as loose files, and its cover.
         /// </summary>
-        static string MakeServedFolder()
+        string MakeServedFolder()
         {
             string t_root = PlayerRun.NewDataPath();
+            arrTmpDir.Add(t_root);
             string t_api = Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "dummy_api");
             Directory.CreateDirectory(Path.Combine(t_root, "dummy_api"));
             foreach (string t_file in Directory.GetFiles(t_api)) File.Copy(t_file, Path.Combine(t_root, "dummy_api", Path.GetFileName(t_file)));
@@ -159,7 +169,7 @@ namespace Phonics.Tests
         }
 
         /// <summary>The shipped config with the app's newer version s_version and a download address.</summary>
-        static string CopyPlayerWithVersion(string s_version)
+        string CopyPlayerWithVersion(string s_version)
         {
             return CopyPlayer(FreePort(), t => t.Replace("\"last_version_pc\":\"1.0.0\"", "\"last_version_pc\":\"" + s_version + "\"")
                 .Replace("\"last_version_pc_dsc\":\"\"", "\"last_version_pc_dsc\":\"Phonics " + s_version + "\"")
