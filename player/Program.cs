@@ -28,6 +28,8 @@ static class Program
             t_btn.transform.SetParent(t_app.uiDebug.testBtnGrp.transform);
             t_btn.AddComponent<Button>().onClick.AddListener(t_app.OnClickLearnWordTestBtn);
         });
+        // The hidden debug panel: nothing creates it while debug mode is off, so the first scene holds it.
+        Engine.RegisterScene("App", typeof(DebugUIMngr));
         Engine.RegisterScene("Login", typeof(LoginManager), t_ui);
         Engine.RegisterScene("Lobby", typeof(LobbyManager), t_ui);
         Engine.RegisterScene("UnitList", typeof(UnitListManager), t_ui);

@@ -38,6 +38,7 @@ namespace Phonics.Tests
             File.WriteAllText(t_login, File.ReadAllText(t_login).Replace("\"E000\"", "\"E104\""));
 
             string t_out = PlayerRun.Run(c_login + "scene\ntree", null, t_program);
+            Directory.Delete(t_program, true);
 
             Assert.StartsWith("Login", t_out.TrimStart());
             Assert.Contains("\"Login 실패\"", t_out);

@@ -141,6 +141,7 @@ namespace Phonics.Tests
             string t_data = PlayerRun.NewDataPath();
 
             string t_out = PlayerRun.Run(c_openBook + c_enterQuiz + c_finishQuiz + "click NextBtn\nwait 15\ntree\nclick BtnNo\nwait 6\nscene", t_data, t_program);
+            Directory.Delete(t_program, true);
 
             // The first send and three automatic retries, then the notice.
             Assert.Equal(4, Count(Log(t_data), "CmdMngr.SendCommand.0  s_cmdNm: 030101"));
