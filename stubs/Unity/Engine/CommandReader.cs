@@ -13,8 +13,9 @@ namespace UnityStandIn
     /// <summary>
     /// Commands: tree | click &lt;target&gt; [index] | type &lt;target&gt; &lt;text&gt; | key &lt;key&gt; |
     /// tap &lt;target&gt; | drag &lt;from&gt; &lt;to&gt; | say &lt;text&gt; | wait &lt;seconds&gt; | scene | quit.
-    /// A target is the name of an active object (the first in tree order) or a path a/b/c; a name
-    /// with spaces is written in double quotes. Empty lines and lines starting with # are skipped.
+    /// A target is the name of an active object (the first in tree order; name[n] the n-th, from 0)
+    /// or a path a/b/c; a name with spaces is written in double quotes. Empty lines and lines
+    /// starting with # are skipped.
     /// </summary>
     public static class CommandReader
     {
@@ -163,7 +164,8 @@ namespace UnityStandIn
         }
 
         /// <summary>
-        /// The first active object of that name in tree order, or a path a/b/c of active direct children;
+        /// The first active object of that name in tree order (else the first whose Text shows that text, as a
+        /// user picks one of several like-named buttons by its label), or a path a/b/c of active direct children;
         /// a part name[n] takes the n-th (from 0) such object instead of the first.
         /// </summary>
         static GameObject Resolve(string target)
@@ -174,6 +176,9 @@ namespace UnityStandIn
             GameObject go = null;
             foreach (GameObject t_root in Roots())
                 if ((go = FindActive(t_root, t_parts[0], ref t_skip)) != null) break;
+            if (go == null)
+                foreach (GameObject t_root in Roots())
+                    if ((go = FindActive(t_root, t_parts[0], ref t_skip, true)) != null) break;
             for (int i = 1; i < t_parts.Length && go != null; i++)
             {
                 GameObject t_next = null;
@@ -194,13 +199,13 @@ namespace UnityStandIn
             return t_n;
         }
 
-        static GameObject FindActive(GameObject go, string name, ref int skip)
+        static GameObject FindActive(GameObject go, string name, ref int skip, bool byText = false)
         {
             if (!go.activeInHierarchy) return null;
-            if (go.name == name && skip-- == 0) return go;
+            if ((byText ? go.FindComponent(typeof(Text)) is Text t && t.text == name : go.name == name) && skip-- == 0) return go;
             foreach (Transform c in go.transform.m_children.ToArray())
             {
-                GameObject t_found = FindActive(c.gameObject, name, ref skip);
+                GameObject t_found = FindActive(c.gameObject, name, ref skip, byText);
                 if (t_found != null) return t_found;
             }
             return null;
