@@ -13,7 +13,7 @@ namespace Phonics.Tests
         /// <summary>Logs in, opens book 10001 and the first step of the category behind s_ctgrBtn.</summary>
         static string Enter(string s_ctgrBtn, int s_waitSec)
         {
-            return "wait 3\ntype Id student01\ntype Pwd 1234\nclick loginBtn\nwait 5\nclick 10001\nwait 5\n"
+            return PlayerRun.OpenBook
                 + "click " + s_ctgrBtn + "\nwait 2\nclick PopupStepVwItm(Clone)\nwait " + s_waitSec + "\n";
         }
 
@@ -40,11 +40,6 @@ namespace Phonics.Tests
         static string UpToResult(string s_out)
         {
             return s_out.Substring(0, s_out.IndexOf("TextAccuracy"));
-        }
-
-        static string GameLog(string s_data)
-        {
-            return File.ReadAllText(Path.Combine(s_data, "log", "log.txt"));
         }
 
         [Fact]
@@ -78,7 +73,7 @@ namespace Phonics.Tests
             string t_log = StudyLog(t_data, "1_1_1");
             Assert.Contains("\"qz_admin_lbl\":\"cat\",\"is_solved\":\"T\"", t_log);
             Assert.Contains("\"vc_accuracy\":100.0", t_log);
-            Assert.Contains("LearnWordstudyMngr.CancelWordPopup.3", GameLog(t_data));
+            Assert.Contains("LearnWordstudyMngr.CancelWordPopup.3", PlayerRun.GameLog(t_data));
         }
 
         [Fact]
@@ -122,7 +117,7 @@ namespace Phonics.Tests
             Assert.True(HasVoice(Path.Combine(RecordDir(t_data), "rec_10001_1_1_2_1_1_2_0.wav")));
             Assert.Contains("\"vc_accuracy\":50.0", StudyLog(t_data, "2_1_1"));
 
-            string t_log = GameLog(t_data);
+            string t_log = PlayerRun.GameLog(t_data);
             // Normal demonstration plays each sentence once, then the play part records them.
             Assert.Contains("OnSentenceSpeakDone.0  gameState: DEMONSTRATION  crntSelIdx: 1", t_log);
             Assert.Contains("OnSentenceSpeakDone.0  gameState: PLAYQUIZ  crntSelIdx: 1", t_log);
@@ -144,7 +139,7 @@ namespace Phonics.Tests
             Assert.Contains("labelTxt \"1.2x\"", t_out);
             Assert.Contains("VwDscrptn [button]\n      EngImg", t_out);
 
-            string t_log = GameLog(t_data);
+            string t_log = PlayerRun.GameLog(t_data);
             string t_drill = t_log.Substring(t_log.IndexOf("OnChangedStateDemoDrillListener"));
             t_drill = t_drill.Substring(0, t_drill.IndexOf("OnChangedStateDemoNormalListener"));
             Assert.Equal(2, t_drill.Split("OnSentenceSpeakDone.0  gameState: DEMONSTRATION  crntSelIdx: 0").Length - 1);
@@ -176,7 +171,7 @@ namespace Phonics.Tests
             Assert.False(File.Exists(Path.Combine(RecordDir(t_data), "rec_10001_1_1_3_3_1_2_0.wav")));
             Assert.Contains("\"vc_accuracy\":67.0", StudyLog(t_data, "3_3_1"));
 
-            string t_log = GameLog(t_data);
+            string t_log = PlayerRun.GameLog(t_data);
             Assert.Contains("CsSntncLftItm.SetGrade.1  s_score: 100  t_gradeIdx: 0", t_log);
             // "he is so big" matches three words of four (75) and misses the blank "cute" (-8).
             Assert.Contains("OnRecordingDone.1   t_missCnt: 1  t_resVLog.accuracy: 67", t_log);
@@ -200,7 +195,7 @@ namespace Phonics.Tests
             Assert.Contains("TextAccuracy \"정확도  100%\"", t_out);
             Assert.True(HasVoice(Path.Combine(RecordDir(t_data), "rec_10001_1_1_3_3_1_2_0.wav")));
 
-            string t_log = GameLog(t_data);
+            string t_log = PlayerRun.GameLog(t_data);
             Assert.Contains("OnPlayMainSentenceRewindAllListener", t_log);
             Assert.Contains("ChangeCharacterViewMode.4  is3DView: False", t_log);
             Assert.Contains("CallbackSelTalkerPopupDone.0  crntSelTalkerIdx: 0  nextSelTalkerIdx: 1", t_log);

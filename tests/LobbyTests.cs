@@ -5,13 +5,11 @@ namespace Phonics.Tests
 {
     public class LobbyTests
     {
-        const string c_login = "wait 3\ntype Id student01\ntype Pwd 1234\nclick loginBtn\nwait 5\n";
-
         [Fact]
         public void LoginReachesLobbyWithTheBookAndTheIdIsRestoredNextStart()
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run(c_login + "scene\ntree", t_data);
+            string t_out = PlayerRun.Run(PlayerRun.Login + "scene\ntree", t_data);
 
             Assert.StartsWith("Lobby", t_out.TrimStart());
             Assert.Contains("user_Name \"Mina\"", t_out);
@@ -37,7 +35,7 @@ namespace Phonics.Tests
             string t_login = Path.Combine(t_program, "StreamingAssets", "dummy_api", "init_login.txt");
             File.WriteAllText(t_login, File.ReadAllText(t_login).Replace("\"E000\"", "\"E104\""));
 
-            string t_out = PlayerRun.Run(c_login + "scene\ntree", null, t_program);
+            string t_out = PlayerRun.Run(PlayerRun.Login + "scene\ntree", null, t_program);
             Directory.Delete(t_program, true);
 
             Assert.StartsWith("Login", t_out.TrimStart());
@@ -58,7 +56,7 @@ namespace Phonics.Tests
         [Fact]
         public void QuitAsksFirstNoStaysYesEnds()
         {
-            string t_out = PlayerRun.Run(c_login + "click exitBtn\nwait 1\ntree\nclick BtnNo\nwait 1\nscene\nclick exitBtn\nwait 1\nclick BtnYes\nwait 1\nscene\ntree");
+            string t_out = PlayerRun.Run(PlayerRun.Login + "click exitBtn\nwait 1\ntree\nclick BtnNo\nwait 1\nscene\nclick exitBtn\nwait 1\nclick BtnYes\nwait 1\nscene\ntree");
             Assert.Contains("TextMsg [input \"종료 하시겠습니까?\"]", t_out);
             // After NO the lobby stays; after YES the program ends before the last two commands.
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(t_out, "^Lobby$", System.Text.RegularExpressions.RegexOptions.Multiline));
@@ -69,18 +67,18 @@ namespace Phonics.Tests
         public void SettingsPopupOpensClosesAndALogUploadFailureIsOnlyLogged()
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run(c_login + "click settingBtn\nwait 1\ntree\nclick SendLogFileBtn\nwait 5\nclick settingBtn\nwait 1\nclick BackBtn\nwait 1\ntree\nscene", t_data);
+            string t_out = PlayerRun.Run(PlayerRun.Login + "click settingBtn\nwait 1\ntree\nclick SendLogFileBtn\nwait 5\nclick settingBtn\nwait 1\nclick BackBtn\nwait 1\ntree\nscene", t_data);
 
             Assert.Contains("SendVoiceLogFileBtn [button]", t_out);
             Assert.DoesNotContain("PopupSettingVw", t_out.Substring(t_out.LastIndexOf("PopupMngr")));
             Assert.Matches("(?m)^Lobby$", t_out);
-            Assert.Contains("failed to upload error of url", File.ReadAllText(Path.Combine(t_data, "log", "log.txt")));
+            Assert.Contains("failed to upload error of url", PlayerRun.GameLog(t_data));
         }
 
         [Fact]
         public void StepSoundOptionIsKeptOnSaveAndDroppedOnBack()
         {
-            string t_out = PlayerRun.Run(c_login +
+            string t_out = PlayerRun.Run(PlayerRun.Login +
                 "click optionBtn\nwait 1\nclick stepTgl\nclick BackBtn\nwait 1\nclick optionBtn\nwait 1\ntree\n" +
                 "click stepTgl\nclick SaveBtn\nwait 1\nclick optionBtn\nwait 1\ntree");
             string[] t_trees = t_out.Split("PopupStepOptionVw(Clone)");

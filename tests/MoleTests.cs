@@ -13,8 +13,7 @@ namespace Phonics.Tests
     /// </summary>
     public class MoleTests
     {
-        const string c_settings = "wait 3\ntype Id student01\ntype Pwd 1234\nclick loginBtn\nwait 5\nclick 10001\nwait 5\n"
-            + "click molePrf(Clone)\nwait 3\n";
+        const string c_settings = PlayerRun.OpenBook + "click molePrf(Clone)\nwait 3\n";
         /// <summary>Start, then 3 s of ready/go and 3 s of the 30 s round.</summary>
         const string c_playing = c_settings + "click StartButton\nwait 6\n";
 

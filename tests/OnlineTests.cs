@@ -126,7 +126,7 @@ namespace Phonics.Tests
                 t_out = PlayerRun.Run("wait 3\n" + c_openPanel + "click OnlineBtn\nclick BtnOk\nclick VisibleBtn_1\n" + c_login
                     + "click 10001\nwait 5\nclick rPrf(Clone)\nwait 6\nscene", t_data, t_player);
             }
-            string t_log = File.ReadAllText(Path.Combine(t_data, "log", "log.txt"));
+            string t_log = PlayerRun.GameLog(t_data);
             string t_books = Path.Combine(t_player, "StreamingAssets", "books");
 
             Assert.Contains("POST /dummy_api/init_login.txt 200 {\"head\":{\"ver\":\"v001\",\"user_id\":\"student01\"", t_served.ToString());
@@ -155,7 +155,7 @@ namespace Phonics.Tests
             {
                 PlayerRun.Run("wait 3\n" + c_login + "scene", t_data, t_player);
             }
-            string t_log = File.ReadAllText(Path.Combine(t_data, "log", "log.txt"));
+            string t_log = PlayerRun.GameLog(t_data);
 
             Assert.Contains("GET /books/title/bk_10001.jpg 200", t_served.ToString());
             Assert.Equal(2048, new FileInfo(Path.Combine(t_player, "StreamingAssets", "books", "title", "bk_10001.jpg")).Length);

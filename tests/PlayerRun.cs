@@ -10,6 +10,17 @@ namespace Phonics.Tests
     /// </summary>
     public static class PlayerRun
     {
+        /// <summary>From the start to the lobby, with any ID and password.</summary>
+        public const string Login = "wait 3\ntype Id student01\ntype Pwd 1234\nclick loginBtn\nwait 5\n";
+        /// <summary>From the start to book 10001's unit list.</summary>
+        public const string OpenBook = Login + "click 10001\nwait 5\n";
+
+        /// <summary>The game's log (LogMgr's log.txt) of a run in that data folder.</summary>
+        public static string GameLog(string s_dataPath)
+        {
+            return File.ReadAllText(Path.Combine(s_dataPath, "log", "log.txt"));
+        }
+
         public static string NewDataPath()
         {
             string t_path = Path.Combine(Path.GetTempPath(), "phonics-test-" + Guid.NewGuid().ToString("N"));

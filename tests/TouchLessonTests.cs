@@ -11,13 +11,11 @@ namespace Phonics.Tests
     /// </summary>
     public class TouchLessonTests
     {
-        const string c_unitList = "wait 3\ntype Id student01\ntype Pwd 1234\nclick loginBtn\nwait 5\nclick 10001\nwait 5\n";
-
         /// <summary>Runs the commands from the unit list; returns the output and the study log of that step (null if none).</summary>
         static string Play(string s_commands, string s_step, out string s_studyLog)
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run(c_unitList + s_commands, t_data);
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + s_commands, t_data);
             string t_dir = Path.Combine(t_data, "StudyLog");
             string t_file = Directory.Exists(t_dir)
                 ? Directory.GetFiles(t_dir, "studylog_student01_10001_1_1_" + s_step + "_1_*.txt", SearchOption.AllDirectories).FirstOrDefault()

@@ -12,16 +12,10 @@ namespace Phonics.Tests
     /// </summary>
     public class UnitListTests
     {
-        const string c_openBook = "wait 3\ntype Id student01\ntype Pwd 1234\nclick loginBtn\nwait 5\nclick 10001\nwait 5\n";
         /// <summary>From the unit list into the objective quiz (Vocabulary, step 2) and past its ready popup.</summary>
         const string c_enterQuiz = "click wPrf(Clone)\nwait 2\nclick \"Step 2\"\nwait 6\n";
         /// <summary>The quiz's three right answers, up to its result popup.</summary>
         const string c_finishQuiz = "click dog\nwait 4\nclick bird\nwait 4\nclick small\nwait 5\n";
-
-        static string Log(string s_data)
-        {
-            return File.ReadAllText(Path.Combine(s_data, "log", "log.txt"));
-        }
 
         /// <summary>The lines the scene command printed, in order.</summary>
         static string Scenes(string s_out)
@@ -38,8 +32,8 @@ namespace Phonics.Tests
         public void OpeningBookDrawsUnitLessonCategoriesGradesMedalAndMenuReturnsToLobby()
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run(c_openBook + "scene\ntree\nclick DownBtn\nwait 1\nclick UpBtn\nwait 1\nclick MenuBtn\nwait 5\nscene", t_data);
-            string t_log = Log(t_data);
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + "scene\ntree\nclick DownBtn\nwait 1\nclick UpBtn\nwait 1\nclick MenuBtn\nwait 5\nscene", t_data);
+            string t_log = PlayerRun.GameLog(t_data);
 
             Assert.Equal("UnitList,Lobby", Scenes(t_out));
             Assert.True(t_log.IndexOf("s_cmdNm: 020204") < t_log.IndexOf("s_cmdNm: 020303"));
@@ -62,7 +56,7 @@ namespace Phonics.Tests
         public void CategoryOpensStepPopupWithMarksAndChosenStepLoadsBookAndOpensLesson()
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run(c_openBook + "click wPrf(Clone)\nwait 2\ntree\nclick \"Step 2\"\nwait 3\nscene", t_data);
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + "click wPrf(Clone)\nwait 2\ntree\nclick \"Step 2\"\nwait 3\nscene", t_data);
             string t_popup = t_out.Substring(t_out.IndexOf("PopupStepVw(Clone)"));
 
             Assert.Contains("Text \"U1 - L1.  Vocabulary\"", t_popup);
@@ -71,11 +65,11 @@ namespace Phonics.Tests
             // Steps 1 and 2 have logs (time and stars), step 4 none.
             Assert.Contains("Text \"02.28 16:10\"", t_popup);
             Assert.Contains("Star3", t_popup);
-            Assert.Equal(1, Count(Log(t_data), "CmdMngr.SendCommand.0  s_cmdNm: 020203"));
+            Assert.Equal(1, Count(PlayerRun.GameLog(t_data), "CmdMngr.SendCommand.0  s_cmdNm: 020203"));
             Assert.Equal("Cntt_121_objctvquiz", Scenes(t_out));
 
             // A category with one content goes straight to its step.
-            t_out = PlayerRun.Run(c_openBook + "click rPrf(Clone)\nwait 3\nscene");
+            t_out = PlayerRun.Run(PlayerRun.OpenBook + "click rPrf(Clone)\nwait 3\nscene");
             Assert.DoesNotContain("PopupStepVw", t_out);
             Assert.Equal("Cntt_431_stepstudy", Scenes(t_out));
         }
@@ -84,7 +78,7 @@ namespace Phonics.Tests
         public void LessonShowsReadyPopupAndHeaderJumpsToAnotherStepAndBackToUnitList()
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run(c_openBook + "click wPrf(Clone)\nwait 2\nclick \"Step 2\"\nwait 2\ntree\nwait 4\ntree\n" +
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + "click wPrf(Clone)\nwait 2\nclick \"Step 2\"\nwait 2\ntree\nwait 4\ntree\n" +
                 "click StageBtn\nwait 2\nclick \"Step 4\"\nwait 6\nscene\ntree\nclick Menu\nwait 5\nscene", t_data);
 
             Assert.Contains("TextPopup \"Ready...\"", t_out);
@@ -99,9 +93,9 @@ namespace Phonics.Tests
         public void FinishedLessonShowsResultAndNextSendsStudyLogThenGoesToNextStepOrUnitList()
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run(c_openBook + c_enterQuiz + c_finishQuiz + "tree\nclick NextBtn\nwait 6\nscene\n" +
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "tree\nclick NextBtn\nwait 6\nscene\n" +
                 "click cat\nwait 5\nclick dog\nwait 5\nclick NextBtn\nwait 6\nscene\nclick MenuBtn\nwait 5\nscene", t_data);
-            string t_log = Log(t_data);
+            string t_log = PlayerRun.GameLog(t_data);
             string t_result = t_out.Substring(t_out.IndexOf("PopupStdRsltVw(Clone)"));
 
             Assert.Contains("ttlQzCntTxt \"3\"", t_result);
@@ -122,13 +116,13 @@ namespace Phonics.Tests
         public void RetryReopensSameStepAndBackGoesToUnitListBothAfterTheStudyLog()
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run(c_openBook + c_enterQuiz + c_finishQuiz + "click RetryBtn\nwait 6\nscene", t_data);
-            Assert.Contains("\"apicode\":\"030101\"", Log(t_data));
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "click RetryBtn\nwait 6\nscene", t_data);
+            Assert.Contains("\"apicode\":\"030101\"", PlayerRun.GameLog(t_data));
             Assert.Equal("Cntt_121_objctvquiz", Scenes(t_out));
 
             t_data = PlayerRun.NewDataPath();
-            t_out = PlayerRun.Run(c_openBook + c_enterQuiz + c_finishQuiz + "click BackBtn\nwait 6\nscene", t_data);
-            Assert.Contains("\"apicode\":\"030101\"", Log(t_data));
+            t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "click BackBtn\nwait 6\nscene", t_data);
+            Assert.Contains("\"apicode\":\"030101\"", PlayerRun.GameLog(t_data));
             Assert.Equal("UnitList", Scenes(t_out));
         }
 
@@ -140,11 +134,11 @@ namespace Phonics.Tests
             File.WriteAllText(t_reply, File.ReadAllText(t_reply).Replace("\"E000\"", "\"E301\""));
             string t_data = PlayerRun.NewDataPath();
 
-            string t_out = PlayerRun.Run(c_openBook + c_enterQuiz + c_finishQuiz + "click NextBtn\nwait 15\ntree\nclick BtnNo\nwait 6\nscene", t_data, t_program);
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "click NextBtn\nwait 15\ntree\nclick BtnNo\nwait 6\nscene", t_data, t_program);
             Directory.Delete(t_program, true);
 
             // The first send and three automatic retries, then the notice.
-            Assert.Equal(4, Count(Log(t_data), "CmdMngr.SendCommand.0  s_cmdNm: 030101"));
+            Assert.Equal(4, Count(PlayerRun.GameLog(t_data), "CmdMngr.SendCommand.0  s_cmdNm: 030101"));
             Assert.Contains("TextTitle \"Error\"", t_out);
             Assert.Equal("Cntt_141_objctvstudy", Scenes(t_out));
         }
@@ -153,16 +147,16 @@ namespace Phonics.Tests
         public void BookCompleteButtonRegistersTheBookAndAddsAMedal()
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run(c_openBook + "click TestButton\nwait 3\ntree", t_data);
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + "click TestButton\nwait 3\ntree", t_data);
 
-            Assert.Contains("CmdMngr.SendCommand.0  s_cmdNm: 030102", Log(t_data));
+            Assert.Contains("CmdMngr.SendCommand.0  s_cmdNm: 030102", PlayerRun.GameLog(t_data));
             Assert.Equal(2, Count(t_out, "bookMedalPrf(Clone)"));
         }
 
         [Fact]
         public void VideoCategoryOpensTheVideoScene()
         {
-            string t_out = PlayerRun.Run(c_openBook + "click vodPrf(Clone)\nwait 3\nscene");
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + "click vodPrf(Clone)\nwait 3\nscene");
 
             Assert.Equal("Cntt_511_vod", Scenes(t_out));
         }
@@ -171,8 +165,8 @@ namespace Phonics.Tests
         public void SampleLessonButtonLoadsBook10001AndOpensItsFirstStep()
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run("wait 3\ntype Id student01\ntype Pwd 1234\nclick loginBtn\nwait 5\nclick LearnWordTestBtn\nwait 5\nscene", t_data);
-            string t_log = Log(t_data);
+            string t_out = PlayerRun.Run(PlayerRun.Login + "click LearnWordTestBtn\nwait 5\nscene", t_data);
+            string t_log = PlayerRun.GameLog(t_data);
 
             int t_dummy = t_log.LastIndexOf("s_cmdNm: 020202_dummy");
             Assert.True(t_dummy > t_log.IndexOf("App.OnClickLearnWordTestBtn.0"));
