@@ -127,6 +127,20 @@ namespace Phonics.Tests
         }
 
         [Fact]
+        public void CancelOnARecordingLessonsResultClosesItAndSendsNoStudyLog()
+        {
+            string t_data = PlayerRun.NewDataPath();
+            // Word study: every card thrown away at once ends it in the result, which offers Cancel.
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + "click wPrf(Clone)\nwait 2\nclick \"Step 1\"\nwait 5\n" +
+                "click TrashIcon\nclick TrashIcon[1]\nclick TrashIcon[2]\nclick TrashCan\nwait 4\ntree\nclick CancelBtn\nwait 3\nscene\ntree", t_data);
+
+            Assert.Contains("CancelBtn [button]", t_out);
+            Assert.Equal("Cntt_111_wordstudy", Scenes(t_out));
+            Assert.DoesNotContain("PopupStdRsltVw", t_out.Substring(t_out.LastIndexOf("Cntt_111_wordstudy")));
+            Assert.DoesNotContain("s_cmdNm: 030101", PlayerRun.GameLog(t_data));
+        }
+
+        [Fact]
         public void StudyLogErrorIsRetriedThenAsksAndNoGoesOn()
         {
             string t_program = PlayerRun.CopyOfProgram();
