@@ -6,7 +6,7 @@ namespace Phonics.Tests
     public class BootTests
     {
         [Fact]
-        public void StartShowsLoginBoxWithVersionAndLocalDummyBanner()
+        public void StartShowsLoginBoxWithVersionAndEmptyDebugBanner()
         {
             string t_data = PlayerRun.NewDataPath();
             string t_out = PlayerRun.Run("wait 3\nscene\ntree", t_data);
@@ -16,7 +16,8 @@ namespace Phonics.Tests
             Assert.Contains("Id [input \"\"]", t_out);
             Assert.Contains("Pwd [input \"\"]", t_out);
             Assert.Contains("versionTxt \"ver 1.0.0\"", t_out);
-            Assert.Contains("guideTxt \"Only local dummy API\"", t_out);
+            // The banner is shown (its root is active) with its guide cleared.
+            Assert.Matches("guideTxt \"\"\\r?\n +root", t_out);
             Assert.True(File.Exists(Path.Combine(t_data, "log", "log.txt")));
         }
     }

@@ -116,9 +116,13 @@ namespace Phonics.Tests
         public void RetryReopensSameStepAndBackGoesToUnitListBothAfterTheStudyLog()
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "click RetryBtn\nwait 6\nscene", t_data);
+            // The retried quiz (its questions shuffled) then Next, and Retry in the step it leads to:
+            // a lesson left behind no longer answers the later result's buttons.
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "click RetryBtn\nwait 6\nscene\n" +
+                "click small\nwait 4\nclick dog\nwait 4\nclick bird\nwait 5\nclick NextBtn\nwait 6\nscene\n" +
+                "click cat\nwait 5\nclick dog\nwait 5\nclick RetryBtn\nwait 6\nscene", t_data);
             Assert.Contains("\"apicode\":\"030101\"", PlayerRun.GameLog(t_data));
-            Assert.Equal("Cntt_121_objctvquiz", Scenes(t_out));
+            Assert.Equal("Cntt_121_objctvquiz,Cntt_141_objctvstudy,Cntt_141_objctvstudy", Scenes(t_out));
 
             t_data = PlayerRun.NewDataPath();
             t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "click BackBtn\nwait 6\nscene", t_data);
@@ -185,6 +189,9 @@ namespace Phonics.Tests
             int t_dummy = t_log.LastIndexOf("s_cmdNm: 020202_dummy");
             Assert.True(t_dummy > t_log.IndexOf("App.OnClickLearnWordTestBtn.0"));
             Assert.True(t_log.IndexOf("s_cmdNm: 020203", t_dummy) > t_dummy);
+            // The second book list replaces the first (no duplicate key), and the book's data follows.
+            Assert.True(t_log.IndexOf("s_cmdNm: 020206", t_dummy) > t_dummy);
+            Assert.DoesNotContain("Exception", t_out);
             Assert.Contains("\"book_seq\":10001", t_log.Substring(t_dummy));
             Assert.Equal("Cntt_111_wordstudy", Scenes(t_out));
         }

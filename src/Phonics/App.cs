@@ -71,6 +71,7 @@ namespace Phonics
             {
                 uiDebug.Show();
                 uiDebug.SetDebugGuide("Only local dummy API");
+                uiDebug.SetDebugGuide("");
             }
             else if( isDebug )
             {

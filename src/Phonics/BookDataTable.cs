@@ -27,8 +27,7 @@ namespace Phonics
         }
 
         /// <summary>
-        /// Dictionary.Add throws on a bookSeq already present, whether it came from this list or an
-        /// earlier call.
+        /// Dictionary.Add throws on a bookSeq that appears twice in this list.
         /// </summary>
         public void SetData(List<BookData> bookLst)
         {
@@ -54,6 +53,7 @@ namespace Phonics
 
         public void ReleaseData()
         {
+            _data.Clear();
         }
 
         public BookData Find(int s_seq)

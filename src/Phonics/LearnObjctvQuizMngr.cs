@@ -22,6 +22,7 @@ namespace Phonics
         /// </summary>
         public override void OnDisable()
         {
+            base.OnDisable();
             SoundManager.instance.StopLoopEffectSound();
         }
 

@@ -24,6 +24,7 @@ namespace Phonics
         }
         public override void OnDisable()
         {
+            base.OnDisable();
             SoundManager.instance.StopLoopEffectSound();
         }
         override protected void Start()

@@ -1148,7 +1148,7 @@ namespace Phonics
 						}
 						else
 						{
-							moleQuizUnitList.Shuffle();
+							Util.ArrayUtil.Shuffle(moleQuizUnitList);
 						}
 
 						// Shows the selected categories and returns before the server request and
