@@ -98,12 +98,17 @@ static class Program
         };
         Engine.RegisterScene("Cntt_211_sntncstudy", typeof(LearnSntncstudyMngr), t_recorder);
         Engine.RegisterScene("Cntt_221_blocktouchstudy", typeof(LearnBlocktouchstudyMngr), t_ui);
-        Engine.RegisterScene("Cntt_231_spellquiz", typeof(LearnSpellQuizMngr), s_root =>
+        // The spelling quiz and its two variants: the whole phrase blank (131), and the sub-step after the
+        // block-touch study, its voice replaying (222).
+        Action<GameObject> t_spell = s_root =>
         {
             t_ui(s_root);
             t_shakenCam();
             t_row(s_root.GetComponent<LearnSpellQuizMngr>().mainCanvas.transform.Find("Body").Find("AnswrBtn"), "spellAnswr_", 5);
-        });
+        };
+        Engine.RegisterScene("Cntt_131_spellquiz", typeof(Learn131SpellQuizMngr), t_spell);
+        Engine.RegisterScene("Cntt_222_spellquiz", typeof(Learn222SpellQuizMngr), t_spell);
+        Engine.RegisterScene("Cntt_231_spellquiz", typeof(LearnSpellQuizMngr), t_spell);
         Engine.RegisterScene("Cntt_331_cnvrquiz", typeof(LearnCnvrQuizMngr), t_recorder);
         Engine.RegisterScene("Cntt_351_blockdragstudy", typeof(LearnBlockdragstudyMngr), t_ui);
         Engine.RegisterScene("Cntt_431_stepstudy", typeof(LearnStepstudyMngr), s_root =>

@@ -16,26 +16,33 @@ namespace Phonics.Tests
         {
             string t_data = PlayerRun.NewDataPath();
             string t_out = PlayerRun.Run(PlayerRun.OpenBook + s_commands, t_data);
-            string t_dir = Path.Combine(t_data, "StudyLog");
-            string t_file = Directory.Exists(t_dir)
-                ? Directory.GetFiles(t_dir, "studylog_student01_10001_1_1_" + s_step + "_1_*.txt", SearchOption.AllDirectories).FirstOrDefault()
-                : null;
-            s_studyLog = t_file == null ? null : File.ReadAllText(t_file);
+            s_studyLog = StudyLog(t_data, s_step + "_1");
             return t_out;
+        }
+
+        /// <summary>The study log of a category_step_sub-step in that data folder (null if none).</summary>
+        static string StudyLog(string s_data, string s_step)
+        {
+            string t_dir = Path.Combine(s_data, "StudyLog");
+            string t_file = Directory.Exists(t_dir)
+                ? Directory.GetFiles(t_dir, "studylog_student01_10001_1_1_" + s_step + "_*.txt", SearchOption.AllDirectories).FirstOrDefault()
+                : null;
+            return t_file == null ? null : File.ReadAllText(t_file);
         }
 
         [Fact]
         public void ObjectiveQuizCountsWrongButtonsAndEndsInStudyResult()
         {
-            // Step 1.2: 4 answers, 4 answers, then O/X. A wrong button shakes the camera and sends the item to the back.
-            string t_out = Play("click wPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[1]\nwait 5\nscene\ntree\n" +
-                "click objAnswr_1\nwait 4\nclick objAnswr_3\nwait 3\ntree\n" +
-                "click objAnswr_0\nwait 3\nclick objAnswr_0\nwait 3\nclick objAnswr_1\nwait 4\ntree\nclick NextBtn\nwait 5",
+            // Step 1.2: 4 answers (dog), 4 answers (bird), then O/X (small). A wrong button shakes the camera and
+            // sends the item to the back.
+            string t_out = Play("click wPrf(Clone)\nwait 3\nclick \"Step 2\"\nwait 5\nscene\ntree\n" +
+                "click cat\nwait 4\nclick bird\nwait 4\ntree\n" +
+                "click big\nwait 4\nclick dog\nwait 4\nclick small\nwait 4\ntree\nclick NextBtn\nwait 5",
                 "1_2", out string t_log);
 
             Assert.Contains("Cntt_121_objctvquiz", t_out);
             Assert.Contains("Text \"What is this?\"", t_out);
-            Assert.Contains("objAnswr_1 [button]\n      bg\n      Text \"cat\"", t_out);
+            Assert.Contains("      Text \"fish\"", t_out);
             Assert.Contains("answrBtnOXGrp\n    objAnswr_0 [button]\n      bg\n      Text \"small\"", t_out);
             Assert.Contains("OXAnswrTxt \"small\"", t_out);
             Assert.Contains("trialCntTxt \"2\"", t_out);
@@ -61,9 +68,9 @@ namespace Phonics.Tests
         public void ObjectiveStudyFillsTheBlankByButtonAndTogglesTheDescription()
         {
             // Step 1.4: "I have a ( )." with its Korean description, which the header's toggle hides.
-            string t_out = Play("click wPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[2]\nwait 5\ntree\nscene\n" +
+            string t_out = Play("click wPrf(Clone)\nwait 3\nclick \"Step 4\"\nwait 5\ntree\nscene\n" +
                 "click VwDscrptn\nwait 1\ntree\nscene\n" +
-                "click objAnswr_1\nwait 3\nclick objAnswr_0\nwait 3\nclick objAnswr_0\nwait 3\nclick objAnswr_1\nwait 4\ntree\nclick NextBtn\nwait 5",
+                "click cap\nwait 4\nclick dig\nwait 4\nclick cat\nwait 4\nclick dog\nwait 4\ntree\nclick NextBtn\nwait 5",
                 "1_4", out string t_log);
             string[] t_parts = t_out.Split("Cntt_141_objctvstudy\n");
 
@@ -77,11 +84,26 @@ namespace Phonics.Tests
         }
 
         [Fact]
+        public void WholePhraseSpellQuizMakesEveryLetterABlank()
+        {
+            // Step 1.3: "a (bird)", "a (dog)", every letter and the space to spell; x is wrong.
+            string t_out = Play("click wPrf(Clone)\nwait 3\nclick \"Step 3\"\nwait 5\nscene\ntree\n" +
+                "key x\nkey a\nkey space\nkey b\nkey i\nkey r\nkey d\nwait 4\nkey a\nkey space\nkey d\nkey o\nkey g\nwait 4\ntree\nclick NextBtn\nwait 5",
+                "1_3", out string t_log);
+
+            Assert.Contains("Cntt_131_spellquiz", t_out);
+            Assert.Contains("AnswrBoard\n" + string.Concat(Enumerable.Repeat("      brdAnswrItm(Clone)\n        Blank\n", 6)) + "      Bg", t_out);
+            Assert.Contains("trialCntTxt \"1\"", t_out);
+            Assert.Contains("\"ttl_wrong_cnt\":1,", t_log);
+            Assert.DoesNotContain("Exception", t_out);
+        }
+
+        [Fact]
         public void SpellQuizTakesKeysTilesAndTimeHints()
         {
             // Step 2.3: "a (cat)", "a (dog)", letter by letter. x is wrong, c typed, a tapped, t given by the
             // hint after 10 s; on "dog" two wrong keys use up the tries, and the word comes again.
-            string t_out = Play("click pPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[2]\nwait 5\n" +
+            string t_out = Play("click pPrf(Clone)\nwait 3\nclick \"Step 3\"\nwait 5\n" +
                 "key x\nkey c\ntap spellAnswr_2\ntree\nwait 12\nkey x\nkey z\nwait 4\nkey d\nkey o\nkey g\nwait 4\ntree\nclick NextBtn\nwait 5",
                 "2_3", out string t_log);
 
@@ -94,18 +116,25 @@ namespace Phonics.Tests
         }
 
         [Fact]
-        public void BlockTouchStudyKeepsRightBlocksAndCountsWrongOnes()
+        public void BlockTouchStudyKeepsRightBlocksCountsWrongOnesAndGoesOnToItsSpellingSubStep()
         {
             // Step 2.2: "The (cat) is on the (mat)." then "The (dog) can (run)."; hat and fog are wrong.
-            string t_out = Play("click pPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[1]\nwait 5\n" +
-                "tap BlockItm_1\ntap BlockItm_2\ntap BlockItm_0\nwait 4\ntap BlockItm_0\ntap BlockItm_3\nwait 1\ntree\ntap BlockItm_2\nwait 4\ntree\nclick NextBtn\nwait 5",
-                "2_2", out string t_log);
+            // Its log sent, sub-step 2.2.2 follows by itself: "The (cat) is on the mat.", "The dog can (run).",
+            // each spelled while its voice replays (7 s on the first, before its time hint).
+            string t_data = PlayerRun.NewDataPath();
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + "click pPrf(Clone)\nwait 3\nclick \"Step 2\"\nwait 5\n" +
+                "tap BlockItm_1\ntap BlockItm_2\ntap BlockItm_0\nwait 4\ntap BlockItm_0\ntap BlockItm_3\nwait 1\ntree\ntap BlockItm_2\nwait 8\nscene\n" +
+                "wait 7\nkey c\nkey a\nkey t\nwait 4\nkey r\nkey u\nkey n\nwait 4\ntree\nclick NextBtn\nwait 5", t_data);
+            string t_log = PlayerRun.GameLog(t_data);
+            string t_subStep = t_log.Substring(t_log.IndexOf("LoadSceneMotion.0  _sceneName: Cntt_222_spellquiz"));
 
             Assert.Contains("Word \"dog\"\n      brdAnswrItm(Clone)\n        Word \" \"\n      brdAnswrItm(Clone)\n        Word \"can\"", t_out);
             Assert.Contains("Wrong\n        Label \"0\"\n      Tried\n        Label \"2\"", t_out);
-            Assert.Contains("trialCntTxt \"2\"", t_out);
-            Assert.Contains("scoreTxt \"85\"", t_out);
-            Assert.Contains("\"ttl_wrong_cnt\":2,\"score\":85.0", t_log);
+            Assert.Contains("\"ttl_wrong_cnt\":2,\"score\":85.0", StudyLog(t_data, "2_2_1"));
+            Assert.Contains("\nCntt_222_spellquiz\n", t_out);
+            Assert.Equal(2, t_subStep.Split("FindBookSound.0  s_bookSeq: 10001   _szname: s_the_cat_is_on_the_mat").Length - 1);
+            Assert.Contains("scoreTxt \"100\"", t_out);
+            Assert.Contains("\"stepsub_no\":2", StudyLog(t_data, "2_2_2"));
             Assert.DoesNotContain("Exception", t_out);
         }
 

@@ -93,8 +93,8 @@ namespace Phonics.Tests
         public void FinishedLessonShowsResultAndNextSendsStudyLogThenGoesToNextStepOrUnitList()
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "tree\nclick NextBtn\nwait 6\nscene\n" +
-                "click cat\nwait 5\nclick dog\nwait 5\nclick NextBtn\nwait 6\nscene\nclick MenuBtn\nwait 5\nscene", t_data);
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "tree\nclick NextBtn\nwait 6\nscene\nclick Menu\nwait 5\n" +
+                "click wPrf(Clone)\nwait 2\nclick \"Step 4\"\nwait 6\nclick cat\nwait 5\nclick dog\nwait 5\nclick NextBtn\nwait 6\nscene\nclick MenuBtn\nwait 5\nscene", t_data);
             string t_log = PlayerRun.GameLog(t_data);
             string t_result = t_out.Substring(t_out.IndexOf("PopupStdRsltVw(Clone)"));
 
@@ -108,8 +108,8 @@ namespace Phonics.Tests
             string[] t_files = Directory.GetFiles(Path.Combine(t_data, "StudyLog"), "studylog_*.txt", SearchOption.AllDirectories);
             Assert.Contains(t_files, f => Path.GetFileName(f).StartsWith("studylog_student01_10001_1_1_1_2_1_wt3_"));
             Assert.Contains("\"book_seq\":10001", File.ReadAllText(t_files[0]));
-            // Step 2 goes on to step 4; step 4 is the category's last, so Next goes to the unit list.
-            Assert.Equal("Cntt_141_objctvstudy,UnitList,Lobby", Scenes(t_out));
+            // Step 2 goes on to step 3; step 4 is the category's last, so Next goes to the unit list.
+            Assert.Equal("Cntt_131_spellquiz,UnitList,Lobby", Scenes(t_out));
         }
 
         [Fact]
@@ -120,9 +120,9 @@ namespace Phonics.Tests
             // a lesson left behind no longer answers the later result's buttons.
             string t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "click RetryBtn\nwait 6\nscene\n" +
                 "click small\nwait 4\nclick dog\nwait 4\nclick bird\nwait 5\nclick NextBtn\nwait 6\nscene\n" +
-                "click cat\nwait 5\nclick dog\nwait 5\nclick RetryBtn\nwait 6\nscene", t_data);
+                "key a\nkey space\nkey b\nkey i\nkey r\nkey d\nwait 4\nkey a\nkey space\nkey d\nkey o\nkey g\nwait 4\nclick RetryBtn\nwait 6\nscene", t_data);
             Assert.Contains("\"apicode\":\"030101\"", PlayerRun.GameLog(t_data));
-            Assert.Equal("Cntt_121_objctvquiz,Cntt_141_objctvstudy,Cntt_141_objctvstudy", Scenes(t_out));
+            Assert.Equal("Cntt_121_objctvquiz,Cntt_131_spellquiz,Cntt_131_spellquiz", Scenes(t_out));
 
             t_data = PlayerRun.NewDataPath();
             t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "click BackBtn\nwait 6\nscene", t_data);
@@ -158,7 +158,7 @@ namespace Phonics.Tests
             // The first send and three automatic retries, then the notice.
             Assert.Equal(4, Count(PlayerRun.GameLog(t_data), "CmdMngr.SendCommand.0  s_cmdNm: 030101"));
             Assert.Contains("TextTitle \"Error\"", t_out);
-            Assert.Equal("Cntt_141_objctvstudy", Scenes(t_out));
+            Assert.Equal("Cntt_131_spellquiz", Scenes(t_out));
         }
 
         [Fact]
