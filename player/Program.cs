@@ -28,11 +28,21 @@ static class Program
             t_btn.transform.SetParent(t_app.uiDebug.testBtnGrp.transform);
             t_btn.AddComponent<Button>().onClick.AddListener(t_app.OnClickLearnWordTestBtn);
         });
-        // The hidden debug panel: nothing creates it while debug mode is off, so the first scene holds it.
-        Engine.RegisterScene("App", typeof(DebugUIMngr));
-        Engine.RegisterScene("Login", typeof(LoginManager), t_ui);
+        // The hidden debug panel: LoginManager.Start makes it only in debug mode, so the Login scene makes it
+        // (once, by the same call) whatever the mode, before Login starts.
+        Engine.RegisterScene("Login", typeof(LoginManager), s_root => { t_ui(s_root); DebugUIMngr.InitUI(); });
         Engine.RegisterScene("Lobby", typeof(LobbyManager), t_ui);
-        Engine.RegisterScene("UnitList", typeof(UnitListManager), t_ui);
+        // The unit list scrolls its content in the "Scroll View".
+        Engine.RegisterScene("UnitList", typeof(UnitListManager), s_root =>
+        {
+            t_ui(s_root);
+            UnitListManager t_mngr = s_root.GetComponent<UnitListManager>();
+            t_mngr.mainCanvas.transform.Find("Body").Find("Scroll View").GetComponent<ScrollRect>().content = t_mngr.content.GetComponent<RectTransform>();
+        });
+        // The mole settings' order and random toggles are one choice.
+        Transform t_moleOrder = ((GameObject)Resources.Load("prefeb/Popup/PopupMoleSettingVw")).transform.Find("Panel").Find("GameOrder");
+        ToggleGroup t_moleOrderGrp = t_moleOrder.gameObject.AddComponent<ToggleGroup>();
+        foreach (string t_name in new[] { "OrderToggle", "RandomToggle" }) t_moleOrder.Find(t_name).GetComponent<CL.CLIENT.ToggleWithText>().group = t_moleOrderGrp;
         // Lessons: Cntt_<ctgr><step><sub>_<tp_name>, as SceneManagers names them from the bundled data.
         // The recording scenes' wave lines and their cameras, which SoundData looks up by name.
         Action t_lines = () =>
@@ -97,12 +107,19 @@ static class Program
             t_mic.AddComponent<SoundData>();
         };
         Engine.RegisterScene("Cntt_211_sntncstudy", typeof(LearnSntncstudyMngr), t_recorder);
-        Engine.RegisterScene("Cntt_221_blocktouchstudy", typeof(LearnBlocktouchstudyMngr), t_ui);
+        // The lessons that hit-test blocks scale them by their canvas's reference resolution, the 1920x1080
+        // the game is laid out for.
+        Action<GameObject> t_blocks = s_root =>
+        {
+            t_ui(s_root);
+            s_root.GetComponent<BaseCnttMngr>().mainCanvas.GetComponent<CanvasScaler>().referenceResolution = new Vector2(1920f, 1080f);
+        };
+        Engine.RegisterScene("Cntt_221_blocktouchstudy", typeof(LearnBlocktouchstudyMngr), t_blocks);
         // The spelling quiz and its two variants: the whole phrase blank (131), and the sub-step after the
         // block-touch study, its voice replaying (222).
         Action<GameObject> t_spell = s_root =>
         {
-            t_ui(s_root);
+            t_blocks(s_root);
             t_shakenCam();
             t_row(s_root.GetComponent<LearnSpellQuizMngr>().mainCanvas.transform.Find("Body").Find("AnswrBtn"), "spellAnswr_", 5);
         };
@@ -110,10 +127,10 @@ static class Program
         Engine.RegisterScene("Cntt_222_spellquiz", typeof(Learn222SpellQuizMngr), t_spell);
         Engine.RegisterScene("Cntt_231_spellquiz", typeof(LearnSpellQuizMngr), t_spell);
         Engine.RegisterScene("Cntt_331_cnvrquiz", typeof(LearnCnvrQuizMngr), t_recorder);
-        Engine.RegisterScene("Cntt_351_blockdragstudy", typeof(LearnBlockdragstudyMngr), t_ui);
+        Engine.RegisterScene("Cntt_351_blockdragstudy", typeof(LearnBlockdragstudyMngr), t_blocks);
         Engine.RegisterScene("Cntt_431_stepstudy", typeof(LearnStepstudyMngr), s_root =>
         {
-            t_ui(s_root);
+            t_blocks(s_root);
             t_row(s_root.GetComponent<LearnStepstudyMngr>().mainCanvas.transform.Find("Body").Find("AnswrBtn"), "BlockItm_", 3);
         });
         // The video player is not part of the game's scripts: an empty scene.
@@ -123,9 +140,15 @@ static class Program
         Engine.RegisterScene("Cntt_811_replaygame", typeof(UtilLogics));
         Engine.RegisterScene("Cntt_811_replaygame", typeof(MoleNotifyUI));
         Engine.RegisterScene("Cntt_811_replaygame", typeof(MoleQuestionBoardUI));
-        // The time bar's four sprites (one per quarter of the time).
+        // The time bar's four sprites (one per quarter of the time); the three hammers are one choice, hammer 1 on.
         Engine.RegisterScene("Cntt_811_replaygame", typeof(MoleTopStatusUI), s_root =>
-            SetField(s_root.GetComponent<MoleTopStatusUI>(), "_timeSliderSprite", new Sprite[4]));
+        {
+            SetField(s_root.GetComponent<MoleTopStatusUI>(), "_timeSliderSprite", new Sprite[4]);
+            ToggleGroup t_hammers = s_root.AddComponent<ToggleGroup>();
+            foreach (string t_name in new[] { "_bbongHammerToggle", "_ironHammerToggle", "_treeHammerToggle" })
+                s_root.transform.Find(t_name).GetComponent<Toggle>().group = t_hammers;
+            s_root.transform.Find("_bbongHammerToggle").GetComponent<Toggle>().isOn = true;
+        });
         // The pause and result panels start hidden and hold their buttons and numbers.
         Engine.RegisterScene("Cntt_811_replaygame", typeof(MolePauseUI), s_root => InPanel(s_root, "_noButton", "_yesButton"));
         Engine.RegisterScene("Cntt_811_replaygame", typeof(MoleResultUI), s_root => InPanel(s_root, "_oldTopScoreNumber",
@@ -144,12 +167,14 @@ static class Program
                 t_holes[i].localPosition = new Vector3(-450f + 300f * i, -200f, 0f);
             }
             SetField(t_mngr.MoleStage, "_molePositionList", t_holes);
-            // The mole prefab: a sprite a colour (Blue, Red, Yellow, Purple) for body, hand and hole
-            // stand, the stand and its front card, and the word inside the box that shows it.
+            // The mole prefab: a sprite a colour (Blue, Red, Yellow, Purple), named by it, for body, hand and
+            // hole stand, the stand and its front card, and the word inside the box that shows it.
             GameObject t_prefab = (GameObject)Resources.Load(MoleStage.MOLE_CHARACTER_PREFAB);
             MoleCharacter t_mole = t_prefab.GetComponent<MoleCharacter>();
+            Sprite[] t_colours = Array.ConvertAll(new[] { "Blue", "Red", "Yellow", "Purple" },
+                s_colour => Sprite.Create(new Texture2D(1, 1) { name = s_colour }, new Rect(0f, 0f, 1f, 1f), Vector2.zero));
             foreach (string t_sprites in new[] { "_moleBodySprite", "_moleHandSprite", "_holeStandSprite", "_holeStandFrontSprite" })
-                SetField(t_mole, t_sprites, new Sprite[4]);
+                SetField(t_mole, t_sprites, t_colours);
             SetField(t_mole, "_holeStand", new[] { t_prefab.transform.Find("HoleStand").gameObject, t_prefab.transform.Find("HoleStandFront").gameObject });
             t_mole.Message.transform.SetParent(t_prefab.transform.Find("_messageParent"), false);
         });

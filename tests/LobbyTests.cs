@@ -24,8 +24,12 @@ namespace Phonics.Tests
         [Fact]
         public void EnterLogsInAndTabMovesToThePassword()
         {
-            string t_out = PlayerRun.Run("wait 3\ntype Id student01\nkey tab\ntype Pwd 1234\nkey return\nwait 5\nscene");
-            Assert.StartsWith("Lobby", t_out.TrimStart());
+            string t_out = PlayerRun.Run("wait 3\ntype Id student01\nkey tab\ntree\nkey tab\ntree\ntype Pwd 1234\nkey return\nwait 5\nscene");
+            string[] t_trees = t_out.Split("\nApp\n");
+
+            Assert.Contains("Pwd [input \"\", focused]", t_trees[0]);
+            Assert.Contains("Id [input \"student01\", focused]", t_trees[1]);
+            Assert.Matches("\nLobby\n", t_out);
         }
 
         [Fact]

@@ -58,6 +58,10 @@ namespace Phonics.Tests
             // A right hit: the current word on a mole of its colour gives 5 and the combo of 1.
             string t_right = RightHit();
             Assert.NotNull(t_right);
+            string t_rightHit = Trees(PlayerRun.Run(t_right + "tree"))[0];
+            Assert.Equal("6", Number(t_rightHit, "_playScore"));
+            Assert.Equal("1", Number(t_rightHit, "_comboCount"));
+            Assert.Contains("_body [image Blue]\n        _faceRight", t_rightHit);
 
             // A wrong hit: a mole showing a word the question does not hide costs 5 and the combo.
             string t_steps = "";
@@ -76,7 +80,7 @@ namespace Phonics.Tests
             string t_hit = t_trees[t_trees.Length - 3];
             Assert.Equal("1", Number(t_hit, "_playScore"));
             Assert.Equal("0", Number(t_hit, "_comboCount"));
-            Assert.Contains(t_wrongHole + "\n      mole_character(Clone)\n        _tween\n        _hand\n        _body\n        _faceWrong", t_hit);
+            Assert.Matches(t_wrongHole + "\n      mole_character\\(Clone\\)\n        _tween\n        _hand \\[image \\w+\\]\n        _body \\[image \\w+\\]\n        _faceWrong", t_hit);
 
             Assert.Contains("MoleHammer\n  _hammer3\n    _hammerHead3\n", t_trees[t_trees.Length - 2]);
             Assert.DoesNotContain("_hammer1", t_trees[t_trees.Length - 2]);
@@ -141,8 +145,8 @@ namespace Phonics.Tests
         }
 
         /// <summary>
-        /// The commands up to a right hit of the first question, 3 to 6 s into the round. The tree
-        /// shows a mole's word but not its colour, so the moles showing the word are tried in turn.
+        /// The commands up to a tap, 3 to 6 s into the round, on a mole showing the first question's word
+        /// in the question's colour (blue at level 1).
         /// </summary>
         static string RightHit()
         {
@@ -151,14 +155,10 @@ namespace Phonics.Tests
                 string t_pre = c_settings + "click StartButton\nwait " + t_wait + "\n";
                 string t_tree = Trees(PlayerRun.Run(t_pre + "tree"))[0];
                 string t_word = HiddenWords(t_tree).First();
-                foreach (var t_mole in Moles(t_tree).Where(_x => _x.Value == t_word))
-                {
-                    string t_cmds = t_pre + "tap " + t_mole.Key + "\n";
-                    string t_hit = Trees(PlayerRun.Run(t_cmds + "tree"))[0];
-                    if (Number(t_hit, "_playScore") == "6" && Number(t_hit, "_comboCount") == "1"
-                        && t_hit.Contains(t_mole.Key + "\n      mole_character(Clone)\n        _tween\n        _hand\n        _body\n        _faceRight"))
-                        return t_cmds;
-                }
+                string t_hole = Moles(t_tree).Where(_x => _x.Value == t_word
+                    && Regex.IsMatch(t_tree, "^    " + _x.Key + "\n(?:      .*\n)*?        _body \\[image Blue\\]\n", RegexOptions.Multiline)).Select(_x => _x.Key).FirstOrDefault();
+                if (t_hole != null)
+                    return t_pre + "tap " + t_hole + "\n";
             }
             return null;
         }

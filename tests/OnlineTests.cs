@@ -171,12 +171,11 @@ namespace Phonics.Tests
                 .Replace("\"fetch_pc_test\":\"\"", "\"fetch_pc_test\":\"http://127.0.0.1/setup/phonics_setup.exe\""));
         }
 
-        // The master config is read in the first frames, while the first scene still shows: the
-        // notice is drawn then, and the change to Login closes every popup.
+        // The master config is read once the Login scene shows, so the notice stays until it is answered.
         [Fact]
         public void NewerVersionInTheConfigShowsTheUpdateNoticeAndOkOpensTheDownloadAndQuits()
         {
-            string t_out = PlayerRun.Run("wait 0.2\ntree\nclick BtnOk\nwait 1\nscene", null, CopyPlayerWithVersion("2.0.0"));
+            string t_out = PlayerRun.Run("wait 3\ntree\nclick BtnOk\nwait 1\nscene", null, CopyPlayerWithVersion("2.0.0"));
 
             Assert.Contains("TextTitle \"새 버전 알림\"", t_out);
             Assert.Contains("Phonics 2.0.0", t_out);
@@ -189,7 +188,7 @@ namespace Phonics.Tests
         [Fact]
         public void PatchLevelUpdateAsksAndNoKeepsTheApp()
         {
-            string t_out = PlayerRun.Run("wait 0.2\ntree\nclick BtnNo\nwait 3\nscene\ntree", null, CopyPlayerWithVersion("1.0.1"));
+            string t_out = PlayerRun.Run("wait 3\ntree\nclick BtnNo\nwait 3\nscene\ntree", null, CopyPlayerWithVersion("1.0.1"));
 
             Assert.Contains("TextTitle \"새 버전 알림\"", t_out);
             Assert.Contains("BtnNo [button]", t_out);

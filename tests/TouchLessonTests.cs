@@ -141,15 +141,17 @@ namespace Phonics.Tests
         [Fact]
         public void BlockDragStudyJudgesTheBlankABlockIsDroppedOn()
         {
-            // Step 3.5: "(This) (is) (my) (dog)." with fillers cat and are. cat on a blank costs a try, a
-            // block dropped back among the blocks costs nothing; then "(Do) (you) (have) (a) (cat)?".
-            string t_out = Play("click cPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[1]\nwait 5\n" +
-                "drag BlockItm_1 Blank[0]\nwait 2\ndrag BlockItm_0 BlockItm_5\ntree\n" +
-                "drag BlockItm_0 Blank[0]\ndrag BlockItm_2 Blank[0]\ndrag BlockItm_4 Blank[0]\ndrag BlockItm_3 Blank[0]\nwait 4\n" +
-                "drag BlockItm_5 Blank[0]\ndrag BlockItm_1 Blank[0]\ndrag BlockItm_3 Blank[0]\ndrag BlockItm_4 Blank[0]\ndrag BlockItm_6 Blank[0]\nwait 4\n" +
+            // Step 3.5: "(This) (is) (my) (dog)." with fillers cat and are. "is" dropped on the blank that wants
+            // "This" costs a try and leaves it empty; a block dropped back among the blocks costs nothing; then
+            // "(Do) (you) (have) (a) (cat)?".
+            string t_out = Play("click cPrf(Clone)\nwait 3\nclick \"Step 5\"\nwait 5\n" +
+                "drag is Blank[0]\nwait 2\ndrag This are\ntree\n" +
+                "drag This Blank[0]\ndrag is Blank[0]\ndrag my Blank[0]\ndrag dog Blank[0]\nwait 4\n" +
+                "drag Do Blank[0]\ndrag you Blank[0]\ndrag have Blank[0]\ndrag a Blank[0]\ndrag cat Blank[0]\nwait 4\n" +
                 "tree\nclick NextBtn\nwait 5",
                 "3_5", out string t_log);
 
+            Assert.Contains("AnswrBoard\n      brdAnswrItm(Clone)\n        Blank\n      brdAnswrItm(Clone)\n        Word \" \"\n      brdAnswrItm(Clone)\n        Blank\n", t_out);
             Assert.Contains("BlockItm_0\n          Word \"This\"", t_out);
             Assert.Contains("Tried\n        Label \"1\"", t_out);
             Assert.Contains("trialCntTxt \"1\"", t_out);

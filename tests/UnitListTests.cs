@@ -32,7 +32,7 @@ namespace Phonics.Tests
         public void OpeningBookDrawsUnitLessonCategoriesGradesMedalAndMenuReturnsToLobby()
         {
             string t_data = PlayerRun.NewDataPath();
-            string t_out = PlayerRun.Run(PlayerRun.OpenBook + "scene\ntree\nclick DownBtn\nwait 1\nclick UpBtn\nwait 1\nclick MenuBtn\nwait 5\nscene", t_data);
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + "scene\ntree\nclick DownBtn\nwait 1\nclick UpBtn\nwait 1\nclick UpBtn\nwait 1\nclick MenuBtn\nwait 5\nscene", t_data);
             string t_log = PlayerRun.GameLog(t_data);
 
             Assert.Equal("UnitList,Lobby", Scenes(t_out));
@@ -49,7 +49,10 @@ namespace Phonics.Tests
             Assert.Contains("Text \"03.01 10:15\"", t_out);
             Assert.Equal(1, Count(t_out, "bookMedalPrf(Clone)"));
             Assert.Contains("UnitListManager.MainBoardScrollDown.0", t_log);
-            Assert.Contains("UnitListManager.MainBoardScrollUp.0", t_log);
+            // Each Up moves the list on from where the last one left it.
+            MatchCollection t_ups = Regex.Matches(t_log, "MainBoardScrollUp.1 .* t_cnttPos.y: (\\S+)");
+            Assert.Equal(2, t_ups.Count);
+            Assert.NotEqual(t_ups[0].Groups[1].Value, t_ups[1].Groups[1].Value);
         }
 
         [Fact]

@@ -59,7 +59,7 @@ namespace UnityStandIn
                         if (go == null) break;
                         InputField t_field = go.FindComponent(typeof(InputField)) as InputField;
                         if (t_field == null) output.WriteLine("error: '" + go.name + "' has no InputField");
-                        else t_field.text = t_rest;
+                        else { t_field.Select(); t_field.text = t_rest; }
                         break;
                     }
                 case "key":
@@ -231,7 +231,7 @@ namespace UnityStandIn
             Engine.RunFrame();
         }
 
-        /// <summary>The active hierarchy, two spaces a level, with texts, toggles, inputs and buttons.</summary>
+        /// <summary>The active hierarchy, two spaces a level, with texts, toggles, inputs (and the focused one), dropdowns, images' sprite names and buttons.</summary>
         static string Tree()
         {
             StringBuilder sb = new StringBuilder();
@@ -247,9 +247,10 @@ namespace UnityStandIn
             {
                 if (c.m_destroyed) continue;
                 if (c is Text t) sb.Append(" \"").Append(Quote(t.text)).Append('"');
-                else if (c is InputField f) sb.Append(" [input \"").Append(Quote(f.text)).Append("\"]");
+                else if (c is InputField f) sb.Append(" [input \"").Append(Quote(f.text)).Append(EventSystem.current != null && EventSystem.current.currentSelectedGameObject == go ? "\", focused]" : "\"]");
                 else if (c is Toggle tg) sb.Append(tg.isOn ? " [on]" : " [off]");
                 else if (c is Dropdown d) sb.Append(" [dropdown ").Append(d.value).Append(']');
+                else if (c is Image im && im.sprite != null && im.sprite.name != "") sb.Append(" [image ").Append(im.sprite.name).Append(']');
                 else if (c is Button b) sb.Append(b.IsInteractable() ? " [button]" : " [button, not interactable]");
             }
             sb.Append('\n');

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI widgets (Graphic, Image, Text, Selectable, Button, Toggle, Dropdown, InputField, Slider, ScrollRect, CanvasScaler; headless).
+// Stand-in for Unity's UnityEngine.UI widgets (Graphic, Image, Text, Selectable, Button, Toggle, ToggleGroup, Dropdown, InputField, Slider, ScrollRect, CanvasScaler; headless).
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -186,18 +186,30 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] bool m_IsOn;
+        ToggleGroup crntGroup;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
+
+        public ToggleGroup group
+        {
+            get { return crntGroup; }
+            set { crntGroup?.m_Toggles.Remove(this); crntGroup = value; crntGroup?.m_Toggles.Add(this); }
+        }
 
         /// <summary>Setting a different value invokes onValueChanged; setting the same one does nothing.</summary>
         public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
 
         public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
 
+        /// <summary>In a group, turning on turns the others off, and the only one on stays on unless the group allows none.</summary>
         void Set(bool s_value, bool s_notify)
         {
             if (m_IsOn == s_value) return;
+            if (!s_value && crntGroup != null && !crntGroup.allowSwitchOff && !crntGroup.m_Toggles.Exists(t => t != this && t.m_IsOn)) return;
             m_IsOn = s_value;
+            if (s_value && crntGroup != null)
+                foreach (Toggle t in crntGroup.m_Toggles.ToArray())
+                    if (t != this && t.m_IsOn) { t.m_IsOn = false; if (s_notify) t.onValueChanged.Invoke(false); }
             if (s_notify) onValueChanged.Invoke(m_IsOn);
         }
 
@@ -208,6 +220,13 @@ namespace UnityEngine.UI
             if (!IsActive() || !IsInteractable()) return;
             isOn = !isOn;
         }
+    }
+
+    /// <summary>The toggles that are one choice (Toggle.group).</summary>
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff;
+        internal List<Toggle> m_Toggles = new List<Toggle>();
     }
 
     public class Dropdown : Selectable
@@ -284,13 +303,23 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         string crntText = "";
+        int selectedFrame = int.MaxValue;
 
         public string text { get { return crntText; } set { crntText = value ?? ""; } }
 
-        /// <summary>True while this field is the EventSystem's selected object.</summary>
+        public override void Select()
+        {
+            base.Select();
+            selectedFrame = Time.frameCount;
+        }
+
+        /// <summary>
+        /// True while this field is the EventSystem's selected object, from the frame after Select (Unity
+        /// activates a selected field on its next update).
+        /// </summary>
         public bool isFocused
         {
-            get { return EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject && IsActive(); }
+            get { return EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject && IsActive() && Time.frameCount > selectedFrame; }
         }
     }
 
@@ -302,13 +331,28 @@ namespace UnityEngine.UI
         public float value { get { return crntValue; } set { crntValue = Mathf.Clamp01(value); } }
     }
 
-    /// <summary>Scrolling is not simulated: normalizedPosition reads back exactly what was set.</summary>
+    /// <summary>Vertical scrolling by normalizedPosition alone: no dragging, inertia or elasticity.</summary>
     public class ScrollRect : UIBehaviour
     {
         RectTransform crntViewport;
         RectTransform crntContent;
+        Vector2 crntPosition;
 
-        public Vector2 normalizedPosition { get; set; }
+        /// <summary>
+        /// Reads back what was set. Setting y moves the content as Unity's does: 1 shows its top, 0 its
+        /// bottom, at localPosition.y = (1 - y) x (content height - viewport height).
+        /// </summary>
+        public Vector2 normalizedPosition
+        {
+            get { return crntPosition; }
+            set
+            {
+                crntPosition = value;
+                if (content == null) return;
+                float t_hidden = Mathf.Max(0f, content.rect.height - viewport.rect.height);
+                content.localPosition = new Vector3(content.localPosition.x, (1f - value.y) * t_hidden, content.localPosition.z);
+            }
+        }
 
         /// <summary>Unity's default Scroll View holds Viewport/Content; those children are used here.</summary>
         public RectTransform viewport
