@@ -52,13 +52,15 @@ static class Program
             new GameObject("LineCameraUser").AddComponent<Camera>();
             new GameObject("LineCameraNavi").AddComponent<Camera>();
         };
-        // A word card shows its word in its child "Text" (DrawQuiz, ChangeDescriptionOfQuiz).
         Engine.RegisterScene("Cntt_111_wordstudy", typeof(LearnWordstudyMngr), s_root =>
         {
             t_ui(s_root);
             t_lines();
             LearnWordstudyMngr t_mngr = s_root.GetComponent<LearnWordstudyMngr>();
-            t_mngr.squareQzPrefeb.transform.Find("Text").GetComponent<Text>();
+            // A word card shows its word in its child "Text" (DrawQuiz, ChangeDescriptionOfQuiz).
+            GameObject t_cardText = new GameObject("Text");
+            t_cardText.AddComponent<Text>();
+            t_cardText.transform.SetParent(t_mngr.squareQzPrefeb.transform, false);
             // The mic toggle starts on and calls MicCheck.ClickBtn; its on and off sprites.
             MicCheck t_micChk = t_mngr.micBtn.GetComponent<MicCheck>();
             t_micChk.listMicSprite.Add(Sprite.Create(new Texture2D(1, 1) { name = "mic_on" }, new Rect(0f, 0f, 1f, 1f), Vector2.zero));

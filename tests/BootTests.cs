@@ -3,12 +3,12 @@ using Xunit;
 
 namespace Phonics.Tests
 {
-    public class BootTests
+    public class BootTests : PlayerTest
     {
         [Fact]
         public void StartShowsLoginBoxWithVersionAndEmptyDebugBanner()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run("wait 3\nscene\ntree", t_data);
 
             Assert.StartsWith("Login", t_out.TrimStart());

@@ -8,7 +8,7 @@ namespace Phonics.Tests
     /// The lessons that listen and record (word study, sentence study, conversation quiz), entered
     /// from the unit list and spoken to with `say`.
     /// </summary>
-    public class ListeningLessonTests
+    public class ListeningLessonTests : PlayerTest
     {
         /// <summary>Logs in, opens book 10001 and the first step of the category behind s_ctgrBtn.</summary>
         static string Enter(string s_ctgrBtn, int s_waitSec)
@@ -45,7 +45,7 @@ namespace Phonics.Tests
         [Fact]
         public void WordStudyRecordsScoresAndSkipsRecordingWithTheMicOff()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(Enter("wPrf(Clone)", 5)
                 // cat: heard three ways, then recorded while the learner says it.
                 + "click HitBox\nwait 1\nsay cat\nwait 15\ntree\nclick NextBtn\nwait 3\n"
@@ -79,7 +79,7 @@ namespace Phonics.Tests
         [Fact]
         public void RecordResultShowsTryAgainForNothingRightAndNextKeepsTheBestTry()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(Enter("wPrf(Clone)", 5)
                 + "click HitBox\nwait 1\nsay dog\nwait 15\ntree\n"
                 + "click RetryBtn\nwait 1\nsay cat\nwait 15\ntree\n"
@@ -105,7 +105,7 @@ namespace Phonics.Tests
         [Fact]
         public void SentenceStudyDemonstratesThenGradesEachSpokenSentence()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(Enter("pPrf(Clone)", 3)
                 + "say the cat is on the mat\nwait 14\nsay the frog can swim\nwait 12\ntree\nclick NextBtn\nwait 3", t_data);
 
@@ -126,7 +126,7 @@ namespace Phonics.Tests
         [Fact]
         public void SentenceStudyHeaderAndSentenceButtonsSteerThePlay()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(Enter("pPrf(Clone)", 4)
                 // Drill repeats the first sentence until normal is chosen again.
                 + "click DemoDrillBox\nwait 6\nclick DemoNrmBox\n"
@@ -154,7 +154,7 @@ namespace Phonics.Tests
         [Fact]
         public void ConversationQuizRecordsTheChosenTalkerAndAsksBeforeRecordingAgain()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(Enter("cPrf(Clone)", 6)
                 + "click PopupChrSelVwItm(Clone)\nwait 1\nsay hi amy is this your dog\nwait 12\nsay he is so big\nwait 24\ntree\n"
                 // More practice with Tom again: his recordings are kept, so the lines are rewound.
@@ -182,7 +182,7 @@ namespace Phonics.Tests
         [Fact]
         public void ConversationQuizRewindsAllSwitchesTheaterModeAndPracticesAnotherTalker()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(Enter("cPrf(Clone)", 6)
                 + "click PopupChrSelVwItm(Clone)\nwait 1\nsay hi amy is this your dog\nwait 12\nsay he is so cute\nwait 18\n"
                 + "click RewindAllBox\nwait 14\nclick modeChngBtn\nwait 1\ntree\n"

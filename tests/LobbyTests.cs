@@ -3,12 +3,12 @@ using Xunit;
 
 namespace Phonics.Tests
 {
-    public class LobbyTests
+    public class LobbyTests : PlayerTest
     {
         [Fact]
         public void LoginReachesLobbyWithTheBookAndTheIdIsRestoredNextStart()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(PlayerRun.Login + "scene\ntree", t_data);
 
             Assert.StartsWith("Lobby", t_out.TrimStart());
@@ -35,12 +35,11 @@ namespace Phonics.Tests
         [Fact]
         public void LoginErrorShowsTheFailureNoticeAndTheBoxStays()
         {
-            string t_program = PlayerRun.CopyOfProgram();
+            string t_program = CopyOfProgram();
             string t_login = Path.Combine(t_program, "StreamingAssets", "dummy_api", "init_login.txt");
             File.WriteAllText(t_login, File.ReadAllText(t_login).Replace("\"E000\"", "\"E104\""));
 
             string t_out = PlayerRun.Run(PlayerRun.Login + "scene\ntree", null, t_program);
-            Directory.Delete(t_program, true);
 
             Assert.StartsWith("Login", t_out.TrimStart());
             Assert.Contains("\"Login 실패\"", t_out);
@@ -70,7 +69,7 @@ namespace Phonics.Tests
         [Fact]
         public void SettingsPopupOpensClosesAndALogUploadFailureIsOnlyLogged()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(PlayerRun.Login + "click settingBtn\nwait 1\ntree\nclick SendLogFileBtn\nwait 5\nclick settingBtn\nwait 1\nclick BackBtn\nwait 1\ntree\nscene", t_data);
 
             Assert.Contains("SendVoiceLogFileBtn [button]", t_out);

@@ -11,7 +11,7 @@ namespace Phonics.Tests
     /// The whack-a-mole review game (Cntt_811_replaygame), from the unit list's mole button, on the
     /// bundled book 10001 (020501 replies top score 120 and 35 coins; 020502 adds 5 coins, 40 in all).
     /// </summary>
-    public class MoleTests
+    public class MoleTests : PlayerTest
     {
         const string c_settings = PlayerRun.OpenBook + "click molePrf(Clone)\nwait 3\n";
         /// <summary>Start, then 3 s of ready/go and 3 s of the 30 s round.</summary>
@@ -41,7 +41,7 @@ namespace Phonics.Tests
         [Fact]
         public void SettingsWithNoCategoryShowTheNoticeAndStay()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(c_settings + "click VToggle\nclick PToggle\nclick CToggle\nclick RToggle\n"
                 + "click StartButton\nwait 2\nscene\ntree", t_data);
 

@@ -14,19 +14,11 @@ namespace Phonics.Tests
     /// free port. Each run uses a fresh copy of the player whose shipped master config names that
     /// port, since downloads land in the copy's StreamingAssets (IsOnlyLocalDummy).
     /// </summary>
-    public class OnlineTests : IDisposable
+    public class OnlineTests : PlayerTest
     {
         const string c_config = "StreamingAssets/dummy_api/cfg_2022_gmate_hb_20230822.txt";
         const string c_openPanel = "click VisibleBtn_1\nclick VisibleBtn_1\nclick VisibleBtn_2\nclick VisibleBtn_1\n";
         const string c_login = "type Id student01\ntype Pwd 1234\nclick loginBtn\nwait 5\n";
-
-        /// <summary>Player copies and served folders of this test, deleted after it.</summary>
-        readonly List<string> arrTmpDir = new List<string>();
-
-        public void Dispose()
-        {
-            foreach (string t_dir in arrTmpDir) Directory.Delete(t_dir, true);
-        }
 
         static int FreePort()
         {
@@ -40,8 +32,7 @@ namespace Phonics.Tests
         /// <summary>A copy of the player with no downloaded books, its master config on s_port and changed by s_edit.</summary>
         string CopyPlayer(int s_port, Func<string, string> s_edit = null)
         {
-            string t_dir = PlayerRun.CopyOfProgram();
-            arrTmpDir.Add(t_dir);
+            string t_dir = CopyOfProgram();
             string t_books = Path.Combine(t_dir, "StreamingAssets", "books");
             if (Directory.Exists(t_books)) Directory.Delete(t_books, true);
             string t_cfg = Path.Combine(t_dir, c_config);
@@ -71,8 +62,7 @@ namespace Phonics.Tests
         /// </summary>
         string MakeServedFolder()
         {
-            string t_root = PlayerRun.NewDataPath();
-            arrTmpDir.Add(t_root);
+            string t_root = NewDataPath();
             string t_api = Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "dummy_api");
             Directory.CreateDirectory(Path.Combine(t_root, "dummy_api"));
             foreach (string t_file in Directory.GetFiles(t_api)) File.Copy(t_file, Path.Combine(t_root, "dummy_api", Path.GetFileName(t_file)));
@@ -118,7 +108,7 @@ namespace Phonics.Tests
         {
             int t_port = FreePort();
             string t_player = CopyPlayer(t_port);
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             StringWriter t_served = new StringWriter();
             string t_out;
             using (new DummyServer.FileServer(MakeServedFolder(), t_port, t_served))
@@ -149,7 +139,7 @@ namespace Phonics.Tests
         {
             int t_port = FreePort();
             string t_player = CopyPlayer(t_port);
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             StringWriter t_served = new StringWriter();
             using (new DummyServer.FileServer(MakeServedFolder(), t_port, t_served))
             {
@@ -204,7 +194,7 @@ namespace Phonics.Tests
             string t_player = CopyPlayer(t_port, t => t
                 .Replace("\"reallog_path\":\"\"", "\"reallog_path\":\"http://127.0.0.1:" + t_port + "/dummy_api/regist_errorreport.txt\"")
                 .Replace("\"is_registerrlog\":\"false\"", "\"is_registerrlog\":\"true\""));
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             StringWriter t_served = new StringWriter();
             using (new DummyServer.FileServer(MakeServedFolder(), t_port, t_served))
             {

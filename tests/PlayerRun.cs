@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -41,6 +42,7 @@ namespace Phonics.Tests
             return t_dir;
         }
 
+        /// <summary>Without a data folder, the run has one of its own, deleted after it.</summary>
         public static string Run(string s_commands, string s_dataPath = null, string s_programDir = null)
         {
             string t_dir = s_programDir ?? AppContext.BaseDirectory;
@@ -51,7 +53,8 @@ namespace Phonics.Tests
                 RedirectStandardError = true,
                 WorkingDirectory = t_dir,
             };
-            t_info.Environment["PHONICS_DATA_PATH"] = s_dataPath ?? NewDataPath();
+            string t_data = s_dataPath ?? NewDataPath();
+            t_info.Environment["PHONICS_DATA_PATH"] = t_data;
             using (var t_proc = Process.Start(t_info))
             {
                 var t_err = t_proc.StandardError.ReadToEndAsync();
@@ -60,8 +63,31 @@ namespace Phonics.Tests
                 string t_out = t_proc.StandardOutput.ReadToEnd();
                 if (!t_proc.WaitForExit(120000))
                     t_proc.Kill();
+                if (s_dataPath == null)
+                    Directory.Delete(t_data, true);
                 return t_out + t_err.Result;
             }
+        }
+    }
+
+    /// <summary>A test that runs the program: the folders it makes are deleted when it ends.</summary>
+    public abstract class PlayerTest : IDisposable
+    {
+        readonly List<string> arrMade = new List<string>();
+
+        protected string NewDataPath() { return Made(PlayerRun.NewDataPath()); }
+
+        protected string CopyOfProgram() { return Made(PlayerRun.CopyOfProgram()); }
+
+        string Made(string s_dir)
+        {
+            arrMade.Add(s_dir);
+            return s_dir;
+        }
+
+        public void Dispose()
+        {
+            foreach (string t_dir in arrMade) Directory.Delete(t_dir, true);
         }
     }
 }

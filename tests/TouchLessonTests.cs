@@ -6,15 +6,15 @@ namespace Phonics.Tests
 {
     /// <summary>
     /// The lessons answered by touch and keys, entered from the unit list of the bundled book as a
-    /// user would: some items right, some wrong, to the study result and its study log. The word
-    /// order on buttons and blocks is the same every run (the stand-in's random numbers have a fixed seed).
+    /// user would: some items right, some wrong, to the study result and its study log. Answers are
+    /// picked by the word they show.
     /// </summary>
-    public class TouchLessonTests
+    public class TouchLessonTests : PlayerTest
     {
         /// <summary>Runs the commands from the unit list; returns the output and the study log of that step (null if none).</summary>
-        static string Play(string s_commands, string s_step, out string s_studyLog)
+        string Play(string s_commands, string s_step, out string s_studyLog)
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(PlayerRun.OpenBook + s_commands, t_data);
             s_studyLog = StudyLog(t_data, s_step + "_1");
             return t_out;
@@ -104,7 +104,7 @@ namespace Phonics.Tests
             // Step 2.3: "a (cat)", "a (dog)", letter by letter. x is wrong, c typed, a tapped, t given by the
             // hint after 10 s; on "dog" two wrong keys use up the tries, and the word comes again.
             string t_out = Play("click pPrf(Clone)\nwait 3\nclick \"Step 3\"\nwait 5\n" +
-                "key x\nkey c\ntap spellAnswr_2\ntree\nwait 12\nkey x\nkey z\nwait 4\nkey d\nkey o\nkey g\nwait 4\ntree\nclick NextBtn\nwait 5",
+                "key x\nkey c\ntap a\ntree\nwait 12\nkey x\nkey z\nwait 4\nkey d\nkey o\nkey g\nwait 4\ntree\nclick NextBtn\nwait 5",
                 "2_3", out string t_log);
 
             Assert.Contains("Spell \"c\"\n      brdAnswrItm(Clone)\n        Spell \"a\"\n      brdAnswrItm(Clone)\n        Blank", t_out);
@@ -121,9 +121,9 @@ namespace Phonics.Tests
             // Step 2.2: "The (cat) is on the (mat)." then "The (dog) can (run)."; hat and fog are wrong.
             // Its log sent, sub-step 2.2.2 follows by itself: "The (cat) is on the mat.", "The dog can (run).",
             // each spelled while its voice replays (7 s on the first, before its time hint).
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(PlayerRun.OpenBook + "click pPrf(Clone)\nwait 3\nclick \"Step 2\"\nwait 5\n" +
-                "tap BlockItm_1\ntap BlockItm_2\ntap BlockItm_0\nwait 4\ntap BlockItm_0\ntap BlockItm_3\nwait 1\ntree\ntap BlockItm_2\nwait 8\nscene\n" +
+                "tap hat\ntap cat\ntap mat\nwait 4\ntap dog\ntap fog\nwait 1\ntree\ntap run\nwait 8\nscene\n" +
                 "wait 7\nkey c\nkey a\nkey t\nwait 4\nkey r\nkey u\nkey n\nwait 4\ntree\nclick NextBtn\nwait 5", t_data);
             string t_log = PlayerRun.GameLog(t_data);
             string t_subStep = t_log.Substring(t_log.IndexOf("LoadSceneMotion.0  _sceneName: Cntt_222_spellquiz"));
@@ -165,7 +165,7 @@ namespace Phonics.Tests
         {
             // Step 4.3: "My (dog) is (big)." one blank a turn among three blocks; hot is wrong, and so is the button.
             string t_out = Play("click rPrf(Clone)\nwait 5\nscene\n" +
-                "tap BlockItm_0\ntap BlockItm_2\ntap BlockItm_1\nwait 4\nclick objAnswr_0\nwait 3\ntap BlockItm_1\ntap BlockItm_2\nwait 4\ntree\nclick NextBtn\nwait 5",
+                "tap hot\ntap dog\ntap big\nwait 4\nclick objAnswr_0\nwait 3\ntap cat\ntap jump\nwait 4\ntree\nclick NextBtn\nwait 5",
                 "4_3", out string t_log);
 
             Assert.Contains("Cntt_431_stepstudy", t_out);

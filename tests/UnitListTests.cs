@@ -10,7 +10,7 @@ namespace Phonics.Tests
     /// header, result popup, study-log upload, next step), through the program's start on the
     /// bundled data.
     /// </summary>
-    public class UnitListTests
+    public class UnitListTests : PlayerTest
     {
         /// <summary>From the unit list into the objective quiz (Vocabulary, step 2) and past its ready popup.</summary>
         const string c_enterQuiz = "click wPrf(Clone)\nwait 2\nclick \"Step 2\"\nwait 6\n";
@@ -28,15 +28,26 @@ namespace Phonics.Tests
             return Regex.Matches(s_text, Regex.Escape(s_part)).Count;
         }
 
+        /// <summary>Each part is found, after the one before it.</summary>
+        static void AssertInOrder(string s_text, params string[] s_parts)
+        {
+            int t_at = 0;
+            foreach (string t_part in s_parts)
+            {
+                t_at = s_text.IndexOf(t_part, t_at);
+                Assert.True(t_at >= 0, "not found in order: " + t_part);
+            }
+        }
+
         [Fact]
         public void OpeningBookDrawsUnitLessonCategoriesGradesMedalAndMenuReturnsToLobby()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(PlayerRun.OpenBook + "scene\ntree\nclick DownBtn\nwait 1\nclick UpBtn\nwait 1\nclick UpBtn\nwait 1\nclick MenuBtn\nwait 5\nscene", t_data);
             string t_log = PlayerRun.GameLog(t_data);
 
             Assert.Equal("UnitList,Lobby", Scenes(t_out));
-            Assert.True(t_log.IndexOf("s_cmdNm: 020204") < t_log.IndexOf("s_cmdNm: 020303"));
+            AssertInOrder(t_log, "s_cmdNm: 020204", "s_cmdNm: 020303");
             Assert.Contains("Book_Name \"Phonics Starter 1\"", t_out);
             Assert.Contains("UnitText \"Unit 1\"", t_out);
             Assert.Contains("Title \"My Pets\"", t_out);
@@ -58,13 +69,12 @@ namespace Phonics.Tests
         [Fact]
         public void CategoryOpensStepPopupWithMarksAndChosenStepLoadsBookAndOpensLesson()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(PlayerRun.OpenBook + "click wPrf(Clone)\nwait 2\ntree\nclick \"Step 2\"\nwait 3\nscene", t_data);
             string t_popup = t_out.Substring(t_out.IndexOf("PopupStepVw(Clone)"));
 
             Assert.Contains("Text \"U1 - L1.  Vocabulary\"", t_popup);
-            Assert.True(t_popup.IndexOf("label \"Step 1\"") < t_popup.IndexOf("label \"Step 2\""));
-            Assert.True(t_popup.IndexOf("label \"Step 2\"") < t_popup.IndexOf("label \"Step 4\""));
+            AssertInOrder(t_popup, "label \"Step 1\"", "label \"Step 2\"", "label \"Step 3\"", "label \"Step 4\"");
             // Steps 1 and 2 have logs (time and stars), step 4 none.
             Assert.Contains("Text \"02.28 16:10\"", t_popup);
             Assert.Contains("Star3", t_popup);
@@ -80,22 +90,22 @@ namespace Phonics.Tests
         [Fact]
         public void LessonShowsReadyPopupAndHeaderJumpsToAnotherStepAndBackToUnitList()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(PlayerRun.OpenBook + "click wPrf(Clone)\nwait 2\nclick \"Step 2\"\nwait 2\ntree\nwait 4\ntree\n" +
                 "click StageBtn\nwait 2\nclick \"Step 4\"\nwait 6\nscene\ntree\nclick Menu\nwait 5\nscene", t_data);
 
             Assert.Contains("TextPopup \"Ready...\"", t_out);
             Assert.Contains("Label \"V - 2\"", t_out);
             Assert.Contains("ttlTxt \"3\"", t_out);
-            // The jumped-to step's time limit (30 s) comes from its step row.
-            Assert.Matches("secTxt \"(2[0-9]|30)\"", t_out);
+            // The jumped-to step's time limit (30 s) comes from its step row; 2 s of it have run.
+            Assert.Contains("secTxt \"28\"", t_out);
             Assert.Equal("Cntt_141_objctvstudy,UnitList", Scenes(t_out));
         }
 
         [Fact]
         public void FinishedLessonShowsResultAndNextSendsStudyLogThenGoesToNextStepOrUnitList()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "tree\nclick NextBtn\nwait 6\nscene\nclick Menu\nwait 5\n" +
                 "click wPrf(Clone)\nwait 2\nclick \"Step 4\"\nwait 6\nclick cat\nwait 5\nclick dog\nwait 5\nclick NextBtn\nwait 6\nscene\nclick MenuBtn\nwait 5\nscene", t_data);
             string t_log = PlayerRun.GameLog(t_data);
@@ -118,7 +128,7 @@ namespace Phonics.Tests
         [Fact]
         public void RetryReopensSameStepAndBackGoesToUnitListBothAfterTheStudyLog()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             // The retried quiz (its questions shuffled) then Next, and Retry in the step it leads to:
             // a lesson left behind no longer answers the later result's buttons.
             string t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "click RetryBtn\nwait 6\nscene\n" +
@@ -127,7 +137,7 @@ namespace Phonics.Tests
             Assert.Contains("\"apicode\":\"030101\"", PlayerRun.GameLog(t_data));
             Assert.Equal("Cntt_121_objctvquiz,Cntt_131_spellquiz,Cntt_131_spellquiz", Scenes(t_out));
 
-            t_data = PlayerRun.NewDataPath();
+            t_data = NewDataPath();
             t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "click BackBtn\nwait 6\nscene", t_data);
             Assert.Contains("\"apicode\":\"030101\"", PlayerRun.GameLog(t_data));
             Assert.Equal("UnitList", Scenes(t_out));
@@ -136,7 +146,7 @@ namespace Phonics.Tests
         [Fact]
         public void CancelOnARecordingLessonsResultClosesItAndSendsNoStudyLog()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             // Word study: every card thrown away at once ends it in the result, which offers Cancel.
             string t_out = PlayerRun.Run(PlayerRun.OpenBook + "click wPrf(Clone)\nwait 2\nclick \"Step 1\"\nwait 5\n" +
                 "click TrashIcon\nclick TrashIcon[1]\nclick TrashIcon[2]\nclick TrashCan\nwait 4\ntree\nclick CancelBtn\nwait 3\nscene\ntree", t_data);
@@ -150,13 +160,12 @@ namespace Phonics.Tests
         [Fact]
         public void StudyLogErrorIsRetriedThenAsksAndNoGoesOn()
         {
-            string t_program = PlayerRun.CopyOfProgram();
+            string t_program = CopyOfProgram();
             string t_reply = Path.Combine(t_program, "StreamingAssets", "dummy_api", "regist_study_log.txt");
             File.WriteAllText(t_reply, File.ReadAllText(t_reply).Replace("\"E000\"", "\"E301\""));
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
 
             string t_out = PlayerRun.Run(PlayerRun.OpenBook + c_enterQuiz + c_finishQuiz + "click NextBtn\nwait 15\ntree\nclick BtnNo\nwait 6\nscene", t_data, t_program);
-            Directory.Delete(t_program, true);
 
             // The first send and three automatic retries, then the notice.
             Assert.Equal(4, Count(PlayerRun.GameLog(t_data), "CmdMngr.SendCommand.0  s_cmdNm: 030101"));
@@ -167,7 +176,7 @@ namespace Phonics.Tests
         [Fact]
         public void BookCompleteButtonRegistersTheBookAndAddsAMedal()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(PlayerRun.OpenBook + "click TestButton\nwait 3\ntree", t_data);
 
             Assert.Contains("CmdMngr.SendCommand.0  s_cmdNm: 030102", PlayerRun.GameLog(t_data));
@@ -185,15 +194,13 @@ namespace Phonics.Tests
         [Fact]
         public void SampleLessonButtonLoadsBook10001AndOpensItsFirstStep()
         {
-            string t_data = PlayerRun.NewDataPath();
+            string t_data = NewDataPath();
             string t_out = PlayerRun.Run(PlayerRun.Login + "click LearnWordTestBtn\nwait 5\nscene", t_data);
             string t_log = PlayerRun.GameLog(t_data);
 
-            int t_dummy = t_log.LastIndexOf("s_cmdNm: 020202_dummy");
-            Assert.True(t_dummy > t_log.IndexOf("App.OnClickLearnWordTestBtn.0"));
-            Assert.True(t_log.IndexOf("s_cmdNm: 020203", t_dummy) > t_dummy);
             // The second book list replaces the first (no duplicate key), and the book's data follows.
-            Assert.True(t_log.IndexOf("s_cmdNm: 020206", t_dummy) > t_dummy);
+            AssertInOrder(t_log, "App.OnClickLearnWordTestBtn.0", "s_cmdNm: 020202_dummy", "s_cmdNm: 020203", "s_cmdNm: 020206", "s_cmdNm: 020301", "s_cmdNm: 020302");
+            int t_dummy = t_log.LastIndexOf("s_cmdNm: 020202_dummy");
             Assert.DoesNotContain("Exception", t_out);
             Assert.Contains("\"book_seq\":10001", t_log.Substring(t_dummy));
             Assert.Equal("Cntt_111_wordstudy", Scenes(t_out));

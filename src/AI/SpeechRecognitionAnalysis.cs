@@ -85,11 +85,6 @@ namespace AI
         public static string SentenceMatchAnalysis(List<string> s_arrBlank, List<AI_Transcript> s_arrTrnscrpt)
         {
             List<string> arrMatchIdx = new List<string>();
-            if (s_arrBlank == null || s_arrTrnscrpt == null)
-            {
-                return "";
-            }
-
             for (int i = 0; i < s_arrBlank.Count; i++)
             {
                 string[] arrBlankWord = SplitWords(s_arrBlank[i]);
@@ -100,7 +95,7 @@ namespace AI
 
                 for (int k = 0; k < s_arrTrnscrpt.Count; k++)
                 {
-                    if (s_arrTrnscrpt[k] != null && ContainsRun(SplitWords(s_arrTrnscrpt[k].transcript), arrBlankWord))
+                    if (ContainsRun(SplitWords(s_arrTrnscrpt[k].transcript), arrBlankWord))
                     {
                         arrMatchIdx.Add(i.ToString());
                         break;

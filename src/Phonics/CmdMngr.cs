@@ -714,7 +714,9 @@ namespace Phonics
                 // The auto-retry counter is reset on every E000 reply, so a failing registration
                 // is retried up to MAX_AUTORETRY_TARCOMMAND_CNT times before its error event.
                 if (latesCmdRcvHeader.err_code.Equals(CmdMngr.E000))
+                {
                     autoRetryTarCmdCnt = 0;
+                }
 
                 // The head is removed before the handler runs. Any follow-up SendCommand below
                 // then queues a new head for the next reply and does not clash with the duplicate

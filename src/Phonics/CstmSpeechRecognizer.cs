@@ -19,8 +19,8 @@ namespace Phonics
         }
 
         /// <summary>
-        /// Calls s_onResult exactly once with the recognised text, or with "" when nothing was
-        /// recognised or recognition failed. Callers wait for this call with no timeout.
+        /// Calls s_onResult once with the recognised text, or with "" when nothing was recognised.
+        /// Callers wait for this call with no timeout.
         /// </summary>
         public void StartProcessing(AudioClip s_clip, Action<string> s_onResult)
         {
@@ -31,25 +31,11 @@ namespace Phonics
                 return;
             }
 
-            // Set once the stand-in has answered, so a failure after that is not answered twice.
-            bool t_isAnswered = false;
-            try
+            UnityStandIn.SpeechToText.Recognize(s_clip, (string s_text) =>
             {
-                UnityStandIn.SpeechToText.Recognize(s_clip, (string s_text) =>
-                {
-                    t_isAnswered = true;
-                    Debug.Log("CstmSpeechRecognizer.StartProcessing.1  s_text: " + s_text);
-                    s_onResult(s_text ?? "");
-                });
-            }
-            catch (Exception e)
-            {
-                Debug.LogWarning("CstmSpeechRecognizer.StartProcessing.2  e: " + e);
-                if (!t_isAnswered)
-                {
-                    s_onResult("");
-                }
-            }
+                Debug.Log("CstmSpeechRecognizer.StartProcessing.1  s_text: " + s_text);
+                s_onResult(s_text);
+            });
         }
     }
 }

@@ -52,13 +52,6 @@ namespace Phonics
             public static bool IsOnlyLocalDummy
             {
                 get { return _isOnlyLocalDummy; }
-                set
-                {
-                    if (_isOnlyLocalDummy == value) return;
-                    _isOnlyLocalDummy = value;
-                    Debug.Log("DataMgr.Config.IsOnlyLocalDummy.set  value: " + value);
-                    EventMngr.TriggerEvent(EventMngr.CHANGED_ONLY_USE_LOCALDUMMY_STATE);
-                }
             }
 
             /// <summary>
@@ -160,7 +153,8 @@ namespace Phonics
             dataMoleOption = new DataMoleOption();
             dicStepSndOptn = new Dictionary<string, bool>();
 
-            // Work-type sheet is hidden: type 3 lets the bundled data reach every lesson on any day.
+            // Both work-type sheets are hidden and show sheet 1 for any type but 1; type 3 (free work)
+            // keeps every lesson open on any day, where type 1 greys the categories with no work due.
             crntStdWorkTp = (int)WORKTP.PERFECT;
             crntDueDate = DateUtil.GetNowDateYYYYMMDD();
             Debug.Log("DataMgr.Create.1  IsOnline: " + Config.IsOnline + "  IsRealService: " + Config.IsRealService
