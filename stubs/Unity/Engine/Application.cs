@@ -13,7 +13,6 @@ namespace UnityEngine
         internal static double s_time;
         internal static double s_unscaledTime;
 
-        public static float time { get { return (float)s_time; } }
         public static float unscaledTime { get { return (float)s_unscaledTime; } }
         public static float realtimeSinceStartup { get { return (float)s_unscaledTime; } }
         public static float deltaTime { get; internal set; }
@@ -153,6 +152,5 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 }

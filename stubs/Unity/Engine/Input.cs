@@ -14,10 +14,7 @@ namespace UnityEngine
         internal static Touch[] s_touches = new Touch[0];
 
         public static Vector3 mousePosition { get { return s_mousePosition; } }
-        public static bool GetMouseButton(int button) { return button == 0 && s_mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_mouseDown; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && s_mouseUp; }
-        public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key); }
         public static int touchCount { get { return s_touches.Length; } }
         public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }

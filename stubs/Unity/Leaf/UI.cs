@@ -22,8 +22,6 @@ namespace UnityEngine.UI
             get { if (crntMaterial == null) crntMaterial = new Material(); return crntMaterial; }
             set { crntMaterial = value; }
         }
-
-        public virtual void SetNativeSize() { }
     }
 
     public class Image : Graphic
@@ -40,7 +38,7 @@ namespace UnityEngine.UI
         public float preferredHeight { get { return sprite == null ? 0f : sprite.rect.height; } }
 
         /// <summary>Sizes the rect to the sprite's pixel size (anchors collapse to anchorMin, as in Unity).</summary>
-        public override void SetNativeSize()
+        public void SetNativeSize()
         {
             if (sprite == null) return;
             RectTransform t_rt = rectTransform;
