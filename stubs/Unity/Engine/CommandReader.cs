@@ -66,7 +66,6 @@ namespace UnityStandIn
                     {
                         Event e = Event.KeyboardEvent(t_rest);
                         if (e == null) { output.WriteLine("error: unknown key '" + t_rest + "'"); break; }
-                        Input.s_keysDown.Add(e.keyCode);
                         Input.s_keysUp.Add(e.keyCode);
                         Event.s_pendingKey = e;
                         break;
@@ -223,8 +222,6 @@ namespace UnityStandIn
         {
             Input.s_mousePosition = point;
             Input.s_mouseDown = phase == TouchPhase.Began;
-            Input.s_mouseUp = phase == TouchPhase.Ended;
-            Input.s_mouseHeld = phase != TouchPhase.Ended;
             Input.s_touches = new[] { new Touch { m_position = point, m_phase = phase } };
             Engine.s_mouseMessage = message;
             Engine.s_mouseTarget = target;

@@ -8,8 +8,7 @@ namespace UnityEngine
     public static class Input
     {
         internal static Vector3 s_mousePosition;
-        internal static bool s_mouseHeld, s_mouseDown, s_mouseUp;
-        internal static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
+        internal static bool s_mouseDown;
         internal static readonly HashSet<KeyCode> s_keysUp = new HashSet<KeyCode>();
         internal static Touch[] s_touches = new Touch[0];
 
@@ -23,8 +22,7 @@ namespace UnityEngine
         /// <summary>Down and up states last one frame.</summary>
         internal static void EndFrame()
         {
-            s_mouseDown = s_mouseUp = false;
-            s_keysDown.Clear();
+            s_mouseDown = false;
             s_keysUp.Clear();
             s_touches = new Touch[0];
         }
