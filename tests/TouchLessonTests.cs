@@ -56,7 +56,7 @@ namespace Phonics.Tests
         public void ObjectiveQuizTimeOverCountsAsWrongAndMovesOn()
         {
             // The rope burns down in 20 s; then the item counts as tried and wrong, and the next one comes.
-            string t_out = Play("click wPrf(Clone)\nwait 3\nclick PopupStepVwItm(Clone)[1]\nwait 5\nwait 25\ntree", "1_2", out string t_log);
+            string t_out = Play("click wPrf(Clone)\nwait 3\nclick \"Step 2\"\nwait 5\nwait 25\ntree", "1_2", out string t_log);
 
             Assert.Contains("Text \"What do I see?\"", t_out);
             Assert.Contains("Tried\n        Label \"1\"", t_out);

@@ -199,11 +199,11 @@ namespace UnityEngine.UI
 
         public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
 
-        /// <summary>In a group, turning on turns the others off, and the only one on stays on unless the group allows none.</summary>
+        /// <summary>In a group, turning on turns the others off, and the only one on stays on.</summary>
         void Set(bool s_value, bool s_notify)
         {
             if (m_IsOn == s_value) return;
-            if (!s_value && crntGroup != null && !crntGroup.allowSwitchOff && !crntGroup.m_Toggles.Exists(t => t != this && t.m_IsOn)) return;
+            if (!s_value && crntGroup != null && !crntGroup.m_Toggles.Exists(t => t != this && t.m_IsOn)) return;
             m_IsOn = s_value;
             if (s_value && crntGroup != null)
                 foreach (Toggle t in crntGroup.m_Toggles.ToArray())
@@ -220,10 +220,9 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>The toggles that are one choice (Toggle.group).</summary>
+    /// <summary>The toggles that are one choice (Toggle.group), one of them always on.</summary>
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
         internal List<Toggle> m_Toggles = new List<Toggle>();
     }
 
@@ -346,7 +345,6 @@ namespace UnityEngine.UI
             set
             {
                 crntPosition = value;
-                if (content == null) return;
                 float t_hidden = Mathf.Max(0f, content.rect.height - viewport.rect.height);
                 content.localPosition = new Vector3(content.localPosition.x, (1f - value.y) * t_hidden, content.localPosition.z);
             }
