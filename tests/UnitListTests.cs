@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -43,7 +45,7 @@ namespace Phonics.Tests
         public void OpeningBookDrawsUnitLessonCategoriesGradesMedalAndMenuReturnsToLobby()
         {
             string t_data = NewDataPath();
-            string t_out = PlayerRun.Run(PlayerRun.OpenBook + "scene\ntree\nclick DownBtn\nwait 1\nclick UpBtn\nwait 1\nclick UpBtn\nwait 1\nclick MenuBtn\nwait 5\nscene", t_data);
+            string t_out = PlayerRun.Run(PlayerRun.OpenBook + "scene\ntree\nclick UpBtn\nwait 1\nclick UpBtn\nwait 1\nclick DownBtn\nwait 1\nclick MenuBtn\nwait 5\nscene", t_data);
             string t_log = PlayerRun.GameLog(t_data);
 
             Assert.Equal("UnitList,Lobby", Scenes(t_out));
@@ -59,11 +61,10 @@ namespace Phonics.Tests
             Assert.Contains("Text \"03.01 10:05\"", t_out);
             Assert.Contains("Text \"03.01 10:15\"", t_out);
             Assert.Equal(1, Count(t_out, "bookMedalPrf(Clone)"));
-            Assert.Contains("UnitListManager.MainBoardScrollDown.0", t_log);
-            // Each Up moves the list on from where the last one left it.
-            MatchCollection t_ups = Regex.Matches(t_log, "MainBoardScrollUp.1 .* t_cnttPos.y: (\\S+)");
-            Assert.Equal(2, t_ups.Count);
-            Assert.NotEqual(t_ups[0].Groups[1].Value, t_ups[1].Groups[1].Value);
+            // Each Up moves the list up from where the last one left it, and the Down after them moves it down.
+            MatchCollection t_dests = Regex.Matches(t_log, "MoveToScroll.0  s_destY: (\\S+)");
+            float[] t_last = t_dests.Skip(t_dests.Count - 3).Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+            Assert.True(t_last[0] < t_last[1] && t_last[2] < t_last[1], string.Join(" ", t_last));
         }
 
         [Fact]

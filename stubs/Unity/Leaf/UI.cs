@@ -336,17 +336,18 @@ namespace UnityEngine.UI
         Vector2 crntPosition;
 
         /// <summary>
-        /// Reads back what was set. Setting y moves the content as Unity's does: 1 shows its top, 0 its
-        /// bottom, at localPosition.y = (1 - y) x (content height - viewport height).
+        /// Reads back what was set, with y kept within [0, 1] as Unity's content ends up inside its bounds.
+        /// Setting y moves the content as Unity's does: 1 shows its top, 0 its bottom, at
+        /// localPosition.y = (1 - y) x (content height - viewport height).
         /// </summary>
         public Vector2 normalizedPosition
         {
             get { return crntPosition; }
             set
             {
-                crntPosition = value;
+                crntPosition = new Vector2(value.x, Mathf.Clamp01(value.y));
                 float t_hidden = Mathf.Max(0f, content.rect.height - viewport.rect.height);
-                content.localPosition = new Vector3(content.localPosition.x, (1f - value.y) * t_hidden, content.localPosition.z);
+                content.localPosition = new Vector3(content.localPosition.x, (1f - crntPosition.y) * t_hidden, content.localPosition.z);
             }
         }
 
