@@ -95,9 +95,13 @@ namespace Phonics
                 Debug.Log("사용가능한 마이크가 없습니다.");
                 return;
             }
-            // Records at the lowest frequency the default device reports.
+            // Records at the lowest frequency the default device reports, or at the output rate when it reports none.
             Microphone.GetDeviceCaps(null, out int minFreq, out int maxFreq);
             Debug.Log("AudioMgr.RecordVoice.1.  minFreq: " + minFreq.ToString() + "  maxFreq: " + maxFreq.ToString());
+            if (minFreq == 0 && maxFreq == 0)
+            {
+                minFreq = AudioSettings.outputSampleRate;
+            }
             try
             {
                 _recordVoice = Microphone.Start(null, false, t_recTm, minFreq);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.AudioClip, AudioSource and FFTWindow (headless: no sound, real timing and PCM).
+// Stand-in for Unity's UnityEngine.AudioClip, AudioSource, AudioSettings and FFTWindow (headless: no sound, real timing and PCM).
 using System;
 using System.IO;
 using System.Text;
@@ -6,6 +6,11 @@ using System.Text;
 namespace UnityEngine
 {
     public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
+
+    public static class AudioSettings
+    {
+        public static int outputSampleRate { get { return 48000; } }
+    }
 
     /// <summary>
     /// A clip holding float PCM, interleaved by channel. Memory for the samples is taken only when
