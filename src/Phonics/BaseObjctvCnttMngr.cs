@@ -264,6 +264,10 @@ namespace Phonics
                 t_tarAnswrBtns[n_cnt].SetActive(true);
                 t_tarAnswrBtns[n_cnt].transform.Find("Text").GetComponent<Text>().text = arrQzAnswr[arrQzOrder[crntSelIdx].qzIdx][n_cnt];
             }
+            for (; n_cnt < t_tarAnswrBtns.Count; n_cnt++)
+            {
+                t_tarAnswrBtns[n_cnt].SetActive(false);
+            }
 
             return 0f;
         }
