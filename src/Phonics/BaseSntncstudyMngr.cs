@@ -88,7 +88,7 @@ namespace Phonics
             // When the sound is not found, any book sound already playing is stopped instead.
             if (SoundManager.instance.FindBookSound(
                     App.Inst.dataMgr.crntBookSeq,
-                    cntt.arrQz[arrQzOrder[crntSelIdx].qzIdx].p2_mainSntncSpk) != null) // checking opening sound is exist
+                    cntt.arrQz[arrQzOrder[s_itmIdx].qzIdx].p2_mainSntncSpk) != null) // checking opening sound is exist
             {
                 SoundManager.instance.OnCrntBookSoundPlay(
                     cntt.arrQz[arrQzOrder[s_itmIdx].qzIdx].p2_mainSntncSpk,
