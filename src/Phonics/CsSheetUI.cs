@@ -60,7 +60,9 @@ namespace Phonics{
 		}
 		private void OnClickButton(int s_idx){
 			OnSelectSheet(s_idx);
-			outterNoticeEvent.Invoke(s_idx);
+			if(outterNoticeEvent != null){
+				outterNoticeEvent.Invoke(s_idx);
+			}
 		}
 		private void UpdateFocus(){
 			int idx = 0;
