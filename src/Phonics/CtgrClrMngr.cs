@@ -21,14 +21,16 @@ namespace Phonics
                     // A manager already in a loaded scene is reused; a new container object is
                     // built only when none is found.
                     _instance = FindObjectOfType(typeof(CtgrClrMngr)) as CtgrClrMngr;
+                    if (_instance != null && !_instance.isReady)
+                        _instance.Create();
                     if (_instance == null)
                     {
                         GameObject container = new GameObject();
                         container.name = "CtgrClrMngrContainer";
                         Debug.Log("CtgrClrMngr.instance.get a.2  _instance: " + _instance);
                         _instance = container.AddComponent(typeof(CtgrClrMngr)) as CtgrClrMngr;
-                        // Create runs only for a container built here; a manager found in the
-                        // scene keeps an empty talker list and isReady stays false.
+                        // Create runs for a container built here; a manager found in the scene
+                        // runs Create above if it is not ready yet.
                         _instance.Create();
 
                         Debug.Log("CtgrClrMngr.instance.get  a.3  _instance: " + _instance + "  ! is false: " + (_instance != null));
