@@ -165,7 +165,7 @@ namespace Phonics
 	{
 		get
 		{
-			// Only an instance created here goes through Create, which allocates the event
+			// A found or created instance goes through Create, which allocates the event
 			// dictionary.
 			if(!_instance) {
 				_instance = FindObjectOfType(typeof(EventMngr)) as EventMngr;
@@ -175,10 +175,10 @@ namespace Phonics
 					container.name = "EventMngrContainer";
 					Debug.Log("EventMngr.instance.get a.2  _instance: " + _instance);	//1번째 느낌표 << false
 					_instance = container.AddComponent(typeof(EventMngr)) as EventMngr;	//여기에서 메모리를 할당
-					_instance.Create();
 					Debug.Log("EventMngr.instance.get  a.3  _instance: " + _instance + "  ! is false: "
 						+ ((bool)_instance).ToString());	//1번째 느낌표 << false
 				}
+				_instance.Create();
 			}
 			return _instance; 
 		}
