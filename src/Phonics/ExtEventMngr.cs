@@ -35,7 +35,7 @@ namespace Phonics
         public bool isReady = false;		//false 로 하면 메인화면까지 오면서 여기서 싱글톤을 생성하는데 오류가 남 원인불명
 
         /// <summary>
-        /// Same find-or-create pattern as EventMngr; only an instance created here gets its
+        /// Same find-or-create pattern as EventMngr; the instance found or created here gets its
         /// dictionary through Create.
         /// </summary>
         public static ExtEventMngr instance
@@ -51,10 +51,10 @@ namespace Phonics
                         container.name = "ExtEventMngrContainer";
                         Debug.Log("ExtEventMngr.instance.get a.2  _instance: " + _instance);	//1번째 느낌표 << false
                         _instance = container.AddComponent(typeof(ExtEventMngr)) as ExtEventMngr;	//여기에서 메모리를 할당
-                        _instance.Create();
                         Debug.Log("ExtEventMngr.instance.get  a.3  _instance: " + _instance + "  ! is false: "
                             + ((bool)_instance).ToString());	//1번째 느낌표 << false
                     }
+                    _instance.Create();
                 }
                 return _instance;
             }
