@@ -209,9 +209,10 @@ namespace Phonics
             // trimmed.
             string[] smpls = cntt.arrQz[arrQzOrder[crntSelIdx].qzIdx].p9_wrngSmpls.Split(new string[] { "`/" }, StringSplitOptions.RemoveEmptyEntries);
 
-            // There are always at least 2 wrong choices, and every authored wrong sample is used.
+            // There are always at least 2 wrong choices, and authored wrong samples are used up to
+            // maxDragableAnswrCnt blocks in total.
             // With 3 blanks and no samples this gives 5 blocks: 3 correct and 2 filler.
-            crntDragableAnswrCnt = Math.Max(crntCrctAnswrCnt + minWrongAnswrCnt, crntCrctAnswrCnt + smpls.Length);
+            crntDragableAnswrCnt = Math.Min(maxDragableAnswrCnt, Math.Max(crntCrctAnswrCnt + minWrongAnswrCnt, crntCrctAnswrCnt + smpls.Length));
             for (i = crntCrctAnswrCnt; i < Math.Min(crntCrctAnswrCnt + smpls.Length, crntDragableAnswrCnt); i++)
             {
                 t_str = smpls[i - crntCrctAnswrCnt].Trim();
