@@ -152,6 +152,18 @@ namespace Phonics.Tests
         }
 
         [Fact]
+        public void SentenceStudyGoesOnToThePlayPartWhenAnEarlierSentenceIsReplayedAfterTheLast()
+        {
+            string t_data = NewDataPath();
+            // The second (last) sentence is heard in drill, then the first is chosen and normal again.
+            PlayerRun.Run(Enter("pPrf(Clone)", 6) + "click DemoDrillBox\nwait 4\nclick ActiveBtn[0]\nwait 1\nclick DemoNrmBox\nwait 6", t_data);
+
+            string t_log = PlayerRun.GameLog(t_data);
+            Assert.Contains("OnSentenceSpeakDone.0  gameState: DEMONSTRATION  crntSelIdx: 1", t_log);
+            Assert.Contains("OnSentenceSpeakDone.0  gameState: PLAYQUIZ  crntSelIdx: 0", t_log);
+        }
+
+        [Fact]
         public void ConversationQuizRecordsTheChosenTalkerAndAsksBeforeRecordingAgain()
         {
             string t_data = NewDataPath();

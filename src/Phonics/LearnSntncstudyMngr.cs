@@ -250,7 +250,7 @@ namespace Phonics
             CancelInvoke();
 
             // An index at or past the end does nothing, and crntSelIdx stays -1 after the release.
-            if (s_idx < cntt.arrQz.Count)
+            if (s_idx >= 0 && s_idx < cntt.arrQz.Count)
             {
                 crntSelIdx = s_idx;
                 crntSndProcessTm = 0;
@@ -277,7 +277,7 @@ namespace Phonics
 
         protected override void OnPlayMainSentenceSoundListener()
         {
-            Debug.Log("LearnSntncstudyMngr.OnPlayMainSentenceSound.0  crntSelIdx: " + crntSelIdx + "  qzIdx: " + arrQzOrder[crntSelIdx].qzIdx);
+            Debug.Log("LearnSntncstudyMngr.OnPlayMainSentenceSound.0  crntSelIdx: " + crntSelIdx + "  qzIdx: " + (crntSelIdx >= 0 ? arrQzOrder[crntSelIdx].qzIdx.ToString() : "-"));
 
             PlayQuizItem(crntSelIdx);
         }
@@ -322,7 +322,7 @@ namespace Phonics
                 }
                 else
                 {
-                    if (crntSelIdx + 1 < cntt.arrQz.Count)
+                    if (latestDemoProcessIdx + 1 < cntt.arrQz.Count)
                     {
                         // Continues after the furthest sentence heard, not after the replayed one.
                         // Replaying sentence 1 when 4 was reached plays 5 next.
@@ -400,7 +400,6 @@ namespace Phonics
             arrAllMnSntncItm[crntSelIdx].transform.GetComponent<CsSntncItm>().SetRecordAnalysisStatus();
             SoundManager.instance.OnEffectSoundPlay("eff_quizobj_touch", 1.0f);
             isOnPlay = false;
-            isOnRecording = false;
             #endregion original method
 
             Debug.Log("LearnSntncstudyMngr.BookSentenceRecord.2  recording is done.  sndProcessWaitTm: " + sndProcessWaitTm);
