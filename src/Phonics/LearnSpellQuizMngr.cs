@@ -57,7 +57,7 @@ namespace Phonics
 
         /// <summary>
         /// This is a user32 import, so it only resolves on Windows. Update and OnGUI call it every
-        /// frame, so on other platforms the call throws when it is first reached.
+        /// frame, but only when running on Windows.
         /// </summary>
         [DllImport("user32.dll", CharSet = CharSet.Auto, ExactSpelling = true)]
         public static extern short GetKeyState(int keyCode);
@@ -94,7 +94,9 @@ namespace Phonics
             if (AnswrBoard.transform.Find("KeyboardBtn") != null) {
 
 
-                AnswrBoard.transform.Find("KeyboardBtn").gameObject.SetActive(false);
+                keyboardBtn = AnswrBoard.transform.Find("KeyboardBtn").gameObject;
+                keyboardBtn.SetActive(false);
+                keyboardBtn.GetComponent<Button>().onClick.AddListener(() => StartCoroutine(OnClickKeyboardBtn()));
 
                 QzText_Keyboard = mainCanvas.transform.Find("QzText_Keyboard").gameObject;
                 QzText_Keyboard.GetComponent<Canvas>().enabled = false;
@@ -418,7 +420,7 @@ namespace Phonics
             bool capslockTp = false;
             // Masking with 0xffff keeps the whole returned short, so either the toggle bit or the
             // pressed bit counts as on.
-            if ((GetKeyState(0x14) & 0xffff) != 0) capslockTp = true;
+            if ((Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor) && (GetKeyState(0x14) & 0xffff) != 0) capslockTp = true;
 
 
             for (int m = 0; m < arrSpellSmall.Count; m++) {
@@ -819,7 +821,7 @@ namespace Phonics
 
             // Caps Lock is polled every frame to drive the on-screen label.
             bool capslockTp = false;
-            if ((GetKeyState(0x14) & 0xffff) != 0) capslockTp = true;
+            if ((Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor) && (GetKeyState(0x14) & 0xffff) != 0) capslockTp = true;
 
             Debug.Log( "LearnSpellQuizMngr.Update.0");
 
@@ -876,23 +878,24 @@ namespace Phonics
 
         /// <summary>
         /// Hints fill letters by feeding correct input through KeyboardInput. The candidate list is
-        /// taken once, so blocks opened by the hint's own input are not added.
+        /// taken again before each hint, so blocks opened by the hint's own input are included.
         /// </summary>
         protected override void UseHint( int s_hintCnt )
         {
             Debug.Log("LearnSpellQuizMngr.UseHint.0  s_hintCnt: " + s_hintCnt);
 
             var t_arrQstnObj = new List<QstnObj>();
-            for( int m=0; m<arrQstnItm.Count; m++ ) {
-                if (!arrQstnItm[m].transform.GetComponent<CsBlockItm>().isDone && arrQstnItm[m].transform.GetComponent<CsBlockItm>().GetIsReady()) {
-                    t_arrQstnObj.Add(arrQstnItm[m].transform.GetComponent<CsBlockItm>().qstnObj);
-                }
-            }
 
             // The hint count is capped at count - 1, so at least one letter is left for the
             // learner. With 3 letters and 5 hints, at most 2 are filled.
             int t_minValue = Mathf.Min(s_hintCnt, arrQstnItm.Count - 1);
             for (int m = 0; m < t_minValue; m++) {
+                t_arrQstnObj.Clear();
+                for (int n = 0; n < arrQstnItm.Count; n++) {
+                    if (!arrQstnItm[n].transform.GetComponent<CsBlockItm>().isDone && arrQstnItm[n].transform.GetComponent<CsBlockItm>().GetIsReady()) {
+                        t_arrQstnObj.Add(arrQstnItm[n].transform.GetComponent<CsBlockItm>().qstnObj);
+                    }
+                }
                 if (t_arrQstnObj.Count > 0) {
                     // Index 0 is always taken because KeyboardInput only accepts the first ready
                     // unfinished block.

@@ -21,6 +21,8 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
     }
 
+    public enum RuntimePlatform { WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13 }
+
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -42,6 +44,8 @@ namespace UnityEngine
 
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static string version { get { return "1.0.0"; } }
+        /// <summary>The stand-in runs headless on Linux.</summary>
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
 
