@@ -130,7 +130,7 @@ namespace Phonics
                     arrMnSntncDscItm[j].transform.SetParent(content.transform.Find("AnswrBoard"));
                     if( arrMnSntncDscItm[j].transform.GetComponent<CsBlockItm>().qstnObj.blkTp == QSTNBLOCK_TYPE.BLANK )
                     {
-                        arrMnSntncItm[j].transform.GetComponent<CsBlockItm>().SetWord( arrMnSntncItm[j].transform.GetComponent<CsBlockItm>().qstnObj, 1, false);
+                        arrMnSntncDscItm[j].transform.GetComponent<CsBlockItm>().SetWord( arrMnSntncDscItm[j].transform.GetComponent<CsBlockItm>().qstnObj, 1, false);
                     }
                 }
                 // The description starts 40 units below the main sentence. With a sentence height
