@@ -200,6 +200,8 @@ namespace Phonics
 			if( !isOnPlay )
 				yield break;
 
+			isOnPlay = false;
+
 			if( gameObject != null )
 				yield return StartCoroutine( MotionEffect.MotionEffect_1( gameObject, 1 ) );
 
