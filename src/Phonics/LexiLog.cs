@@ -553,7 +553,7 @@ namespace Phonics
 		public int age;
 	}
 
-	[SerializeField]
+	[System.Serializable]
 	public class UserInfo
 	{
 		public string userId = "_";
