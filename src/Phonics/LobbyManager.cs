@@ -137,6 +137,10 @@ namespace Phonics
                 t_photo = Resources.Load(t_imgPath, typeof(Texture2D)) as Texture2D;
                 Debug.Log("LobbyManager.InitUI.2   icon_logo loading.   t_imgPath: " + t_imgPath);
             }
+            else
+            {
+                StartCoroutine(LoadUserPhoto(t_imgPath));
+            }
             // The sprite covers the whole texture with its pivot at the bottom-left corner.
             Sprite t_spt = Sprite.Create(t_photo, new Rect(Vector2.zero, new Vector2(t_photo.width, t_photo.height)), Vector2.zero);
             user_Photo.GetComponent<Image>().sprite = t_spt;
@@ -190,6 +194,17 @@ namespace Phonics
         private void RefreshUI()
         {
             UpdateWorkInfo();
+        }
+
+        private IEnumerator LoadUserPhoto(string s_url)
+        {
+            WWW www = new WWW(s_url);
+            yield return www;
+            if (string.IsNullOrEmpty(www.error) && www.texture != null)
+            {
+                Texture2D t_tex = www.texture;
+                user_Photo.GetComponent<Image>().sprite = Sprite.Create(t_tex, new Rect(Vector2.zero, new Vector2(t_tex.width, t_tex.height)), Vector2.zero);
+            }
         }
 
         GameObject SetObjectInfo(BookData s_book)
@@ -278,7 +293,8 @@ namespace Phonics
             string t_imgName = "bk_" + s_textBkNo;     // bk_{교재번호}.{확장자}
             byte[] t_imgByte;
 
-            t_imgByte = ResourceSave.ReadFileFromExternal(CmdMngr.instance.GetLocalFilePath() + t_imgPath + t_imgName + ".jpg");
+            string t_ext = ResourceSave.IsExist(CmdMngr.instance.GetLocalFilePath() + t_imgPath + t_imgName + ".jpg") ? ".jpg" : ".png";
+            t_imgByte = ResourceSave.ReadFileFromExternal(CmdMngr.instance.GetLocalFilePath() + t_imgPath + t_imgName + t_ext);
             Texture2D t_img = new Texture2D(250, 300);
 
             // A null read or a file of 250 bytes or fewer is treated as unusable, and the bundled

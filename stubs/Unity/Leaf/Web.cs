@@ -139,6 +139,9 @@ namespace UnityEngine
         /// <summary>The body (an empty array until done or when nothing came back).</summary>
         public byte[] bytes { get { return isDone ? fetch.Result.body : new byte[0]; } }
 
+        /// <summary>A new texture of the body's image, sized by Texture2D.LoadImage.</summary>
+        public Texture2D texture { get { Texture2D t_tex = new Texture2D(2, 2); t_tex.LoadImage(bytes); return t_tex; } }
+
         /// <summary>null when the fetch succeeded, else what went wrong.</summary>
         public string error { get { return isDone ? fetch.Result.error : null; } }
 
