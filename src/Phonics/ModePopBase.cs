@@ -93,6 +93,7 @@ namespace Phonics
             Resources.UnloadUnusedAssets();
             popupPrefeb = null;
             popupVw = null;
+            _isReady = false;
         }
 
         public bool IsReady()
