@@ -91,6 +91,16 @@ namespace Phonics.Tests
         }
 
         [Fact]
+        public void AWrongWordOnAFreshMoleAtLevel4IsAWrongHit()
+        {
+            string[] t_trees = Trees(PlayerRun.Run(c_settings + "click LevelDropdown 3\nclick StartButton\nwait 6.5\ntree\ntap Hole1\ntree"));
+
+            // The first word Hole1's mole shows is one the question does not hide.
+            Assert.DoesNotContain(Moles(t_trees[0])["Hole1"], HiddenWords(t_trees[0]));
+            Assert.Matches("Hole1\n      mole_character\\(Clone\\)\n        _tween\n        _hand \\[image \\w+\\]\n        _body \\[image \\w+\\]\n        _faceWrong", t_trees[1]);
+        }
+
+        [Fact]
         public void PauseStopsTheClockNoResumesWhereItStoppedAndYesGoesBackToTheUnitList()
         {
             // 3 s into the 30 s round; 10 s of pause; then 26 s and 2 s more of play.

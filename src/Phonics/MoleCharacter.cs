@@ -503,9 +503,11 @@ namespace Phonics
                             if (pickRange >= 70)
                             {
                                 // wrongWordList must be non-empty on these levels. A wrong word
-                                // leaves CurrentHitPoint and MaxHitPoint as they were.
+                                // restarts the hit count so the first hit is judged as wrong.
                                 pickRange = UnityEngine.Random.Range(0, currentQuestion.wrongWordList.Count);
                                 _message.text = currentQuestion.wrongWordList[pickRange];
+                                CurrentHitPoint = 0;
+                                MaxHitPoint = 1;
                                 isWrongWord = true;
                             }
                         }
