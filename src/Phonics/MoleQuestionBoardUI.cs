@@ -258,13 +258,6 @@ namespace Phonics
         public IEnumerator ScrollToTarget(RectTransform targetRectTransform)
         {
             RectTransform content = _scrollRect.content;
-            RectTransform viewport = _scrollRect.viewport;
-
-            Vector3[] contentscorners = new Vector3[4];
-            content.GetWorldCorners(contentscorners);
-
-            Vector3[] viewportCorners = new Vector3[4];
-            viewport.GetWorldCorners(viewportCorners);
 
             Vector3[] targetCorners = new Vector3[4];
             targetRectTransform.GetWorldCorners(targetCorners);
@@ -275,15 +268,15 @@ namespace Phonics
             // Screen Space Overlay canvas.
             RectTransformUtility.ScreenPointToLocalPointInRectangle(content, targetPoint, null, out targetLocalPoint);
 
-            Vector2 normalizedPosition = new Vector2(Mathf.Clamp01((targetLocalPoint.x - viewportCorners[0].x) / (contentscorners[2].x - contentscorners[0].x)),
-                                                     Mathf.Clamp01((targetLocalPoint.y - viewportCorners[0].y) / (contentscorners[2].y - contentscorners[0].y)));
+            Vector2 normalizedPosition = new Vector2(Mathf.Clamp01((targetLocalPoint.x - content.rect.xMin) / content.rect.width),
+                                                     Mathf.Clamp01((targetLocalPoint.y - content.rect.yMin) / content.rect.height));
 
             Vector2 oldNormalizedPosition = _scrollRect.normalizedPosition;
             float deltaTime = 0f;
 
             // Lerp clamps t to 1 and then returns the target exactly, so the loop ends after about
             // 0.5 seconds.
-            while (_scrollRect.normalizedPosition.y != normalizedPosition.y)
+            while (deltaTime < 0.5f)
             {
                 yield return null;
                 deltaTime += Time.deltaTime;
