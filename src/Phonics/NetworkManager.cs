@@ -279,7 +279,7 @@ namespace Phonics
 
         public void SendAPIReq(APIReq req)
         {
-            req.Send(() => { _corAPIRequest = null; });
+            _corAPIRequest = StartCoroutine(req.Send(() => { _corAPIRequest = null; }));
         }
 
         public void SendToLocalMessage(string s_path)
