@@ -120,7 +120,7 @@ namespace Phonics
                 {
                     t_crntCtgrNo = t_ctgrStepData.GetCategoryNo();
                     t_obj = UnityEngine.Object.Instantiate<GameObject>(t_betcObj);
-                    t_obj.transform.SetParent(t_ctgrGrpObj.transform);
+                    t_obj.transform.SetParent(t_ctgrGrpObj.transform, false);
                     t_obj.GetComponent<PopupStepOptionItm>().Create();
                     t_obj.GetComponent<PopupStepOptionItm>().SetListener(stepOptnEvent);
                     t_obj.GetComponent<PopupStepOptionItm>().SetCategoryNo(t_ctgrStepData.GetCategoryNo());
