@@ -190,7 +190,7 @@ namespace Phonics
                         // by MakeSpaceBetweenSametypeBlock.
                         tmp_splSntnc2 = tmp_splSntnc[k3].Trim().Split(tmp_spltr2, StringSplitOptions.None);
                         foreach (string s in tmp_splSntnc2)
-                            GenerateBlockWidthSentence(s.Replace("``", "'").Replace("`'", "\""), tmp_unitQstnObjLst, QSTNBLOCK_TYPE.NORMAL);
+                            GenerateBlockWidthSentence(s.Replace("`'", "'").Replace("``", "\""), tmp_unitQstnObjLst, QSTNBLOCK_TYPE.NORMAL);
                     }
                 }
                 else
