@@ -59,10 +59,8 @@ namespace Phonics
             {
 
 
-                // This parses as (i % range) / 5 with integer division, true when i % range is 0
-                // to 4. With range 100 it keeps indices 0 to 4, 100 to 104 and so on: five times
-                // as many points as the model line.
-                if (i % range / 5 == 0)
+                // Keeps every range-th sample, the same spacing as the model line.
+                if (i % range == 0)
                 {
                     data.Add(allSamples[i]);
                 }
