@@ -465,7 +465,7 @@ namespace Phonics
             //UI의  준비정도 체크
             while (this.content.transform.GetComponent<RectTransform>().sizeDelta.x < 1)
             {
-                yield return new WaitForSeconds(8.01f);
+                yield return null;
             }
             yield return new WaitForSeconds(0.5f);
             // Only the height is replaced; the width the layout produced is kept.
