@@ -76,14 +76,15 @@ public static class SaveWav
         if (clip != null)
         {
             //다행스럽게도 이 함수는 멀티 채널에도 대응하고 있다.
-            float[] sample = new float[clip.samples + (int)(s_time * clip.channels * clip.frequency)];
-            // The array is longer than the clip data by s_time * channels * frequency floats, and
-            // those extra floats stay zero; 0.5 s of stereo at 44100 Hz adds 44100 zeros.
+            float[] sample = new float[clip.samples * clip.channels];
+            // The list starts with s_time * frequency * channels zero floats ahead of the clip
+            // data; 0.5 s of stereo at 44100 Hz adds 44100 zeros.
             clip.GetData(sample, 0);
 
-            var samples = new List<float>(sample);
+            var samples = new List<float>(new float[(int)(s_time * clip.frequency) * clip.channels]);
+            samples.AddRange(sample);
 
-            var temp = AudioClip.Create(clip.name, samples.Count, clip.channels, clip.frequency, false);
+            var temp = AudioClip.Create(clip.name, samples.Count / clip.channels, clip.channels, clip.frequency, false);
             Debug.Log("SaveWav.AttachSilence.0   t_sample.Count: " + samples.Count + "   t_clip.length: " + temp.length);
             temp.SetData(samples.ToArray(), 0);
 
@@ -106,7 +107,7 @@ public static class SaveWav
         if (clip != null)
         {
             //다행스럽게도 이 함수는 멀티 채널에도 대응하고 있다.
-            float[] sample = new float[clip.samples];
+            float[] sample = new float[clip.samples * clip.channels];
             clip.GetData(sample, 0);
 
             var temp = TrimSilence(new List<float>(sample), min, clip.channels, clip.frequency);
@@ -124,8 +125,8 @@ public static class SaveWav
     public static AudioClip TrimSilence(List<float> samples, float min, int channels, int hz, bool stream)
     {
         // Works on interleaved raw floats, comparing each one's magnitude with min. With min 0.01,
-        // the head is cut before the first sample louder than ±0.01 and the tail is cut at the
-        // last one.
+        // the head is cut before the frame of the first sample louder than ±0.01 and the tail is
+        // cut after the frame of the last one.
         int i = 0;
 
         //앞쪽
@@ -136,7 +137,7 @@ public static class SaveWav
                 break;
             }
         }
-        samples.RemoveRange(0, i);
+        samples.RemoveRange(0, Mathf.Min(i - i % channels, samples.Count - channels));
 
         //뒤쪽
         for (i = samples.Count - 1; i > 0; i--)
@@ -146,10 +147,11 @@ public static class SaveWav
                 break;
             }
         }
+        i = i + channels - i % channels;
         samples.RemoveRange(i, samples.Count - i);
 
         // The result is a new clip named TempClip; the source clip is not modified.
-        AudioClip clip = AudioClip.Create("TempClip", samples.Count, channels, hz, stream);
+        AudioClip clip = AudioClip.Create("TempClip", samples.Count / channels, channels, hz, stream);
         clip.SetData(samples.ToArray(), 0);
 
         return clip;
@@ -253,7 +255,7 @@ public static class SaveWav
 
         if (clip != null)
         {
-            var samples = new float[clip.samples];
+            var samples = new float[clip.samples * clip.channels];
             clip.GetData(samples, 0);
 
             short[] intData = new short[samples.Length];
