@@ -30,7 +30,7 @@ namespace Util
         private Transform[] _targets;
 
         /// <summary>
-        /// Only x and y are captured, so z is stored as 0 and EndOfShaking also sets z to 0.
+        /// The full position, z included, is captured, and EndOfShaking restores it.
         /// </summary>
         private Vector3[] _originPosition;
         private Vector3[] _originLocalPosition;
@@ -115,7 +115,7 @@ namespace Util
 
         public void ShakeHorizontal()
         {
-            Init();
+            if (!_isShaking) Init();
             _shakeDurationValue = _shakeDuration;
             _crntShakeAmount = shakeAmount;
             // The coroutine is started by its method name as a string, so renaming the method
@@ -134,8 +134,8 @@ namespace Util
 
             for (int i = 0; i < targets.Length; i++)
             {
-                _originPosition[i] = new Vector3(targets[i].position.x, targets[i].position.y);
-                _originLocalPosition[i] = new Vector3(targets[i].localPosition.x, targets[i].localPosition.y);
+                _originPosition[i] = targets[i].position;
+                _originLocalPosition[i] = targets[i].localPosition;
             }
 
         }
@@ -292,8 +292,8 @@ namespace Util
             // where each target ends up.
             for (int i = 0; i < _targets.Length; i++)
             {
-                _targets[i].position = new Vector3(_originPosition[i].x, _originPosition[i].y);
-                _targets[i].localPosition = new Vector3(_originLocalPosition[i].x, _originLocalPosition[i].y);
+                _targets[i].position = _originPosition[i];
+                _targets[i].localPosition = _originLocalPosition[i];
             }
             // Clearing the state here lets the next Shake or ShakeHorizontal start.
             _shakeDurationValue = 0;
