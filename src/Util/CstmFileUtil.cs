@@ -26,6 +26,12 @@ namespace Util
 			WWW www_Dnl = new WWW (t_downloadUrlPath);
 			yield return www_Dnl;
 
+			if (!string.IsNullOrEmpty(www_Dnl.error))
+			{
+				Debug.LogError("CstmFileUtil.FileDownload error: " + www_Dnl.error);
+				yield break;
+			}
+
 			WriteFileFromBytes (_savePath, _name, _form, www_Dnl.bytes);
 		}
         public static void FileDownload(string _savePath, string _name, string _form, WWW _www)
@@ -106,7 +112,7 @@ namespace Util
             if (IsExist(s_fullPath + s_fileNm))
             {
                 FileStream fs                       =   File.OpenRead(s_fullPath + s_fileNm);
-                int t_fileSz                        =   (int)Mathf.Min(fs.Length, t_growthSz);
+                int t_fileSz                        =   (int)System.Math.Min(fs.Length, t_growthSz);
                 byte[] bytes                        =   new byte[t_fileSz];
                 // Read may return fewer bytes than asked for. The count is only logged, and the
                 // array keeps its full length.
