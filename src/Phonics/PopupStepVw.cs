@@ -207,7 +207,8 @@ namespace Phonics
             string image_name = "bk_" + bookInfo.textbook_no;
             byte[] fileData;
             Texture2D tex = new Texture2D(250, 300);
-            fileData = ResourceSave.ReadFileFromExternal(CmdMngr.instance.GetLocalFilePath() + folder_path + image_name + ".jpg");
+            string image_ext = ResourceSave.IsExist(CmdMngr.instance.GetLocalFilePath() + folder_path + image_name + ".jpg") ? ".jpg" : ".png";
+            fileData = ResourceSave.ReadFileFromExternal(CmdMngr.instance.GetLocalFilePath() + folder_path + image_name + image_ext);
 
             // A missing file or one of 250 bytes or fewer counts as no cover, and the logo from
             // Resources is used instead.

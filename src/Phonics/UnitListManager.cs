@@ -440,7 +440,8 @@ namespace Phonics
             string strPath = "books/title/";
             string strfileNm = "bk_" + tBookData.textbook_no;
 
-            byte[] cover_file = ResourceSave.ReadFileFromExternal(CmdMngr.instance.GetLocalFilePath() + strPath + strfileNm + ".jpg");
+            string strExt = ResourceSave.IsExist(CmdMngr.instance.GetLocalFilePath() + strPath + strfileNm + ".jpg") ? ".jpg" : ".png";
+            byte[] cover_file = ResourceSave.ReadFileFromExternal(CmdMngr.instance.GetLocalFilePath() + strPath + strfileNm + strExt);
             Texture2D texture = new Texture2D(250, 300);
             // A file of 250 bytes or fewer is treated as missing, and the bundled logo is used
             // instead. The 250x300 size only applies until LoadImage replaces the texture.
