@@ -98,7 +98,7 @@ namespace Phonics
             t_obj.transform.GetComponent<PopupStepOptionStepItm>().IsOn = s_flag;
 
 
-            t_obj.transform.SetParent(stepGrp.transform);
+            t_obj.transform.SetParent(stepGrp.transform, false);
             _stepLst.Add(t_obj);
         }
 
