@@ -168,7 +168,7 @@ public static class SaveWav
         if (clip != null)
         {
             //다행스럽게도 이 함수는 멀티 채널에도 대응하고 있다.
-            float[] sample = new float[clip.samples];
+            float[] sample = new float[clip.samples * clip.channels];
             clip.GetData(sample, 0);
 
             var temp = TrimSilenceNoAbsolute(new List<float>(sample), min, clip.channels, clip.frequency, false);
@@ -193,7 +193,7 @@ public static class SaveWav
                 break;
             }
         }
-        samples.RemoveRange(0, i);
+        samples.RemoveRange(0, i - i % channels);
 
         //뒤쪽
         for (i = samples.Count - 1; i > 1; i--)
@@ -203,12 +203,12 @@ public static class SaveWav
                 break;
             }
         }
-        // Keeps at least one sample for non-empty input, so AudioClip.Create never gets a zero
+        // Keeps at least one frame for non-empty input, so AudioClip.Create never gets a zero
         // length.
-        i = Mathf.Max(1, i);
+        i = Mathf.Max(channels, i - i % channels);
         samples.RemoveRange(i, samples.Count - i);
 
-        AudioClip clip = AudioClip.Create("TempClip", samples.Count, channels, hz, stream);
+        AudioClip clip = AudioClip.Create("TempClip", samples.Count / channels, channels, hz, stream);
         clip.SetData(samples.ToArray(), 0);
 
         return clip;
