@@ -3,21 +3,26 @@ using System;
 
 namespace Phonics
 {
-    /// <summary>
-    /// A non-generic subclass lets Unity serialize an int event in the inspector.
-    /// </summary>
-    [System.Serializable]
-    public class MyIntEvent : UnityEvent<int> {}
+	public class PopupInfo
+	{
+		public POPUPNAME popNm;
+		public ICstmPopup popVw;
 
-    [Serializable]
-    public class ListenerInfo
-    {
-        public UnityAction<int> outterListener;
-        public UnityAction<int> innerAction;
-        public ICstmPopup refPopVw;
+		public Type clssTp;
+		public string prefebNm = "";
 
-        public UnityAction<int> postOutterListener;
-        public MyIntEvent outterEvent;
-        public MyIntEvent postOutterEvent;
-    }
+		public UnityAction<int> listener;
+
+
+		public PopupInfo(POPUPNAME s_popNm, Type s_clssTp, string s_prefebNm, UnityAction<int> s_listener)
+		{
+			this.popNm = s_popNm;
+			this.clssTp = s_clssTp;
+			this.prefebNm = s_prefebNm;
+
+			// No view exists at construction; popVw stays null until assigned.
+			this.popVw = null;
+			this.listener = s_listener;
+		}
+	}
 }
