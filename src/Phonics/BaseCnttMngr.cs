@@ -339,11 +339,9 @@ namespace Phonics
             int i = 0;
             for (i = 0; i < cntt.arrQz.Count; i++)
             {
-                // This local cntt shadows the field only inside the loop body. The loop condition
-                // and the lines after the loop read the field.
-                QzOrder cntt = new QzOrder();
-                cntt.qzIdx = i;
-                arrQzOrder.Add(cntt);
+                QzOrder t_qzOrder = new QzOrder();
+                t_qzOrder.qzIdx = i;
+                arrQzOrder.Add(t_qzOrder);
             }
 
             // Only the play order is shuffled. isUseShuffle must be set through UseShuffleQuiz

@@ -240,12 +240,11 @@ namespace Phonics
             Util.ArrayUtil.Shuffle(arrTotalSmpl);
 
             float t_standW = content.transform.Find("AnswrBoard").GetComponent<RectTransform>().rect.width;
-            float t_width = 640 - 1280;
-            float t_height = 550;
+            float t_startY = 640 - 1280;
             float t_vh = -162.0f;
             float t_crntX = 0.0f;
             // Rows start at y = -640 and step down 162 per wrap.
-            float t_crntY = t_width;
+            float t_crntY = t_startY;
             int t_vlCnt = 0;
 
             Debug.Log("LearnBlocktouchstudyMngr.SetQuizTurn.3.1  t_standW: " + t_standW);
@@ -422,31 +421,31 @@ namespace Phonics
 				isDefVwSpeaker = false;
 
             
-            List<QstnObj> crreftQsList = new List<QstnObj>();
+            List<QstnObj> t_arrQstnObj = new List<QstnObj>();
             int l = 0;
             for (l = 0; l < arrQstnItm.Count; l++)
             {
                 // Only blanks of the current turn (ready and not yet done) may be hinted.
                 if ((arrQstnItm[l].transform.GetComponent<CsBlockItm>().isDone == false) && (arrQstnItm[l].transform.GetComponent<CsBlockItm>().GetIsReady() == true))
                 {
-                    crreftQsList.Add(arrQstnItm[l].transform.GetComponent<CsBlockItm>().qstnObj);
+                    t_arrQstnObj.Add(arrQstnItm[l].transform.GetComponent<CsBlockItm>().qstnObj);
                 }
             }
 
             // At least one ready blank is always left for the learner to fill. With 0 or 1
             // candidates no hint is applied.
-            int _use = Mathf.Min(s_hintCnt, crreftQsList.Count - 1);
+            int _use = Mathf.Min(s_hintCnt, t_arrQstnObj.Count - 1);
             l = 0;
             for (l = 0; l < _use; l++)
             {
-                if (crreftQsList.Count > 0)
+                if (t_arrQstnObj.Count > 0)
                 {
                     int rand = 0;
-                    Debug.Log("LearnBlocktouchstudyMngr.UseHint.0  t_rand: " + rand + "  t_arrQstnObj.Count: " + crreftQsList.Count);
+                    Debug.Log("LearnBlocktouchstudyMngr.UseHint.0  t_rand: " + rand + "  t_arrQstnObj.Count: " + t_arrQstnObj.Count);
                     // Index 0 is always used, so hints fill the current turn's blanks in sentence
                     // order.
-                    DoMatchQuestion(crreftQsList[rand].sntnc);
-                    crreftQsList.RemoveAt(rand);
+                    DoMatchQuestion(t_arrQstnObj[rand].sntnc);
+                    t_arrQstnObj.RemoveAt(rand);
                 }
             }
         }

@@ -128,30 +128,30 @@ namespace Phonics
             Vector2 vecVcdItmPos = new Vector2(0, 0);
 
             float t_totHeight = 0;
-            float t_wdthVal = 0;
+            float t_hgtVal = 0;
             for (int i = 0; i < arrAllMnSntncItm.Count; i++)
             {
                 // arrangement of main sentence
                 vecVcdItmPos = new Vector2(0, -20);
-                t_wdthVal = OnSetSentenceArrange(arrAllMnSntncItm[i].transform.GetComponent<CsSntncItm>().arrWordItm, vecMxSz, vecVcdItmPos, ALIGN_TYPE.LEFT, sntncAcntClr, sntncNrmClr);
+                t_hgtVal = OnSetSentenceArrange(arrAllMnSntncItm[i].transform.GetComponent<CsSntncItm>().arrWordItm, vecMxSz, vecVcdItmPos, ALIGN_TYPE.LEFT, sntncAcntClr, sntncNrmClr);
 
                 // arrangement of main sentence mask;
-                t_wdthVal = OnSetSentenceArrange(arrAllMnSntncItm[i].transform.GetComponent<CsSntncItm>().arrWordMaskItm, vecMxSz, vecVcdItmPos, ALIGN_TYPE.LEFT, maskAcntClr, maskNrmClr);
+                t_hgtVal = OnSetSentenceArrange(arrAllMnSntncItm[i].transform.GetComponent<CsSntncItm>().arrWordMaskItm, vecMxSz, vecVcdItmPos, ALIGN_TYPE.LEFT, maskAcntClr, maskNrmClr);
                 // Runs after the mask words are placed, so it works from their final layout.
                 arrAllMnSntncItm[i].transform.GetComponent<CsSntncItm>().ArrangeMask( blckMaskRect, maskAcntClr, maskNrmClr);
 
                 // arrangement of main sentence description;
-                vecVcdItmPos.y -= t_wdthVal + 60;
-                t_wdthVal = OnSetSentenceArrange(arrAllMnSntncItm[i].transform.GetComponent<CsSntncItm>().arrWordDscItm, vecMxSz, vecVcdItmPos, ALIGN_TYPE.LEFT, sntncAcntClr, sntncNrmClr);
+                vecVcdItmPos.y -= t_hgtVal + 60;
+                t_hgtVal = OnSetSentenceArrange(arrAllMnSntncItm[i].transform.GetComponent<CsSntncItm>().arrWordDscItm, vecMxSz, vecVcdItmPos, ALIGN_TYPE.LEFT, sntncAcntClr, sntncNrmClr);
 
                 // set main sentence position
                 SetObjPosition(arrAllMnSntncItm[i], vecMnItmPos);
 
                 // set main sentence item height
-                t_wdthVal = arrAllMnSntncItm[i].transform.GetComponent<CsSntncItm>().GetItemHeight();
+                t_hgtVal = arrAllMnSntncItm[i].transform.GetComponent<CsSntncItm>().GetItemHeight();
 
                 // accumulate item height
-                t_totHeight += t_wdthVal + 0;
+                t_totHeight += t_hgtVal + 0;
 
                 // Items stack downward. Heights of 150 and 120 place the second item at -150 and
                 // the third at -270.
@@ -421,27 +421,27 @@ namespace Phonics
             }));
             while (!t_isSpeechRecognizeDone) yield return null;
 
-            AI.VoiceLog t_balls = AI.SpeechRecognitionAnalysis.VoiceMaxMatchAnalysis(t_mnSntnc, t_recognizedTxt);
+            AI.VoiceLog t_resVLog = AI.SpeechRecognitionAnalysis.VoiceMaxMatchAnalysis(t_mnSntnc, t_recognizedTxt);
             isOnRecording = false;
 
             try
             {
                 // A null analysis is replaced by an empty VoiceLog, so the attempt is still logged
                 // with its recording.
-                if (t_balls != null)
+                if (t_resVLog != null)
                 {
-                    t_balls.audioClip = App.Inst.audioMgr.DuplicateAudioClip();
+                    t_resVLog.audioClip = App.Inst.audioMgr.DuplicateAudioClip();
                 }
                 else
                 {
-                    t_balls = new AI.VoiceLog();
-                    t_balls.audioClip = App.Inst.audioMgr.DuplicateAudioClip();
+                    t_resVLog = new AI.VoiceLog();
+                    t_resVLog.audioClip = App.Inst.audioMgr.DuplicateAudioClip();
                 }
 
                 // Every attempt goes through OnQuizCorrect, and the score travels in the VoiceLog.
-                OnQuizCorrect("", t_balls);
+                OnQuizCorrect("", t_resVLog);
 
-                float t_pct = Util.NumberUtil.RoundPosition(t_balls.accuracy, 2);
+                float t_pct = Util.NumberUtil.RoundPosition(t_resVLog.accuracy, 2);
 
                 arrAllMnSntncItm[crntSelIdx].transform.GetComponent<CsSntncItm>().SetGrade(t_pct);
                 arrAllMnSntncItm[crntSelIdx].transform.GetComponent<CsSntncItm>().SetDrawGrade(true);

@@ -332,10 +332,10 @@ namespace Phonics
                 arrTotalSmpl.Add(arrQstnObj[m + crntTurnIdx * t_maxAnswrCnt].sntnc);
             }
 
-            List<string> _sntnc = new List<string>() { "a", "b", "c", "d", "e", "f", "g", "h", "i", "j", "k", "l", "m", "n", "o", "p", "q", "r", "s", "t", "u", "v", "w", "x", "y", "z" };
+            List<string> _alphabet = new List<string>() { "a", "b", "c", "d", "e", "f", "g", "h", "i", "j", "k", "l", "m", "n", "o", "p", "q", "r", "s", "t", "u", "v", "w", "x", "y", "z" };
             // The decoys are letters a–z that are not among this turn's letters, 5 -
             // maxCrctAnswrCnt of them.
-            var  answrExcptLst = ArrayUtil.GetExceptWordList(arrTotalSmpl, _sntnc, maxDragableAnswrCnt - maxCrctAnswrCnt, false);
+            var  answrExcptLst = ArrayUtil.GetExceptWordList(arrTotalSmpl, _alphabet, maxDragableAnswrCnt - maxCrctAnswrCnt, false);
 
             // This uses list indexes 4 - maxCrctAnswrCnt down to 0. With 4 correct letters, only
             // entry 0 is taken.

@@ -157,15 +157,15 @@ namespace Phonics
                 }
 
                 // 활동중인 두더지 개수
-                int numHiding = _moleCharacterList.Count - _moleHidingList.Count;
+                int numActive = _moleCharacterList.Count - _moleHidingList.Count;
                 
                 // 활동중인 두더지가 max 이상이면 대기
-                if (numHiding >= max)
+                if (numActive >= max)
                 {
                     yield return null;
                 }
                 // 활동중인 두더지 min보다 적으면 강제로 하나를 활동 상태로 바꾸기
-                else if (numHiding < min)
+                else if (numActive < min)
                 {             
                     int randomIndex = UnityEngine.Random.Range(0, _moleHidingList.Count);
                     _moleHidingList[randomIndex].RequestStading();

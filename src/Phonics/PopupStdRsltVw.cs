@@ -77,7 +77,7 @@ namespace Phonics
         public void InitUI(StudyInfo s_stdInfo, CnttStudyLog s_stdLog, int s_scoreTp)
         {
             // 학습 평균 스코어 확인.
-            float t_avrStrCnt = 0.0f;
+            float t_avrScore = 0.0f;
 
             // Both reports are hidden first so only the one for this score type is shown; type 3
             // or any other value shows neither.
@@ -89,7 +89,7 @@ namespace Phonics
             switch (s_scoreTp)
             {
                 case 1:
-                    t_avrStrCnt = s_stdLog.GetQuizAverageScore();
+                    t_avrScore = s_stdLog.GetQuizAverageScore();
 
                     popupVw.transform.Find("Panel").Find("QzReport").Find("ttlQzCntTxt").GetComponent<Text>().text = s_stdLog.arrQzLog.Count.ToString();
                     // Spend time rounded to two decimals, e.g. 12.3456 → Round(1234.56) = 1235 →
@@ -97,22 +97,22 @@ namespace Phonics
                     popupVw.transform.Find("Panel").Find("QzReport").Find("useTimeTxt").GetComponent<Text>().text = ((Mathf.Round(s_stdLog.ttlSpendTm * 100f) / 100f).ToString() + "Sec");
                     popupVw.transform.Find("Panel").Find("QzReport").Find("trialCntTxt").GetComponent<Text>().text = s_stdLog.ttlWrongCnt.ToString();
                     // Accuracy and score both show the same quiz average.
-                    popupVw.transform.Find("Panel").Find("QzReport").Find("accuracyTxt").GetComponent<Text>().text = t_avrStrCnt.ToString();
-                    popupVw.transform.Find("Panel").Find("QzReport").Find("scoreTxt").GetComponent<Text>().text = t_avrStrCnt.ToString();
+                    popupVw.transform.Find("Panel").Find("QzReport").Find("accuracyTxt").GetComponent<Text>().text = t_avrScore.ToString();
+                    popupVw.transform.Find("Panel").Find("QzReport").Find("scoreTxt").GetComponent<Text>().text = t_avrScore.ToString();
                     popupVw.transform.Find("Panel").Find("QzReport").gameObject.SetActive(true);
                     // Quizzes hide Cancel; recording and type 3 results show it. For any other
                     // type the button keeps its previous state.
                     popupVw.transform.Find("Panel").Find("CancelBtn").gameObject.SetActive(false);
                     break;
                 case 2:
-                    t_avrStrCnt = s_stdLog.GetVoiceAverageScore();    
+                    t_avrScore = s_stdLog.GetVoiceAverageScore();    
 
                     // Only an average above 0 counts as recorded; exactly 0 or less shows the
                     // all-skipped message.
-                    if (t_avrStrCnt > 0)
+                    if (t_avrScore > 0)
                     {
-                        Debug.Log("PopupStdRsltVw.InitUI.SCORETYPE_VOICERECORD  t_avrScore: " + t_avrStrCnt.ToString() + "  RoundPos2: " + Util.NumberUtil.RoundPosition(t_avrStrCnt, 2).ToString());
-                        popupVw.transform.Find("Panel").Find("RcrdReport").Find("TextAccuracy").GetComponent<Text>().text = "정확도  " + Util.NumberUtil.RoundPosition(t_avrStrCnt, 2).ToString() + "%";
+                        Debug.Log("PopupStdRsltVw.InitUI.SCORETYPE_VOICERECORD  t_avrScore: " + t_avrScore.ToString() + "  RoundPos2: " + Util.NumberUtil.RoundPosition(t_avrScore, 2).ToString());
+                        popupVw.transform.Find("Panel").Find("RcrdReport").Find("TextAccuracy").GetComponent<Text>().text = "정확도  " + Util.NumberUtil.RoundPosition(t_avrScore, 2).ToString() + "%";
                     }
                     else
                     {
@@ -131,7 +131,7 @@ namespace Phonics
 
 
             // 평균값으로 그레이드 표현.
-            int t_gradeIdx = GradeInfo.GetGradeIdx(t_avrStrCnt);
+            int t_gradeIdx = GradeInfo.GetGradeIdx(t_avrScore);
 
             grade = t_gradeIdx;
 
@@ -159,7 +159,7 @@ namespace Phonics
             }
 
 
-            Debug.Log("PopupStdRsltVw.InitUI.1   t_gradeIdx: " + t_gradeIdx + "  t_avrScore: " + t_avrStrCnt);
+            Debug.Log("PopupStdRsltVw.InitUI.1   t_gradeIdx: " + t_gradeIdx + "  t_avrScore: " + t_avrScore);
             popupVw.transform.Find("Panel").Find("Star").Find("Grade").GetComponent<Image>().sprite = t_gradeSprite;
 
 

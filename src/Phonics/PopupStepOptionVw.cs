@@ -100,7 +100,7 @@ namespace Phonics
             // categories in the order 1,1,2,1 produce three rows.
             List<string> t_lst = t_dicTbl.Select(KeyValuePair => KeyValuePair.Key).ToList();
 
-            GameObject t_betcObj = (GameObject)Resources.Load("prefeb/Popup/PopupStepOptionItm");
+            GameObject t_itmPrefeb = (GameObject)Resources.Load("prefeb/Popup/PopupStepOptionItm");
             GameObject t_obj = null;
 
             int t_crntCtgrNo = -1;
@@ -119,7 +119,7 @@ namespace Phonics
                 if (t_obj == null || t_crntCtgrNo != t_ctgrStepData.GetCategoryNo())
                 {
                     t_crntCtgrNo = t_ctgrStepData.GetCategoryNo();
-                    t_obj = UnityEngine.Object.Instantiate<GameObject>(t_betcObj);
+                    t_obj = UnityEngine.Object.Instantiate<GameObject>(t_itmPrefeb);
                     t_obj.transform.SetParent(t_ctgrGrpObj.transform, false);
                     t_obj.GetComponent<PopupStepOptionItm>().Create();
                     t_obj.GetComponent<PopupStepOptionItm>().SetListener(stepOptnEvent);

@@ -213,7 +213,7 @@ namespace Phonics
 		System.Collections.IEnumerator FetchSoundResource( string s_filePath, string s_fileNm, Dictionary<string,AudioClip> s_sound_book )
 		{
 			string t_fullPath = "";
-			string feULL = "";
+			string t_fileUrl = "";
 			t_fullPath = CmdMngr.instance.GetLocalFilePath() + s_filePath + s_fileNm + ".mp3";
 
 			bool t_found = File.Exists( t_fullPath );
@@ -228,14 +228,14 @@ namespace Phonics
 			}
 			Debug.Log( "SoundManager.FetchSoundResource.0.0  t_fullPath: " + t_fullPath + "  t_found: " + t_found );
 
-			feULL = WWW.EscapeURL( t_fullPath );
+			t_fileUrl = WWW.EscapeURL( t_fullPath );
 
 			bool				t_loadSuccess	= false;
 			AudioClip			audioClip		= null;
 
 			// The load is awaited before the try block because C# does not allow yield return
 			// inside a try that has a catch.
-			WWW loader = new WWW("file:///" + feULL);
+			WWW loader = new WWW("file:///" + t_fileUrl);
 			yield return loader;
 			t_loadSuccess	= string.IsNullOrEmpty(loader.error);
 			if ( t_loadSuccess ) 

@@ -398,19 +398,19 @@ namespace Phonics
                     arrReplaygameInfo.Add(tReplaygameItmInfo);
 
                     //lesson title 표시
-                    Transform _category = lssnObj.transform.Find("Title").transform;
+                    Transform _lssnTitle = lssnObj.transform.Find("Title").transform;
                     // The title is moved after the category and mole buttons added above, so it is
                     // drawn on top of them.
-                    _category.SetAsLastSibling();
+                    _lssnTitle.SetAsLastSibling();
                     try
                     {
                         // Lessons beyond the labelled parts get an empty title. The catch covers
                         // an empty label, where the array stays null.
-                        _category.GetComponent<Text>().text = (j + 1) < unitTitlearr.Length ? unitTitlearr[j + 1] : string.Empty;
+                        _lssnTitle.GetComponent<Text>().text = (j + 1) < unitTitlearr.Length ? unitTitlearr[j + 1] : string.Empty;
                     }
                     catch
                     {
-                        _category.GetComponent<Text>().text = string.Empty;
+                        _lssnTitle.GetComponent<Text>().text = string.Empty;
                     }
                 }
             }
@@ -513,7 +513,7 @@ namespace Phonics
                 int tStudyCount = 0, tTestCount = 0, tStudyTartCcont = 0;
                 int tWorkTestCount = 0;
                 int tWorkStudyCount = 0;
-                float tTestTartcnt = 0;
+                float tTestScoreSum = 0;
                 string lastTime = "0";
 
                 //카운트 시작
@@ -561,7 +561,7 @@ namespace Phonics
                             if (tCheckStep.score_tp == 1 || (tCheckStep.score_tp == 2 && tempCheckStdLog.logScore > 0))
                             {
                                 tTestCount++;
-                                tTestTartcnt += tempCheckStdLog.logScore;
+                                tTestScoreSum += tempCheckStdLog.logScore;
                             }
                         }
                     }
@@ -670,7 +670,7 @@ namespace Phonics
                     // The grade is the average logScore over the counted tests. Mathf.Max keeps
                     // the divisor at least 1, so a category with no tests grades on 0 instead of
                     // dividing by zero. For example, scores of 90 and 80 give 85.
-                    int gradeIdx = GradeInfo.GetGradeIdx(tTestTartcnt / Mathf.Max(1, tTestCount));
+                    int gradeIdx = GradeInfo.GetGradeIdx(tTestScoreSum / Mathf.Max(1, tTestCount));
 
                     _category.transform.GetComponent<CsResultGradeUI>().InitUI(_category.transform.Find("Image").gameObject, 1, gradeIdx, ingModuleCompleted, moduleCompleted, tWorkStudyCount, tWorkTestCount, lastTime);
                 }

@@ -52,10 +52,10 @@ namespace Util
 		{ 
 			// Mathf.RoundToInt sends halves to the even integer, so (8.25, 1) gives 82.5, then 82,
 			// then 8.2. The result is a float, so it is approximate.
-			float t_ttnu = Mathf.Pow(10, digitSz);   //자릿수에 맞게 10, 100, 1000, 10000 등을 생성
+			float t_pow10 = Mathf.Pow(10, digitSz);   //자릿수에 맞게 10, 100, 1000, 10000 등을 생성
 			
 			     //8.335를 상황에 따라 8.3 또는 8.4로 반올림함.
-			float t_rtnNmbr = Mathf.RoundToInt(s_nmbr * t_ttnu) / Mathf.Pow(10, digitSz);
+			float t_rtnNmbr = Mathf.RoundToInt(s_nmbr * t_pow10) / Mathf.Pow(10, digitSz);
 
 			return t_rtnNmbr;
 		}
@@ -69,10 +69,10 @@ namespace Util
 		public static float FloorPosition(float s_nmbr, int digitSz)
 		{
 			// Rounds toward negative infinity, so (-8.335, 2) gives -8.34.
-			float t_ttnu = Mathf.Pow(10, digitSz);   //자릿수에 맞게 10, 100, 1000, 10000 등을 생성
+			float t_pow10 = Mathf.Pow(10, digitSz);   //자릿수에 맞게 10, 100, 1000, 10000 등을 생성
 
 			     //8.335를 8.33으로 버림함.
-			float t_rtnNmbr = Mathf.FloorToInt(s_nmbr * t_ttnu) / Mathf.Pow(10, digitSz);
+			float t_rtnNmbr = Mathf.FloorToInt(s_nmbr * t_pow10) / Mathf.Pow(10, digitSz);
 
 			return t_rtnNmbr;
 		}
