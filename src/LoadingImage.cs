@@ -22,7 +22,7 @@ public class LoadingImage: MonoBehaviour
                 _instance = FindObjectOfType<LoadingImage>();
                 if (!_instance)
                 {
-                    _instance = new GameObject().AddComponent<LoadingImage>() as LoadingImage;
+                    _instance = new GameObject().AddComponent<LoadingImage>();
                 }
             }
             return _instance;

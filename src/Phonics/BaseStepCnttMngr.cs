@@ -208,8 +208,8 @@ namespace Phonics
             Vector3 t_cursorPnt = new Vector3(Input.mousePosition.x, Input.mousePosition.y, t_planeDepth);
             Vector3 t_scrnPnt = new Vector3(0, 0, 0);
             Vector2 t_resolution = mainCanvas.transform.GetComponent<CanvasScaler>().referenceResolution;
-            float t_scrnScaleW = ((float)Screen.width / (float)t_resolution.x);
-            float t_scrnScaleH = ((float)Screen.height / (float)t_resolution.y);
+            float t_scrnScaleW = Screen.width / t_resolution.x;
+            float t_scrnScaleH = Screen.height / t_resolution.y;
             Debug.Log("BaseStepCnttMngr.OnMouseDown.1  arrDragableAnswrItm.Count: " + arrDragableAnswrItm.Count + "  crntDragItmIdx: " + crntDragItmIdx + "  t_cursorPnt: " + t_cursorPnt + "  t_scrnScaleW: " + t_scrnScaleW + "  t_scrnScaleH: " + t_scrnScaleH + "  Screen.width: " + Screen.width + "  Screen.height: " + Screen.height + "  t_resolution: " + t_resolution + "  arrDragableAnswrItm.Count: " + arrDragableAnswrItm.Count);
 
             Vector2 t_itmSz = new Vector2();
@@ -288,8 +288,8 @@ namespace Phonics
             }
 
             Vector2 t_resolution = mainCanvas.transform.GetComponent<CanvasScaler>().referenceResolution;
-            float t_scrnScaleW = ((float)Screen.width / (float)t_resolution.x);
-            float t_scrnScaleH = ((float)Screen.height / (float)t_resolution.y);
+            float t_scrnScaleW = Screen.width / t_resolution.x;
+            float t_scrnScaleH = Screen.height / t_resolution.y;
             float t_planeDepth = mainCanvas.GetComponent<Canvas>().planeDistance;
             Vector3 t_cursorPnt = new Vector3(Input.mousePosition.x, Input.mousePosition.y, t_planeDepth);
             Vector3 t_scrnPnt = Camera.main.WorldToScreenPoint(dragAnswrItm.transform.position);

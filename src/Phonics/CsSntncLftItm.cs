@@ -116,7 +116,7 @@ namespace Phonics {
                     this.sntnc.Append("__");
                 }
             }
-            this.transform.Find("ActiveSntnc").GetComponent<Text>().text = Util.StringUtil.Shorten(((StringBuilder)this.sntnc).ToString(),  s_shorten);
+            this.transform.Find("ActiveSntnc").GetComponent<Text>().text = Util.StringUtil.Shorten(this.sntnc.ToString(),  s_shorten);
         }
 
         /// <summary>

@@ -74,7 +74,7 @@ namespace Phonics
         {
             // Lets Update and coroutines keep running while the app is unfocused.
             Application.runInBackground = true;
-            Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;     // 화면 자동 꺼짐 제어.
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;     // 화면 자동 꺼짐 제어.
 
             // The same delegate instance goes to StartListening and StopListening, so the pair
             // refers to one listener.

@@ -305,7 +305,7 @@ namespace Phonics
                 for (l = 0; l < arrTotalSmpl.Count; l++)
                 {
                     t_dragItm = arrDragableAnswrItm[l];
-                    SetObjPosition(t_dragItm, (Vector3)arrDragableItmPnt[l]);
+                    SetObjPosition(t_dragItm, arrDragableItmPnt[l]);
                     t_dragItm.transform.GetComponent<CsBlockItm>().InitOriginPoint();
                 }
             }

@@ -117,7 +117,7 @@ namespace Phonics
                 // question image.
                 for (int i = arrQstnImg.Count - 1; i >= 0; i--)
                 {
-                    GameObject.Destroy((GameObject)arrQstnImg[i]);
+                    GameObject.Destroy(arrQstnImg[i]);
                 }
                 arrQstnImg = new List<GameObject>();
             }

@@ -72,7 +72,7 @@ namespace Phonics
                     // 1.5 per round. Each leftover miss then takes off 30 / enableTrialCnt more.
                     // With enableTrialCnt 2 and wrongCnt 3: one round gives 100 / 2.5 = 40, one
                     // leftover takes 30 / 2 = 15, so the score is 25. Max keeps it at 0 or above.
-                    this.score = (float)System.Math.Max(0, (double)(100 / (1 + t_failCnt * 1.5)) - (this.wrongCnt % this.enableTrialCnt) * 30f / this.enableTrialCnt);
+                    this.score = (float)System.Math.Max(0, 100 / (1 + t_failCnt * 1.5) - (this.wrongCnt % this.enableTrialCnt) * 30f / this.enableTrialCnt);
                     Debug.Log("QzLog.UpdateLog.if   enableTrialCnt: " + this.enableTrialCnt + "  arrTryValue.Count: " + this.arrTryValue.Count + "  wrongCnt: " + this.wrongCnt + "  t_failCnt: " + t_failCnt + "  score: " + this.score);
                 }
                 else

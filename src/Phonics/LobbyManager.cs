@@ -221,10 +221,9 @@ namespace Phonics
             // Cover files live at books/title/bk_{textbook_no}.{jpg|png} under the local file
             // path.
             string t_imgName = "bk_" + s_book.textbook_no;     // bk_{교재번호}.{확장자}
-            List<string> t_widthExtNmVar_List = new List<string>();
-            t_widthExtNmVar_List.Add("jpg");
-            t_widthExtNmVar_List.Add("png");
-            List<string> t_extNmVar_List = t_widthExtNmVar_List;
+            List<string> t_extNmVar_List = new List<string>();
+            t_extNmVar_List.Add("jpg");
+            t_extNmVar_List.Add("png");
             bool t_isExistAlready = false;
             // Finding either extension is enough to skip queuing the download.
             for (int i = 0; i < t_extNmVar_List.Count; i++)

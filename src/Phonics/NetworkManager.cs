@@ -313,8 +313,7 @@ namespace Phonics
         }
         void RequestDone(string t_str)
         {
-            string t_jsonResult = t_str;
-            CmdMngr.instance.OnReceiveMessage(t_jsonResult);
+            CmdMngr.instance.OnReceiveMessage(t_str);
         }
 
         private Coroutine _corAPIRequest;

@@ -139,24 +139,24 @@ namespace Phonics
 			dic_EffectSoundResources = AddEffectSoundResource();
 			Debug.Log( "SoundManager.Create.0  dic_EffectSoundResources: " + dic_EffectSoundResources );
 
-			audioSrc_book = (AudioSource)this.gameObject.AddComponent ( typeof( AudioSource ) ) as AudioSource;
+			audioSrc_book = this.gameObject.AddComponent ( typeof( AudioSource ) ) as AudioSource;
 			audioSrc_book.playOnAwake = false;
 
-			audioSrc_record = (AudioSource)this.gameObject.AddComponent ( typeof( AudioSource ) ) as AudioSource;
+			audioSrc_record = this.gameObject.AddComponent ( typeof( AudioSource ) ) as AudioSource;
 			audioSrc_record.playOnAwake = false;
 
-			audioSrc_effect = (AudioSource)this.gameObject.AddComponent ( typeof( AudioSource ) ) as AudioSource;
+			audioSrc_effect = this.gameObject.AddComponent ( typeof( AudioSource ) ) as AudioSource;
 			audioSrc_effect.playOnAwake = false;
 
-			audioSrc_LoopEffect = (AudioSource)this.gameObject.AddComponent ( typeof( AudioSource ) ) as AudioSource;
+			audioSrc_LoopEffect = this.gameObject.AddComponent ( typeof( AudioSource ) ) as AudioSource;
 			audioSrc_LoopEffect.playOnAwake = false;
 			audioSrc_LoopEffect.loop = true;
 			listLoopEffectName = new List<string>();
 
-			audioSrc_bgm = (AudioSource)this.gameObject.AddComponent ( typeof( AudioSource ) ) as AudioSource;
+			audioSrc_bgm = this.gameObject.AddComponent ( typeof( AudioSource ) ) as AudioSource;
 			audioSrc_bgm.playOnAwake = false;
 
-			tempAudio = (AudioSource)this.gameObject.AddComponent ( typeof( AudioSource ) ) as AudioSource;
+			tempAudio = this.gameObject.AddComponent ( typeof( AudioSource ) ) as AudioSource;
 			tempAudio.playOnAwake = false;
 
 			isReady = true;
@@ -287,7 +287,7 @@ namespace Phonics
 				if (BitConverter.IsLittleEndian)
 					Array.Reverse(array, i * 4, 4);
 				
-				floatArr[i] = (float)BitConverter.ToSingle(array, i * 4) / 0x80000000;
+				floatArr[i] = BitConverter.ToSingle(array, i * 4) / 0x80000000;
 			}
 			
 			return floatArr;

@@ -222,7 +222,7 @@ namespace Util
             {
                 //모션 시작 전, FROM, TO 급을 미리 색상별로 만든다.
                 uint t_dstInt24 = t_clrLst[i] & 0x00FFFFFF;
-                uint t_dstAlpha = (uint)(t_clrLst[i] >> 24);
+                uint t_dstAlpha = t_clrLst[i] >> 24;
                 Vector3 t_dstVctr = new Vector3
                     (
                     (float)(t_dstInt24),
@@ -243,7 +243,7 @@ namespace Util
                     // so the object must have one.
                     uint t_clrCur = ColorUtil.ColorToInt32(gameObject.GetComponent<CanvasRenderer>().GetColor());
                     uint t_curInt24 = (t_clrCur & 0x00FFFFFF);
-                    uint t_curAlpha = (uint)(t_clrCur >> 24);
+                    uint t_curAlpha = t_clrCur >> 24;
                     Vector3 t_curVctr = new Vector3
                         (
                         (float)(t_curInt24),
@@ -258,7 +258,7 @@ namespace Util
 
                     foreach (CanvasRenderer t_cv in t_arrCmpnt)
                     {
-                        t_color.a = (float)((uint)t_srcDstVctr.y / 255f);
+                        t_color.a = (uint)t_srcDstVctr.y / 255f;
 
                         t_cv.SetColor(t_color);
                     }
@@ -271,7 +271,7 @@ namespace Util
                     Color t_color = ColorUtil.ToRGB(t_dstInt24);
 
 
-                    t_color.a = (float)((float)t_dstAlpha / 255f);
+                    t_color.a = t_dstAlpha / 255f;
 
                     t_cv.SetColor(t_color);
                 }
