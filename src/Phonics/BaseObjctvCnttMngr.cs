@@ -259,7 +259,7 @@ namespace Phonics
             Debug.Log("BaseObjctvCnttMngr.SetSelectQuiz.1   t_tarQz.p6_objCnt: " + t_tarQz.p6_objCnt);
             // Button n shows answer n, so the index passed to OnAnswerButtonClick maps straight
             // back into arrQzAnswr. The cap of 4 matches the largest button group.
-            for (n_cnt = 0; n_cnt < System.Math.Min(4, t_tarQz.p6_objCnt); n_cnt++)
+            for (n_cnt = 0; n_cnt < System.Math.Min(MANY_OBJECTIVE_BTNGRP_MANY, t_tarQz.p6_objCnt); n_cnt++)
             {
                 t_tarAnswrBtns[n_cnt].SetActive(true);
                 t_tarAnswrBtns[n_cnt].transform.Find("Text").GetComponent<Text>().text = arrQzAnswr[arrQzOrder[crntSelIdx].qzIdx][n_cnt];

@@ -41,7 +41,7 @@ namespace Phonics{
 				// Any other type always shows pass.
 				if (s_isDoneAll) {
 					switch (s_scoreTp) {
-					case 1: 
+					case CtgrStepData.SCORETYPE_QUIZ: 
 						switch (s_gradeIdx) {
 						case 0: img = Resources.Load<Sprite>("Grade/Grade_blueS_S"); break;
 						case 1: img = Resources.Load<Sprite>("Grade/Grade_blueA_S"); break;
@@ -50,8 +50,8 @@ namespace Phonics{
 						default: img = Resources.Load<Sprite>("Grade/Grade_blueD_S"); break;
 						} 
 						break;
-					case 2: 
-					case 3:
+					case CtgrStepData.SCORETYPE_VOICERECORD: 
+					case CtgrStepData.SCORETYPE_READONLY:
 						switch (s_gradeIdx) {
 						case 0: img = Resources.Load<Sprite>("Grade/Grade_blueS_S"); break;
 						case 1: img = Resources.Load<Sprite>("Grade/Grade_blueA_S"); break;

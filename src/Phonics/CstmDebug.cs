@@ -71,7 +71,7 @@ namespace Phonics
 
                 Debug.Log("CstmDebug.RegistLog.2.1  isOnline: " + DataMgr.Config.IsOnline + "  t_body: " + t_body);
 
-                CmdMngr.instance.SendCommand("120101", t_body);
+                CmdMngr.instance.SendCommand(CmdMngr.REGIST_ERRORREPORT, t_body);
             }
         }
 

@@ -129,7 +129,7 @@ namespace Phonics
 			quesion.wrongWordList.AddRange(wrongWordList);
 
 			// Below level 5 every word falls after one hit.
-			if (Level < 5)
+			if (Level < MIN_SHOW_NUMBER_LEVEL)
 			{
 				foreach (QuesionWord word in questionWordList)
 				{

@@ -197,10 +197,10 @@ namespace Phonics
 			// result popup.
 			switch (s_idx)
 			{
-			case  1:
+			case  PopupNotice.YES:
 					PopupMngr.DrawChrSelPopup(App.Inst.dataMgr.GetCurrentCategory(), cntt.arrTalker, false, CallbackSelTalkerPopupDone);
 					break;
-				case  2:
+				case  PopupNotice.NO:
 				default:
 					DrawResultPopup();
 					break;
@@ -1832,12 +1832,12 @@ namespace Phonics
 		private void CalballRecordClearPopup( int s_no )
 		{
 			// 녹음을 지운다.
-			if ( s_no == 1 || s_no == 1 )
+			if ( s_no == PopupNotice.YES )
 			{
 				ClearScoreOfTargetTalker(nextSelTalkerIdx);
 				OnChangeTalker(nextSelTalkerIdx, true);
 			}
-			else if ( s_no == 2 )
+			else if ( s_no == PopupNotice.NO )
 			{
 				OnChangeTalker(nextSelTalkerIdx, false);
 			}

@@ -579,11 +579,11 @@ namespace Phonics
 
 		private void CallbackRecordResultDone( int s_selNo )
 		{
-			if( s_selNo == 1 )
+			if( s_selNo == PopupRcrdRsltVw.NEXT_BUTTON )
 			{			
 				BookSentenceDone();
 			}
-			else if( s_selNo == 2 )
+			else if( s_selNo == PopupRcrdRsltVw.RETRY_BUTTON )
 			{
 				// The popup listens and records again without clearing arrVoiceLog, so
 				// BookSentenceDone still chooses among all trials.

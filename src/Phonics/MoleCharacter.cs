@@ -784,7 +784,7 @@ namespace Phonics
                 var currentLevel = MoleManager.Instance.CurrentLevel;
 
                 // 2 단계 이하에서만 두더지 몸 이미지 출력
-                if (currentLevel <= 2)
+                if (currentLevel <= MoleManager.MAX_LEVEL_VISIBLE_HIDE_MOLE)
                 {
                     _moleCharacter.Body.gameObject.SetActive(true);
                 }

@@ -142,10 +142,10 @@ namespace Phonics
         private IEnumerator OnAddText(DataMoleOption.Quesion quesion)
         {
             //#1. Q가 3일 이상이면 Decoration이 출력되어도 되는지를 체크한다 : 만약 행이 바뀐다면, 사각형 박스를 그어준다.
-            bool isShowColor = (MoleManager.Instance.CurrentLevel >= 3); 
+            bool isShowColor = (MoleManager.Instance.CurrentLevel >= DataMoleOption.MIN_SHOW_MOLE_DIFFERENT_COLOR_LEVEL); 
 
             //#2. Q가 5일 이상이면 몰려오는 문항이 10문항 이상인가를 체크힌다 : 만약 10문항 이상이라면 Count로 몰려오는 문항을 계산하고
-            bool isShowNumber = (MoleManager.Instance.CurrentLevel >= 5); 
+            bool isShowNumber = (MoleManager.Instance.CurrentLevel >= DataMoleOption.MIN_SHOW_NUMBER_LEVEL); 
 
 
             //#3. ScrollParent가 소유한 Line parent가 하나도 없다면, 첫 번째 Line을 하나 생성해준다.

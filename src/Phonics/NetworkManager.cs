@@ -104,7 +104,7 @@ namespace Phonics
                     SendToLocalMessage(t_path);
                 }
             }
-            else if (s_cmdNm.Equals("120101"))
+            else if (s_cmdNm.Equals(CmdMngr.REGIST_ERRORREPORT))
             {
                 t_path = CmdMngr.instance.GetLogPath();
 

@@ -398,7 +398,7 @@ namespace Phonics
 				
 				optionDataList = new List<Dropdown.OptionData>();
 				// Levels 1 to 6 come first, then Auto as -1 at position 6.
-				for (int i = 1; i <= 6; i++)
+				for (int i = 1; i <= DataMoleOption.MAX_LEVEL; i++)
 				{
 					optionDataList.Add(new PlayLevelDropdownOptionData()
 					{

@@ -88,7 +88,7 @@ namespace Phonics
             // 콘텐츠 유형에 따른 세부 정보 출력.
             switch (s_scoreTp)
             {
-                case 1:
+                case CtgrStepData.SCORETYPE_QUIZ:
                     t_avrScore = s_stdLog.GetQuizAverageScore();
 
                     popupVw.transform.Find("Panel").Find("QzReport").Find("ttlQzCntTxt").GetComponent<Text>().text = s_stdLog.arrQzLog.Count.ToString();
@@ -104,7 +104,7 @@ namespace Phonics
                     // type the button keeps its previous state.
                     popupVw.transform.Find("Panel").Find("CancelBtn").gameObject.SetActive(false);
                     break;
-                case 2:
+                case CtgrStepData.SCORETYPE_VOICERECORD:
                     t_avrScore = s_stdLog.GetVoiceAverageScore();    
 
                     // Only an average above 0 counts as recorded; exactly 0 or less shows the
@@ -124,7 +124,7 @@ namespace Phonics
                     break;
                 // This type loads no score, so the average stays 0 and the grade below is whatever
                 // GradeInfo gives for 0.
-                case 3:
+                case CtgrStepData.SCORETYPE_READONLY:
                     popupVw.transform.Find("Panel").Find("CancelBtn").gameObject.SetActive(true);
                     break;
             }

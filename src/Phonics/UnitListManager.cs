@@ -558,7 +558,7 @@ namespace Phonics
                             CtgrStepData tCheckStep = App.Inst.tableMgr.Find<CtgrStepDataTable>().Find(arrCtgrItmInfo[i].ctgrNo, stepNo, stepSubNo);
 
                             //평가측정
-                            if (tCheckStep.score_tp == 1 || (tCheckStep.score_tp == 2 && tempCheckStdLog.logScore > 0))
+                            if (tCheckStep.score_tp == CtgrStepData.SCORETYPE_QUIZ || (tCheckStep.score_tp == CtgrStepData.SCORETYPE_VOICERECORD && tempCheckStdLog.logScore > 0))
                             {
                                 tTestCount++;
                                 tTestScoreSum += tempCheckStdLog.logScore;
