@@ -200,7 +200,7 @@ namespace Phonics
         {
             WWW www = new WWW(s_url);
             yield return www;
-            if (string.IsNullOrEmpty(www.error) && www.texture != null)
+            if (string.IsNullOrEmpty(www.error))
             {
                 Texture2D t_tex = www.texture;
                 user_Photo.GetComponent<Image>().sprite = Sprite.Create(t_tex, new Rect(Vector2.zero, new Vector2(t_tex.width, t_tex.height)), Vector2.zero);

@@ -242,8 +242,6 @@ namespace Phonics
                     ListenerInfo t_lInfo = ArrayUtil.RemoveAt<ListenerInfo>(i, lstnrInfoLst);
 
                     t_lInfo.refPopVw.ClosePopup();
-                    // Stops only this popup's draw coroutines; draws of other popups keep waiting.
-                    StopDrawCoroutines(s_popVw);
                     // Moves the caller's listener into postOutterEvent, so OutterCallback can
                     // still fire it after the info has left lstnrInfoLst.
                     RemoveListener(t_lInfo);
@@ -252,35 +250,11 @@ namespace Phonics
                     break;
                 }
             }
+            // A popup's draw coroutines run on the popup itself. They stop here, at once, while
+            // draws of other popups keep waiting.
+            (s_popVw as ModePopBase).StopAllCoroutines();
             Destroy(s_popVw as ModePopBase);
         }
-        Dictionary<ICstmPopup, List<Coroutine>> drawCoDic = new Dictionary<ICstmPopup, List<Coroutine>>();
-
-        void StartDrawCoroutine(ICstmPopup s_popVw, IEnumerator s_routine)
-        {
-            List<Coroutine> t_coLst;
-            if (!drawCoDic.TryGetValue(s_popVw, out t_coLst))
-            {
-                t_coLst = new List<Coroutine>();
-                drawCoDic.Add(s_popVw, t_coLst);
-            }
-            t_coLst.Add(StartCoroutine(s_routine));
-        }
-
-        void StopDrawCoroutines(ICstmPopup s_popVw)
-        {
-            List<Coroutine> t_coLst;
-            if (drawCoDic.TryGetValue(s_popVw, out t_coLst))
-            {
-                foreach (Coroutine t_co in t_coLst)
-                {
-                    if (t_co != null)
-                        StopCoroutine(t_co);
-                }
-                drawCoDic.Remove(s_popVw);
-            }
-        }
-
         void OutterCallback(POPUPNAME s_popNm, int s_no)
         {
             try
@@ -391,7 +365,7 @@ namespace Phonics
             Instance.dicPopup.TryGetValue(POPUPNAME.NOTICE, out t_popInfo);
             Debug.Log("PopupMngr.DrawNoticePopup.0  _head: " + _head + "  Instance.popVw: " + t_popInfo.popVw);
             MakePopup(t_popInfo, s_listener);
-            Instance.StartDrawCoroutine(t_popInfo.popVw, Instance.CoroutineDrawNotice(_head, _body, s_style));
+            (t_popInfo.popVw as ModePopBase).StartCoroutine(Instance.CoroutineDrawNotice(_head, _body, s_style));
         }
         IEnumerator CoroutineDrawNotice(string _head, string _body, POPUPSTYLE s_style)
         {
@@ -433,7 +407,7 @@ namespace Phonics
             PopupInfo t_popInfo;
             Instance.dicPopup.TryGetValue(POPUPNAME.DOWNLOAD, out t_popInfo);
             MakePopup(t_popInfo, s_listener);
-            Instance.StartDrawCoroutine(t_popInfo.popVw, Instance.CoroutineDrawDownload(s_doneCnt, s_totalCnt, s_listener));
+            (t_popInfo.popVw as ModePopBase).StartCoroutine(Instance.CoroutineDrawDownload(s_doneCnt, s_totalCnt, s_listener));
         }
         IEnumerator CoroutineDrawDownload(int s_doneCnt, int s_totalCnt, UnityAction<int> s_listener = null)
         {
@@ -468,7 +442,7 @@ namespace Phonics
             PopupInfo t_popInfo;
             Instance.dicPopup.TryGetValue(POPUPNAME.READY, out t_popInfo);
             MakePopup(t_popInfo, s_listener);
-            Instance.StartDrawCoroutine(t_popInfo.popVw, Instance.CoroutineDrawReady(s_guideLbl, s_time, s_listener));
+            (t_popInfo.popVw as ModePopBase).StartCoroutine(Instance.CoroutineDrawReady(s_guideLbl, s_time, s_listener));
         }
         IEnumerator CoroutineDrawReady(string s_guideLbl, float s_time, UnityAction<int> s_listener = null)
         {
@@ -492,7 +466,7 @@ namespace Phonics
             PopupInfo t_popInfo;
             Instance.dicPopup.TryGetValue(POPUPNAME.STEP, out t_popInfo);
             MakePopup(t_popInfo, s_listener);
-            Instance.StartDrawCoroutine(t_popInfo.popVw, Instance.CoroutineDrawStepVw(s_unitNo, s_lssnNo, s_ctgr));
+            (t_popInfo.popVw as ModePopBase).StartCoroutine(Instance.CoroutineDrawStepVw(s_unitNo, s_lssnNo, s_ctgr));
         }
         IEnumerator CoroutineDrawStepVw(int s_unitNo, int s_lssnNo, Category s_ctgr)
         {
@@ -516,7 +490,7 @@ namespace Phonics
             PopupInfo t_popInfo;
             Instance.dicPopup.TryGetValue(POPUPNAME.SETTING, out t_popInfo);
             MakePopup(t_popInfo, s_listener);
-            Instance.StartDrawCoroutine(t_popInfo.popVw, Instance.CoroutineDrawSettingVw());
+            (t_popInfo.popVw as ModePopBase).StartCoroutine(Instance.CoroutineDrawSettingVw());
         }
         IEnumerator CoroutineDrawSettingVw()
         {
@@ -543,7 +517,7 @@ namespace Phonics
             PopupInfo t_popInfo;
             Instance.dicPopup.TryGetValue(POPUPNAME.MOLE_SETTING, out t_popInfo);
             MakePopup(t_popInfo, s_listener);
-            Instance.StartDrawCoroutine(t_popInfo.popVw, Instance.CoroutineDrawMoleSettingVw(isLobby, s_unitNo, s_lssnNo));
+            (t_popInfo.popVw as ModePopBase).StartCoroutine(Instance.CoroutineDrawMoleSettingVw(isLobby, s_unitNo, s_lssnNo));
         }
         IEnumerator CoroutineDrawMoleSettingVw(bool isLobby, int s_unitNo, int s_lssnNo)
         {
@@ -568,7 +542,7 @@ namespace Phonics
             PopupInfo t_popInfo;
             Instance.dicPopup.TryGetValue(POPUPNAME.STEPOPTION, out t_popInfo);
             MakePopup(t_popInfo, s_listener);
-            Instance.StartDrawCoroutine(t_popInfo.popVw, Instance.CoroutineDrawStepOptionVw());
+            (t_popInfo.popVw as ModePopBase).StartCoroutine(Instance.CoroutineDrawStepOptionVw());
         }
         IEnumerator CoroutineDrawStepOptionVw()
         {
@@ -593,7 +567,7 @@ namespace Phonics
             PopupInfo t_popInfo;
             Instance.dicPopup.TryGetValue(POPUPNAME.RECORDRESULT, out t_popInfo);
             MakePopup(t_popInfo, s_listener);
-            Instance.StartDrawCoroutine(t_popInfo.popVw, Instance.CoroutineDrawRcrdRsltVw(s_score, s_sntnc, s_similarSntnc, s_playAudioClip, s_recAudioClip, s_listener));
+            (t_popInfo.popVw as ModePopBase).StartCoroutine(Instance.CoroutineDrawRcrdRsltVw(s_score, s_sntnc, s_similarSntnc, s_playAudioClip, s_recAudioClip, s_listener));
         }
         IEnumerator CoroutineDrawRcrdRsltVw(float s_score, string s_sntnc, string s_similarSntnc, AudioClip s_playAudioClip, AudioClip s_recAudioClip, UnityAction<int> s_listener = null)
         {
@@ -618,7 +592,7 @@ namespace Phonics
             PopupInfo t_popInfo;
             Instance.dicPopup.TryGetValue(POPUPNAME.STUDYRESULT, out t_popInfo);
             MakePopup(t_popInfo, s_listener);
-            Instance.StartDrawCoroutine(t_popInfo.popVw, Instance.CoroutineDrawStdRsltVw(s_stdInfo, s_stdLog, s_scoreTp, s_listener));
+            (t_popInfo.popVw as ModePopBase).StartCoroutine(Instance.CoroutineDrawStdRsltVw(s_stdInfo, s_stdLog, s_scoreTp, s_listener));
         }
         IEnumerator CoroutineDrawStdRsltVw(StudyInfo s_stdInfo, CnttStudyLog s_stdLog, int s_scoreTp, UnityAction<int> s_listener = null)
         {
@@ -642,7 +616,7 @@ namespace Phonics
             PopupInfo t_popInfo;
             Instance.dicPopup.TryGetValue(POPUPNAME.CHRSELECT, out t_popInfo);
             MakePopup(t_popInfo, s_listener);
-            Instance.StartDrawCoroutine(t_popInfo.popVw, Instance.CoroutineDrawChrSelVw(s_ctgr, s_talkerLst, s_isCancelEnable, s_listener));
+            (t_popInfo.popVw as ModePopBase).StartCoroutine(Instance.CoroutineDrawChrSelVw(s_ctgr, s_talkerLst, s_isCancelEnable, s_listener));
         }
         IEnumerator CoroutineDrawChrSelVw(Category s_ctgr, List<Talker> s_talkerLst, bool s_isCancelEnable, UnityAction<int> s_listener = null)
         {
@@ -667,7 +641,7 @@ namespace Phonics
             PopupInfo t_popInfo;
             Instance.dicPopup.TryGetValue(POPUPNAME.DIM, out t_popInfo);
             MakePopup(t_popInfo, s_listener);
-            Instance.StartDrawCoroutine(t_popInfo.popVw, Instance.CoroutineDrawDimVw(s_isCancelEnable, s_listener));
+            (t_popInfo.popVw as ModePopBase).StartCoroutine(Instance.CoroutineDrawDimVw(s_isCancelEnable, s_listener));
         }
         IEnumerator CoroutineDrawDimVw(bool s_isCancelEnable, UnityAction<int> s_listener = null)
         {

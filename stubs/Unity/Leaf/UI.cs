@@ -352,10 +352,9 @@ namespace UnityEngine.UI
         }
 
         /// <summary>Unity's default Scroll View holds Viewport/Content; those children are used here.</summary>
-        public RectTransform viewport
+        RectTransform viewport
         {
             get { if (crntViewport == null) crntViewport = transform.Find("Viewport") as RectTransform; return crntViewport; }
-            set { crntViewport = value; }
         }
 
         public RectTransform content
