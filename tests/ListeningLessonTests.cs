@@ -164,6 +164,16 @@ namespace Phonics.Tests
         }
 
         [Fact]
+        public void NarrationLoadsFromAProgramFolderWhosePathHasASpace()
+        {
+            string t_data = NewDataPath();
+            string t_out = PlayerRun.Run(Enter("wPrf(Clone)", 5) + "click HitBox\nwait 3", t_data, CopyOfProgram(" a b"));
+
+            Assert.Contains("a b/StreamingAssets/books/bk_10001/voice/w_cat.mp3  t_found: True", PlayerRun.GameLog(t_data));
+            Assert.DoesNotContain("FetchSoundResource.ERROR", t_out);
+        }
+
+        [Fact]
         public void ConversationQuizRecordsTheChosenTalkerAndAsksBeforeRecordingAgain()
         {
             string t_data = NewDataPath();
@@ -189,6 +199,18 @@ namespace Phonics.Tests
             Assert.Contains("OnRecordingDone.1   t_missCnt: 1  t_resVLog.accuracy: 67", t_log);
             Assert.Contains("CsSntncLftItm.SetGrade.1  s_score: 67  t_gradeIdx: 3", t_log);
             Assert.Equal(2, t_log.Split("textPopup.text: Rewind").Length - 1);
+        }
+
+        [Fact]
+        public void ConversationQuizActiveIconEndsTheRecordingSoTheNextLineHearsTheLearner()
+        {
+            string t_data = NewDataPath();
+            PlayerRun.Run(Enter("cPrf(Clone)", 6)
+                + "click PopupChrSelVwItm(Clone)\nwait 1\nsay hi amy is this your dog\nwait 4\nclick ActiveBtn\nwait 1\nsay he is so cute\nwait 20", t_data);
+
+            string t_log = PlayerRun.GameLog(t_data);
+            Assert.Contains("OnSentenceBottomActiveIconListener.0  gameState: PLAYQUIZ", t_log);
+            Assert.Equal(2, t_log.Split("OnRecordingDone.1   t_missCnt: 0  t_resVLog.accuracy: 100").Length - 1);
         }
 
         [Fact]

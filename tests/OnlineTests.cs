@@ -153,6 +153,39 @@ namespace Phonics.Tests
             Assert.DoesNotContain("icon_logo loading.   t_imgName: bk_10001", t_log);
         }
 
+        /// <summary>Logs in online against a served folder whose login reply s_reply changes (null: none).</summary>
+        string LoginOnline(string s_reply, string s_after)
+        {
+            int t_port = FreePort();
+            string t_player = CopyPlayer(t_port);
+            string t_served = MakeServedFolder();
+            string t_login = Path.Combine(t_served, "dummy_api", "init_login.txt");
+            if (s_reply == null) File.Delete(t_login); else File.WriteAllText(t_login, s_reply);
+            StringWriter t_log = new StringWriter();
+            using (new DummyServer.FileServer(t_served, t_port, t_log))
+            {
+                PlayerRun.Run("wait 3\n" + c_openPanel + "click OnlineBtn\nclick BtnOk\nclick VisibleBtn_1\n" + c_login + s_after, null, t_player);
+            }
+            return t_log.ToString();
+        }
+
+        [Fact]
+        public void RetryInTheNetworkErrorPopupSendsTheWholeCommandAgain()
+        {
+            // No login reply: two tries fail, and the popup's Yes sends the login again.
+            string t_served = LoginOnline(null, "wait 5\nclick BtnYes\nwait 2");
+
+            Assert.Equal(3, Regex.Matches(t_served, "POST /dummy_api/init_login.txt 404 \\{\"head\":\\{.*\"body\":").Count);
+        }
+
+        [Fact]
+        public void AReplyThatIsNotJsonLetsTheSameCommandBeSentAgain()
+        {
+            string t_served = LoginOnline("not json", "click loginBtn\nwait 3");
+
+            Assert.Equal(2, Regex.Matches(t_served, "POST /dummy_api/init_login.txt 200").Count);
+        }
+
         /// <summary>The shipped config with the app's newer version s_version and a download address.</summary>
         string CopyPlayerWithVersion(string s_version)
         {

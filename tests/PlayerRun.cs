@@ -22,17 +22,17 @@ namespace Phonics.Tests
             return File.ReadAllText(Path.Combine(s_dataPath, "log", "log.txt"));
         }
 
-        public static string NewDataPath()
+        public static string NewDataPath(string s_nameEnd = "")
         {
-            string t_path = Path.Combine(Path.GetTempPath(), "phonics-test-" + Guid.NewGuid().ToString("N"));
+            string t_path = Path.Combine(Path.GetTempPath(), "phonics-test-" + Guid.NewGuid().ToString("N") + s_nameEnd);
             Directory.CreateDirectory(t_path);
             return t_path;
         }
 
         /// <summary>A copy of the program's folder whose bundled files a test may change.</summary>
-        public static string CopyOfProgram()
+        public static string CopyOfProgram(string s_nameEnd = "")
         {
-            string t_dir = NewDataPath();
+            string t_dir = NewDataPath(s_nameEnd);
             foreach (string t_file in Directory.GetFiles(AppContext.BaseDirectory, "*", SearchOption.AllDirectories))
             {
                 string t_to = Path.Combine(t_dir, Path.GetRelativePath(AppContext.BaseDirectory, t_file));
@@ -46,7 +46,7 @@ namespace Phonics.Tests
         public static string Run(string s_commands, string s_dataPath = null, string s_programDir = null)
         {
             string t_dir = s_programDir ?? AppContext.BaseDirectory;
-            var t_info = new ProcessStartInfo("dotnet", Path.Combine(t_dir, "Player.dll"))
+            var t_info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(t_dir, "Player.dll") + "\"")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
@@ -77,7 +77,7 @@ namespace Phonics.Tests
 
         protected string NewDataPath() { return Made(PlayerRun.NewDataPath()); }
 
-        protected string CopyOfProgram() { return Made(PlayerRun.CopyOfProgram()); }
+        protected string CopyOfProgram(string s_nameEnd = "") { return Made(PlayerRun.CopyOfProgram(s_nameEnd)); }
 
         string Made(string s_dir)
         {

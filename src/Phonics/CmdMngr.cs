@@ -660,8 +660,9 @@ namespace Phonics
             }
             catch (System.Exception e)
             {
-                // On a parse failure the queue is not shifted and the timeout is already
-                // cancelled, so the unanswered command stays at the head.
+                // On a parse failure the head command is removed, as its reply has come, so the
+                // next reply is matched to the next command.
+                ShiftCommandSendQueue();
                 string t_logMsg = "API Data parsing에 문제가 있습니다.   e: " + e.ToString();
 
                 Debug.LogException(e);
@@ -1012,8 +1013,8 @@ namespace Phonics
         }
 
         /// <summary>
-        /// Value 1 resends the head command that is still queued. Value 2 drops it and leaves the
-        /// current flow.
+        /// Value 1 sends the head command again through SendCommand, with a fresh header and its
+        /// timeout. Value 2 drops it and leaves the current flow.
         /// </summary>
         private void OnNoticePopupAPIResponseFail(int s_value)
         {
@@ -1025,7 +1026,8 @@ namespace Phonics
             {
                 case 1:
                 {
-                    NetworkManager.instance.SendToMessage(t_cmd.cmdSndHeader.apicode, t_cmd.cmdBody, 2);
+                    ShiftCommandSendQueue();
+                    SendCommand(t_cmd.cmdSndHeader.apicode, t_cmd.cmdBody);
                 }
                 break;
                 case 2:
@@ -1533,7 +1535,8 @@ namespace Phonics
 
         /// <summary>
         /// Posts the speech score only when is_speech_save is on. RestSharp Execute is synchronous,
-        /// so with no timeout this blocks the calling thread until the server answers.
+        /// so it blocks the calling thread until the server answers or the command response
+        /// timeout ends.
         /// </summary>
         public void SaveRecognitionToServer(string s_srcStr, float s_soundexScore)
         {
@@ -1566,8 +1569,8 @@ namespace Phonics
                 };
                 request.AddJsonBody(sendData);
 
-                // -1: no timeout
-                client.Timeout = -1;
+                // The command response timeout, in milliseconds.
+                client.Timeout = (int)(TIMEOUT_COMMAND_RESPONSE * 1000);
 
                 // REST API 서버에 요청 보내기
                 Debug.Log("NetworkManager.SaveRecognitionToServer.2  client: " + client + "  body: " + sendData);

@@ -259,12 +259,12 @@ namespace Phonics
 				int t_len = 2;
 				// The name tag shows at most the first 8 characters, for example "Christopher"
 				// becomes "Christop".
-				t_len = Mathf.Min(8, cntt.arrTalker[cntt.arrQz[i].p5_tlkrNo - 1].name.Length);
+				t_len = Mathf.Min(8, cntt.arrTalker[cntt.arrQz[arrQzOrder[i].qzIdx].p5_tlkrNo - 1].name.Length);
 				t_mnSntncItm.transform.Find("ActiveBtn").transform.Find("nameIcon").GetComponent<UnityEngine.UI.Text>().text 
-					= cntt.arrTalker[cntt.arrQz[i].p5_tlkrNo - 1].name.Substring(0, t_len);
+					= cntt.arrTalker[cntt.arrQz[arrQzOrder[i].qzIdx].p5_tlkrNo - 1].name.Substring(0, t_len);
 				t_mnSntncItm.transform.Find("ActiveBtn").transform.Find("nameIcon").gameObject.SetActive(true);
 
-				Color32 t_tlkrClr = CtgrClrMngr.GetTalkerColor( cntt.arrQz[i].p5_tlkrNo - 1 );
+				Color32 t_tlkrClr = CtgrClrMngr.GetTalkerColor( cntt.arrQz[arrQzOrder[i].qzIdx].p5_tlkrNo - 1 );
 				t_mnSntncItm.transform.GetComponent<CsSntncLftItm>().SetBGColor( t_tlkrClr );
 			}
 
@@ -564,7 +564,7 @@ namespace Phonics
 						if (studyLog.GetLog(cntt.arrQz[arrQzOrder[m].qzIdx].no).voiceLog == null || studyLog.GetLog(cntt.arrQz[arrQzOrder[m].qzIdx].no).score <= 0)
 						{
 							Debug.Log("LearnCnvrQuizMngr.NextGameState.1.for  m: " + m + "  InitScore()");
-							studyLog.InitScore(m);
+							studyLog.InitScore(arrQzOrder[m].qzIdx);
 						}
 					}
 					{
@@ -1080,7 +1080,9 @@ namespace Phonics
 			CancelInvoke();
 
 			StopTalkerAction(crntSelIdx);
-			// Scoring runs on whatever the recorder has captured so far.
+			// The recording coroutine is stopped before its own StopRecordVoice, so the recording
+			// ends here. Scoring runs on whatever the recorder has captured so far.
+			App.Inst.audioMgr.StopRecordVoice();
 			coroutineOnStopRecorded = OnStopRecorded();
 			StartCoroutine(coroutineOnStopRecorded);
 		}
@@ -1211,7 +1213,7 @@ namespace Phonics
 				{
 					for (m = 0; m < t_arrCount; m++)
 					{
-						if ( arrAllMnSntncObj[crntSelIdx][m].blkTp == QSTNBLOCK_TYPE.BLANK || t_blnkCheck[m] )
+						if ( arrAllMnSntncObj[crntSelIdx][m].blkTp == QSTNBLOCK_TYPE.BLANK && t_blnkCheck[m] )
 						{
 							btmSntncCmpnt.SetWordColor(m, new Color32(68, 229, 80, 255) ) ;
 							StartCoroutine(MotionEffect.MotionEff_Bigger(btmSntncCmpnt.arrWordItm[m], 1, 1.0f, 1.2f));

@@ -98,8 +98,8 @@ namespace Phonics
 		{
 			get
 			{
-				// Create runs only for an instance this getter builds. A SoundManager found in the
-				// scene is returned as it is.
+				// A found or built instance goes through Create once. AddComponent runs Awake, which
+				// reads this getter and finds the new instance, so Create runs there first.
 				if( !_instance )
 				{
 					_instance = (SoundManager)UnityEngine.Object.FindObjectOfType(typeof(SoundManager));
@@ -109,8 +109,9 @@ namespace Phonics
 						container.name = "SoundManager";
 
 						_instance = container.AddComponent( typeof ( SoundManager ) ) as SoundManager;
-						_instance.Create();
 					}
+					if( ! _instance.isReady )
+						_instance.Create();
 				}
 				return _instance;
 			}
@@ -228,14 +229,14 @@ namespace Phonics
 			}
 			Debug.Log( "SoundManager.FetchSoundResource.0.0  t_fullPath: " + t_fullPath + "  t_found: " + t_found );
 
-			t_fileUrl = WWW.EscapeURL( t_fullPath );
+			t_fileUrl = new Uri( t_fullPath ).AbsoluteUri;
 
 			bool				t_loadSuccess	= false;
 			AudioClip			audioClip		= null;
 
 			// The load is awaited before the try block because C# does not allow yield return
 			// inside a try that has a catch.
-			WWW loader = new WWW("file:///" + t_fileUrl);
+			WWW loader = new WWW( t_fileUrl );
 			yield return loader;
 			t_loadSuccess	= string.IsNullOrEmpty(loader.error);
 			if ( t_loadSuccess ) 
@@ -463,8 +464,8 @@ namespace Phonics
 			audioSrc_book.pitch = s_speed;
 			audioSrc_book.PlayOneShot( t_audioClip, 1.0f );
 
-			// Returns the clip length multiplied by s_speed, not the raw length.
-			return t_audioClip.length * s_speed;
+			// The pitch sets the playback rate, so the clip plays for its length divided by s_speed.
+			return t_audioClip.length / s_speed;
 		}
 
 

@@ -2,8 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
-using System.Web;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -42,16 +40,10 @@ namespace UnityStandIn
                 .ContinueWith(t => { Interlocked.Decrement(ref s_pending); return t.Result; });
         }
 
-        /// <summary>
-        /// The path of a file:// URL, %-escapes decoded. A '+' is read as a space (as WWW.EscapeURL
-        /// writes one) when the path doesn't exist with a literal '+'.
-        /// </summary>
+        /// <summary>The path of a file:// URL, %-escapes decoded.</summary>
         internal static string FilePath(string s_url)
         {
-            string t_raw = s_url.Substring("file://".Length);
-            string t_path = Uri.UnescapeDataString(t_raw);
-            if (t_raw.Contains('+') && !File.Exists(t_path)) t_path = Uri.UnescapeDataString(t_raw.Replace('+', ' '));
-            return t_path;
+            return Uri.UnescapeDataString(s_url.Substring("file://".Length));
         }
 
         static WebReply ReadFile(string s_method, string s_url)
@@ -152,9 +144,6 @@ namespace UnityEngine
             string t_name = Path.GetFileNameWithoutExtension(t_path);
             return AudioClip.FromBytes(t_name, bytes);
         }
-
-        /// <summary>Form-style escaping as Unity does it: "Testing 1,2,3" gives "Testing+1%2c2%2c3".</summary>
-        public static string EscapeURL(string s) { return HttpUtility.UrlEncode(s, Encoding.UTF8); }
     }
 }
 
